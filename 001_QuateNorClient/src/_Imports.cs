@@ -1,0 +1,10 @@
+global using global::Microsoft.AspNetCore.Components;
+global using global::Microsoft.AspNetCore.Components.Forms;
+global using global::Microsoft.AspNetCore.Components.Routing;
+global using global::Microsoft.AspNetCore.Components.Web;
+global using global::Microsoft.JSInterop;
+global using global::System.Net.Http.Json;
+global using QuateNor.Client;
+global using QuateNor.Client.Extensions;
+global using QuateNor.Client.Pages;
+global using QuateNor.Client.Services;
