@@ -1,0 +1,24 @@
+// Stand-in for the Common.Shared.AccServices enums of debts, suppliers, documents, tenants and notifications.
+namespace Common.Shared.AccServices.Enums.Debt
+{
+    public enum DebtType
+    {
+        AadeCurrent, AadeDebt, AadeOnRegulation, TaxationDebt, FinesDebt, VatRod, ForeignLegalFault,
+        OperatorSupplyRemaining, OperatorSupplyRod, Keao, KeaoCurrent, KeaoDebts, KeaoOnRegulation,
+        EfkaBasic, EfkaMainPension, EfkaAdditional, EfkaSocialFundAmount, EfkaMainDebts, EfkaCurrentDebts,
+        EfkaMainOnRegulation, EfkaSupplementaryDebts, EfkaSupplementaryOnRegulation,
+        InsuranceCurrent, InsuranceOnRegulation, ProfOfficeCurrent, ProfOfficeOnRegulation, NotaryOnRegulation
+    }
+}
+
+namespace Common.Shared.AccServices.Enums.Supplier
+{
+    public enum SupplierCompany { DEI, Heron, Protergia, WattVolt, Nova, Zenith, Cosmote, Vodafone, Eyath }
+}
+
+namespace Common.Shared.AccServices.Enums.Document
+{
+    public enum TaxDocumentType { FormularioSimplificado }
+
+    public enum DocumentTypeCategory { Tax, Income, Balance, Summary, Report, Petty, ReceiptOrInvoice }
+}

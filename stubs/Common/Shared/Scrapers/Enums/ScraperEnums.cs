@@ -1,0 +1,55 @@
+// Stand-in for the Common.Shared.Scrapers enums: the kinds of values the scrapers of the offices and suppliers read.
+namespace Common.Shared.Scrapers.Enums
+{
+    public enum ContractType
+    {
+        Unknown, Electricity, Gas, Water, Phone, InternetServices, Cable, Oil, GarbageCollection, Insurance, LocalAuthoritiesArnona
+    }
+}
+
+namespace Common.Shared.Scrapers.Enums.Statements
+{
+    public enum PeriodKindEnum { }
+
+    public enum PeriodTypeEnum { }
+
+    public enum StatementTaxPeriodType { Month, Trimester, Year }
+
+    public enum StatementPeriodDetailStatusEnum { }
+
+    public enum StatementPeriodDetailXPMEnum { NoPayment, PartialPayment, TotalPayment, Install }
+}
+
+namespace Common.Shared.Scrapers.Enums.Zenith
+{
+    public enum BillType { }
+}
+
+namespace Common.Shared.Scrapers.Enums.Keao
+{
+    public enum RegulatedStatus { Open, Pending, OnRegulation, Paid, Lost }
+}
+
+namespace Common.Shared.Scrapers.Enums.UserInfo
+{
+    public enum MaritalStatus { }
+}
+
+namespace Common.Shared.Scrapers.Enums.Ergani
+{
+    public enum Gender { Male, Female }
+
+    public enum ErganiMaritalStatus { }
+
+    public enum CharacterizationType { }
+
+    public enum ResponsiblePositionType { }
+
+    public enum WorkRelationshipType { }
+
+    public enum WorkType { }
+
+    public enum WeekDays { }
+
+    public enum SpecialCaseType { }
+}

@@ -1,0 +1,4 @@
+// Stand-in for Metronic.Enums.BackgroundColor.
+namespace Metronic.Enums;
+
+public enum BackgroundColor { Warning }
