@@ -22,3 +22,17 @@ namespace Common.Shared.AccServices.Enums.Document
 
     public enum DocumentTypeCategory { Tax, Income, Balance, Summary, Report, Petty, ReceiptOrInvoice }
 }
+
+namespace Common.Shared.AccServices.Enums.Tenant
+{
+    public enum TenantType { Business, Accountant, Physical }
+}
+
+namespace Common.Shared.AccServices.Enums.Notification
+{
+    public enum NotificationKind { Activity, Update, DashboardNotification }
+
+    public enum NotificationType { Reminder, KnowledgebaseArticleCreated, InvoiceDue, InvoiceCreated, Personal, PersonalTicket, DatabaseQuery }
+
+    public enum NotificationSeverity { NewFunction, Improvement, BugFix }
+}
