@@ -4,7 +4,6 @@ using Metronic.Components.Modals;
 using Metronic.Keenthemes.Libs;
 using Metronic.Services.Interfaces;
 using QuateNor.Client.Services.Interfaces;
-using QuateNor.Client.Widgets.Components;
 
 namespace QuateNor.Client.Services;
 

@@ -9,7 +9,6 @@ using Metronic.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.SignalR.Client;
-using QuateNor.Client.Shared;
 using QuateNor.Shared.Models.Account;
 
 namespace QuateNor.Client.Services;

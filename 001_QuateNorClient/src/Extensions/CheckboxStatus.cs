@@ -1,0 +1,11 @@
+namespace QuateNor.Client.Extensions;
+
+/// <summary>
+/// The state a read-only checkbox shows.
+/// </summary>
+public enum CheckboxStatus
+{
+	Uncheck,
+	Checked,
+	Indeterminate,
+}

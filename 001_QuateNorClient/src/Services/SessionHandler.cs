@@ -1,0 +1,24 @@
+using Metronic.Services.Interfaces;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
+using QuateNor.Client.Services.Interfaces;
+
+namespace QuateNor.Client.Services;
+
+/// <summary>
+/// The session behind the menu's timer: a new sign-in goes where the login page would send the user,
+/// and a refresh renews the server's session and starts the countdown again.
+/// </summary>
+public class SessionHandler(NavigationManager navigation, IWebAssemblyHostEnvironment environment, HttpClient http, ITimerService timer) : ISessionHandler
+{
+	public void Login() => navigation.NavigateTo(environment.IsDevelopment() ? "/login" : "/redirect/ToCronus", environment.IsDevelopment() == false);
+
+	public void Logout() => navigation.NavigateTo("/logout");
+
+	public async Task RefreshSession()
+	{
+		var response = await http.PostAsync("session/TaxpayerInfoInitiated", null);
+		response.EnsureSuccessStatusCode();
+		timer.Reset();
+	}
+}

@@ -1,4 +1,0 @@
-// Stand-in for Metronic.Enums.BackgroundColor.
-namespace Metronic.Enums;
-
-public enum BackgroundColor { Warning }
