@@ -182,5 +182,6 @@ public class Header : ApplicationComponent
         Name = info.GeneralDetails?.LongName ?? string.Empty;
         var tenantInfo = await TenantState.TenantInfo;
         SubscriptionName = tenantInfo.Title ?? string.Empty;
+        Avatar = TenantState.Avatar ?? string.Empty;
     }
 }

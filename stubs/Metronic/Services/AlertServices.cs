@@ -140,13 +140,17 @@ namespace Metronic.Services
     /// <summary>A countdown of the session's length that ticks every second.</summary>
     public class TimerService : ITimerService, IDisposable
     {
-        public static TimeSpan Length { get; set; } = TimeSpan.FromMinutes(30);
+        public TimeSpan Length { get; set; } = TimeSpan.FromMinutes(30);
         private readonly System.Threading.Timer _timer;
-        private DateTime _end = DateTime.UtcNow + Length;
+        private DateTime _end;
 
         public event Action<TimeSpan>? OnTimerChanged;
 
-        public TimerService() => _timer = new System.Threading.Timer(_ => Tick(), null, 1000, 1000);
+        public TimerService()
+        {
+            _end = DateTime.UtcNow + Length;
+            _timer = new System.Threading.Timer(_ => Tick(), null, 1000, 1000);
+        }
 
         private void Tick()
         {

@@ -59,11 +59,11 @@ public abstract class AppTest : BunitContext
         _cookies.Add(Origin, new Cookie(cookie[0], cookie[1]));
     }
 
-    /// <summary>Starts the app at a route, as the browser would: the tenant state first, then the app itself.</summary>
+    /// <summary>Starts the app at a route, as Program does: the tenant state first, then the app itself.</summary>
     protected IRenderedComponent<App> Start(string route = "/")
     {
-        Navigation.NavigateTo(route);
         _ = TenantState;
+        Navigation.NavigateTo(route);
         return Render<App>();
     }
 
