@@ -11,9 +11,25 @@ namespace Metronic.Services.Interfaces
         public AlertKind Kind { get; init; }
         public string? Title { get; init; }
         public string Message { get; init; } = string.Empty;
-        public string ConfirmText { get; init; } = "OK";
+        /// <summary>The confirm button's text; null shows no confirm button.</summary>
+        public string? ConfirmText { get; init; } = "OK";
+        /// <summary>The cancel button's text; null shows no cancel button.</summary>
         public string? CancelText { get; init; }
-        internal TaskCompletionSource<bool> Result { get; } = new(TaskCreationOptions.RunContinuationsAsynchronously);
+        /// <summary>The deny button's text; null shows no deny button.</summary>
+        public string? DenyText { get; init; }
+        /// <summary>Whether a click on the backdrop closes the alert (as a cancel).</summary>
+        public bool CloseOnClickOutside { get; init; }
+        internal TaskCompletionSource<SweetAlertResult> Result { get; } = new(TaskCreationOptions.RunContinuationsAsynchronously);
+    }
+
+    /// <summary>The user's choice on an alert.</summary>
+    public class SweetAlertResult
+    {
+        public bool IsConfirmed { get; init; }
+        /// <summary>The deny button was pressed.</summary>
+        public bool IsDenied { get; init; }
+        /// <summary>The alert was closed without confirming: cancel, deny or a click outside.</summary>
+        public bool IsDismissed => !IsConfirmed;
     }
 
     public interface ISweetAlertService
@@ -21,25 +37,41 @@ namespace Metronic.Services.Interfaces
         /// <summary>The alerts on screen, oldest first.</summary>
         IReadOnlyList<AlertRequest> Alerts { get; }
         event Action? Changed;
-        /// <summary>Closes an alert with the user's choice: true for confirm, false for cancel.</summary>
-        void Close(AlertRequest alert, bool confirmed);
+        /// <summary>Closes an alert with the user's choice: true for confirm, false for cancel (or deny, when denied is true).</summary>
+        void Close(AlertRequest alert, bool confirmed, bool denied = false);
         Task ShowAlertError(string message, string? title = null);
         Task ShowAlertWarning(string message, string? title = null);
         Task ShowAlertSuccess(string message, string? title = null);
         Task ShowAlertInfo(string message, string? title = null);
+
+        /// <summary>
+        /// Asks a question and returns the user's choice. The buttons shown: confirm (confirmButtonText, "OK" by default)
+        /// when showConfirmButton, deny (denyButtonText, "No") when showDenyButton, cancel (cancelButtonText, "Cancel")
+        /// when showCancelButton; closeOnClickOutside lets a click on the backdrop cancel.
+        /// </summary>
+        Task<SweetAlertResult> ShowConfirmation(string message, string? title = null, bool closeOnClickOutside = true,
+            bool showCancelButton = true, bool showDenyButton = false, string? confirmButtonText = null,
+            string? cancelButtonText = null, string? denyButtonText = null, bool showConfirmButton = true);
+
+        /// <summary>
+        /// The other form of the question: cancelButtonPressed shows the cancel button, modal keeps a click on the
+        /// backdrop from closing it; iconColored only changes the icon's look.
+        /// </summary>
+        Task<SweetAlertResult> ShowConfirmation(string message, string? title, bool cancelButtonPressed, bool iconColored,
+            bool modal, string? confirmButtonText);
     }
 
-    public record Toast(AlertKind Kind, string Message);
+    public record Toast(AlertKind Kind, string Message, string? Title = null);
 
     public interface IToastService
     {
         IReadOnlyList<Toast> Toasts { get; }
         event Action? Changed;
         void Dismiss(Toast toast);
-        Task ShowSuccess(string message);
-        Task ShowError(string message);
-        Task ShowInfo(string message);
-        Task ShowWarning(string message);
+        Task ShowSuccess(string message, string? title = null);
+        Task ShowError(string message, string? title = null);
+        Task ShowInfo(string message, string? title = null);
+        Task ShowWarning(string message, string? title = null);
     }
 
     public interface ITimerService
@@ -73,24 +105,42 @@ namespace Metronic.Services
         public IReadOnlyList<AlertRequest> Alerts => _alerts;
         public event Action? Changed;
 
-        public Task<bool> Show(AlertRequest alert)
+        public Task<SweetAlertResult> Show(AlertRequest alert)
         {
             _alerts.Add(alert);
             Changed?.Invoke();
             return alert.Result.Task;
         }
 
-        public void Close(AlertRequest alert, bool confirmed)
+        public void Close(AlertRequest alert, bool confirmed, bool denied = false)
         {
             _alerts.Remove(alert);
             Changed?.Invoke();
-            alert.Result.TrySetResult(confirmed);
+            alert.Result.TrySetResult(new SweetAlertResult { IsConfirmed = confirmed, IsDenied = !confirmed && denied });
         }
 
         public Task ShowAlertError(string message, string? title = null) => Show(new() { Kind = AlertKind.Error, Message = message, Title = title });
         public Task ShowAlertWarning(string message, string? title = null) => Show(new() { Kind = AlertKind.Warning, Message = message, Title = title });
         public Task ShowAlertSuccess(string message, string? title = null) => Show(new() { Kind = AlertKind.Success, Message = message, Title = title });
         public Task ShowAlertInfo(string message, string? title = null) => Show(new() { Kind = AlertKind.Info, Message = message, Title = title });
+
+        public Task<SweetAlertResult> ShowConfirmation(string message, string? title = null, bool closeOnClickOutside = true,
+            bool showCancelButton = true, bool showDenyButton = false, string? confirmButtonText = null,
+            string? cancelButtonText = null, string? denyButtonText = null, bool showConfirmButton = true) =>
+            Show(new()
+            {
+                Kind = AlertKind.Question,
+                Message = message,
+                Title = title,
+                ConfirmText = showConfirmButton ? confirmButtonText ?? "OK" : null,
+                CancelText = showCancelButton ? cancelButtonText ?? "Cancel" : null,
+                DenyText = showDenyButton ? denyButtonText ?? "No" : null,
+                CloseOnClickOutside = closeOnClickOutside
+            });
+
+        public Task<SweetAlertResult> ShowConfirmation(string message, string? title, bool cancelButtonPressed, bool iconColored,
+            bool modal, string? confirmButtonText) =>
+            ShowConfirmation(message, title, closeOnClickOutside: !modal, showCancelButton: cancelButtonPressed, confirmButtonText: confirmButtonText);
     }
 
     public class ToastService : IToastService
@@ -99,9 +149,9 @@ namespace Metronic.Services
         public IReadOnlyList<Toast> Toasts => _toasts;
         public event Action? Changed;
 
-        private Task Show(AlertKind kind, string message)
+        private Task Show(AlertKind kind, string message, string? title)
         {
-            _toasts.Add(new Toast(kind, message));
+            _toasts.Add(new Toast(kind, message, title));
             Changed?.Invoke();
             return Task.CompletedTask;
         }
@@ -112,10 +162,10 @@ namespace Metronic.Services
             Changed?.Invoke();
         }
 
-        public Task ShowSuccess(string message) => Show(AlertKind.Success, message);
-        public Task ShowError(string message) => Show(AlertKind.Error, message);
-        public Task ShowInfo(string message) => Show(AlertKind.Info, message);
-        public Task ShowWarning(string message) => Show(AlertKind.Warning, message);
+        public Task ShowSuccess(string message, string? title = null) => Show(AlertKind.Success, message, title);
+        public Task ShowError(string message, string? title = null) => Show(AlertKind.Error, message, title);
+        public Task ShowInfo(string message, string? title = null) => Show(AlertKind.Info, message, title);
+        public Task ShowWarning(string message, string? title = null) => Show(AlertKind.Warning, message, title);
     }
 
     public class KTBlockUI : IKTBlockUI
@@ -166,6 +216,53 @@ namespace Metronic.Services
             _timer.Change(1000, 1000);
             OnTimerChanged?.Invoke(Length);
         }
+
+        public void Dispose() => _timer.Dispose();
+    }
+
+    /// <summary>
+    /// Stand-in for Metronic's wizard timer: a countdown (two minutes by default, the payment wizards' OTP window) that
+    /// ticks every second once ResetSessionTimer starts it, and stops at zero or on ClearSessionTimer. The ticks are raised
+    /// on the synchronization context that started it (the renderer's, when a component starts it), if there is one.
+    /// </summary>
+    public class WizardTimer : IDisposable
+    {
+        private readonly System.Threading.Timer _timer;
+        private SynchronizationContext? _context;
+        private DateTime _end;
+
+        public TimeSpan Length { get; set; } = TimeSpan.FromMinutes(2);
+
+        /// <summary>Raised every second with the time left; the last tick gives TimeSpan.Zero.</summary>
+        public event Action<TimeSpan>? OnTimerChanged;
+
+        public WizardTimer() => _timer = new System.Threading.Timer(_ => Tick(), null, Timeout.Infinite, Timeout.Infinite);
+
+        private void Tick()
+        {
+            var left = _end - DateTime.UtcNow;
+            if (left <= TimeSpan.Zero)
+            {
+                left = TimeSpan.Zero;
+                _timer.Change(Timeout.Infinite, Timeout.Infinite);
+            }
+            if (_context is null)
+                OnTimerChanged?.Invoke(left);
+            else
+                _context.Post(_ => OnTimerChanged?.Invoke(left), null);
+        }
+
+        /// <summary>Starts the countdown from its full length.</summary>
+        public void ResetSessionTimer()
+        {
+            _context = SynchronizationContext.Current;
+            _end = DateTime.UtcNow + Length;
+            _timer.Change(1000, 1000);
+            OnTimerChanged?.Invoke(Length);
+        }
+
+        /// <summary>Stops the countdown without raising OnTimerChanged.</summary>
+        public void ClearSessionTimer() => _timer.Change(Timeout.Infinite, Timeout.Infinite);
 
         public void Dispose() => _timer.Dispose();
     }
