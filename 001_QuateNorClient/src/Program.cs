@@ -68,6 +68,7 @@ public class Program
 		services.AddSingleton<IToastService, ToastService>();
 		services.AddSingleton<IKTBlockUI, KTBlockUI>();
 		services.AddSingleton<ITimerService, TimerService>();
+		services.AddTransient<WizardTimer>();
 		services.AddSingleton<LanguageChooser>();
 	}
 }

@@ -24,6 +24,9 @@ public class FrameTests : AppTest
         return app;
     }
 
+    private static void Click(IRenderedComponent<App> app, string selector, string text) =>
+        app.WaitForAssertion(() => app.FindAll(selector).First(e => e.TextContent.Contains(text)).Click(), Wait);
+
     [Fact]
     public void The_user_menu_switches_language_and_theme_and_links_the_account_and_session_info()
     {
@@ -37,13 +40,13 @@ public class FrameTests : AppTest
         Assert.Contains("/redirect/ToCronus", links);
         Assert.Contains("/redirect/ToTermsAndConditions", app.FindAll("a").Select(a => a.GetAttribute("href")));
 
-        app.FindAll(".menu-link").First(a => a.TextContent.Contains("Language")).Click();
-        app.FindAll(".menu-link").First(a => a.TextContent == "English").Click();
+        Click(app, ".menu-link", "Language");
+        Click(app, ".menu-link", "English");
         app.WaitForAssertion(() => Assert.Equal(["ApplicationCulture", "en-US"], JSInterop.VerifyInvoke("localStorage.setItem").Arguments), Wait);
         Assert.True(((BunitNavigationManager)Navigation).History.First().Options.ForceLoad);
 
         app.Find("[title='Theme mode']").Click();
-        app.FindAll(".menu-link").First(a => a.TextContent == "Dark").Click();
+        Click(app, ".menu-link", "Dark");
         app.WaitForAssertion(() => Assert.Equal("dark", JSInterop.VerifyInvoke("KTThemeMode.setMode").Arguments[0]), Wait);
     }
 

@@ -66,7 +66,7 @@ public class SessionTests : AppTest
         app.Find("input[name=email]").Input("user@example.com");
         app.Find("input[name=password]").Input("secret");
         app.Find("form").Submit();
-        Assert.Single(app.FindAll(".invalid-feedback"));
+        app.WaitForAssertion(() => Assert.Single(app.FindAll(".invalid-feedback")), Wait);
         Assert.Empty(toasts.Toasts);
 
         app.Find("input[name=subscriptionkey]").Input("KEY-1");
