@@ -6,6 +6,9 @@ window.KTThemeMode = {
         localStorage.setItem('data-bs-theme', mode);
     }
 };
+window.KTElement = {
+    blur: function (element) { if (element) element.blur(); }
+};
 window.KTScroll = {
     toTop: function (element) { if (element) element.scrollTop = 0; }
 };
