@@ -1,6 +1,4 @@
 using Common.Localization;
-using Common.Shared.Scrapers.Models.EFKA;
-using Common.Shared.Scrapers.Models.TaxisNet.Incomes;
 using AccEnums = Common.Shared.AccServices.Enums;
 using Common.Shared.AccServices.Entities;
 using Common.Libs.Extensions;
