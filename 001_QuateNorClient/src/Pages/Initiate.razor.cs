@@ -221,7 +221,7 @@ namespace QuateNor.Client.Pages
 				// Shows the newest logger entry's message; an empty logger is filtered out above,
 				// so Last() cannot throw here.
 				_SyncEventMessage = syncLog.ActionLogger.Last().Value.Message!;
-				StateHasChanged();
+				await InvokeAsync(StateHasChanged);
 			}
 			// The base handler always runs after the local update, whatever the sync type.
 			await base.OnSyncEvent(kind, syncId, syncLog);

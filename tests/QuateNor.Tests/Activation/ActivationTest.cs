@@ -32,7 +32,14 @@ public abstract class ActivationTest : AppTest
         }
     }
 
-    protected void UntilHubJoined() => Until(() => Services.GetRequiredService<HubConnection>().State == HubConnectionState.Connected);
+    /// <summary>Waits until the hub is connected and in the tenant's group: the tenant state joins it right after connecting;
+    /// joining again (a group holds a connection once) returns when the server has it.</summary>
+    protected void UntilTenantGroupJoined()
+    {
+        var hub = Services.GetRequiredService<HubConnection>();
+        Until(() => hub.State == HubConnectionState.Connected);
+        hub.InvokeAsync("JoinTenantGroup", TenantState.TenantId).GetAwaiter().GetResult();
+    }
 
     /// <summary>Clicks the first element of the selector whose text contains the text, once it has rendered.</summary>
     protected static void Click(IRenderedComponent<App> app, string selector, string text) =>
