@@ -1,5 +1,4 @@
-// Stand-in for the Metronic ActionMenuDataColumn: a Datatable column with a menu button on each row; the menu lists
-// the actions that row shows, and choosing one raises OnClick with the row and the action.
+// Stand-in for the Metronic ActionMenuDataColumn: a menu button on each row whose actions raise OnClick with the row.
 using Metronic.Enums;
 using Metronic.Extensions;
 using Microsoft.AspNetCore.Components;

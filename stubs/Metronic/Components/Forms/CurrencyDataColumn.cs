@@ -1,5 +1,4 @@
-// Stand-in for the Metronic CurrencyDataColumn: a Datatable column showing an amount with its currency symbol; the
-// amount is a link raising OnClick on the rows OnEnableClick allows, and a tooltip icon follows it where asked.
+// Stand-in for the Metronic CurrencyDataColumn: an amount with its currency symbol, a link raising OnClick where enabled.
 using System.Globalization;
 using Metronic.Enums;
 using Metronic.Extensions;

@@ -1,5 +1,4 @@
-// Stand-in for the Metronic DataColumn: a column of a Datatable showing one field of each row as text, as markup
-// from OnRender, or as a badge.
+// Stand-in for the Metronic DataColumn: a Datatable column showing a field of each row as text, OnRender markup or a badge.
 using Metronic.Enums;
 using Metronic.Extensions;
 using Microsoft.AspNetCore.Components;

@@ -1,5 +1,4 @@
-// Part of the stand-in for the Metronic data components: how the Datatable, its columns and Select2 read an item's
-// fields, show them as text, compare them and match them against a search or a filter.
+// Part of the stand-in for the Metronic data components: reading, showing, comparing and matching an item's fields.
 using System.Collections;
 using System.Collections.Concurrent;
 using System.ComponentModel.DataAnnotations;

@@ -1,5 +1,4 @@
-// Stand-in for the Metronic EnumDataColumn: a Datatable column showing an enum field by its display name, as a
-// badge when a badge colour is given.
+// Stand-in for the Metronic EnumDataColumn: an enum field shown by its display name, as a badge when a colour is given.
 using System.Globalization;
 
 namespace Metronic.Components.Forms;

@@ -1,5 +1,4 @@
-// Stand-in for the Metronic LinkDataColumn: a Datatable column whose text is a link, to a URL made of the row's
-// fields, or raising OnClick with the row.
+// Stand-in for the Metronic LinkDataColumn: a field shown as a link to a URL made of the row's fields, or raising OnClick.
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 

@@ -1,6 +1,4 @@
-// Part of the stand-in for the Metronic menus: a Button with a MenuTrigger opens the menu that follows it (a
-// FilterMenu or SelectModeMenu), which the theme's menu script found in the page. Here the menu claims the trigger
-// button created just before it while the page renders.
+// Part of the stand-in for the Metronic menus: a menu claims the trigger Button rendered just before it, which then opens it.
 using Metronic.Components.Forms;
 
 namespace Metronic.Components.Menu;
@@ -10,6 +8,10 @@ internal interface IMenuTarget
     Task Toggle();
 }
 
+/// <summary>
+/// The theme's menu script opened the menu element that follows a trigger button. Here a Button with a MenuTrigger (and no
+/// menu content of its own) waits while the page renders, and the FilterMenu or SelectModeMenu created next claims it.
+/// </summary>
 internal static class MenuTriggers
 {
     [ThreadStatic] private static Button? _pending;
