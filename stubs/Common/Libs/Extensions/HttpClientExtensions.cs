@@ -1,5 +1,7 @@
 // Stand-in for Common.Libs.Extensions.HttpClientExtensions: JSON calls to the web API that throw a
-// WebApiException, carrying the server's message, on a status other than success.
+// WebApiException, carrying the server's message, on a status other than success (a RecordNotFoundException on 404,
+// a CredentialsValidationException on 422).
+using System.Net;
 using System.Net.Http.Json;
 using Common.Libs.Exceptions;
 
@@ -49,6 +51,13 @@ public static class HttpClientExtensions
             return;
 
         var message = await response.Content.ReadAsStringAsync();
-        throw new WebApiException(response.StatusCode, string.IsNullOrWhiteSpace(message) ? response.ReasonPhrase ?? response.StatusCode.ToString() : message);
+        if (string.IsNullOrWhiteSpace(message))
+            message = response.ReasonPhrase ?? response.StatusCode.ToString();
+        throw response.StatusCode switch
+        {
+            HttpStatusCode.NotFound => new RecordNotFoundException(message),
+            HttpStatusCode.UnprocessableEntity => new CredentialsValidationException(message),
+            _ => new WebApiException(response.StatusCode, message)
+        };
     }
 }
