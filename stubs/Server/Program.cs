@@ -36,6 +36,7 @@ builder.Services.AddSingleton<TenantEvents>();
 builder.Services.AddSingleton<SyncRunner>();
 builder.Services.AddSingleton<DocumentStore>();
 builder.Services.AddSingleton<Outbox>();
+builder.Services.AddSingleton<EpsilonPayInstructions>();
 
 var app = builder.Build();
 
@@ -63,6 +64,7 @@ app.MapSessionEndpoints(api);
 app.MapAccountEndpoints(api);
 app.MapSyncEndpoints(api);
 app.MapPageEndpoints(api);
+app.MapEpsilonPayEndpoints(api);
 app.MapHub<TenantHub>("/hubs/tenant");
 
 app.MapFallbackToFile("index.html");
