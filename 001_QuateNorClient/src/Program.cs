@@ -60,6 +60,7 @@ public class Program
 		services.AddSingleton<TenantStateService>();
 		services.AddSingleton<IDownloadHandler, DownloadHandler>();
 		services.AddSingleton<ISessionHandler, SessionHandler>();
+		services.AddSingleton<IEPaymentService, EPaymentService>();
 		services.AddLocalization();
 
 		services.AddSingleton<IKTJSRuntime, KTJSRuntime>();

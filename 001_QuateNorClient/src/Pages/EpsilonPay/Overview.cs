@@ -12,7 +12,6 @@ using Metronic.Layout.Content;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
-using QuateNor.Client.Abstractions;
 using QuateNor.Client.Services.Interfaces;
 using QuateNor.Shared.Resources;
 
