@@ -41,8 +41,18 @@ public class CredentialsTests : AppTest
 
     private static IElement DialogInput(IRenderedComponent<IComponent> card, string name) => card.Find($".modal input[name={name}]");
 
-    private static void Click(IRenderedComponent<IComponent> card, string selector, string text) =>
-        card.WaitForAssertion(() => card.FindAll(selector).First(e => e.TextContent.Trim() == text).Click(), Wait);
+    /// <summary>Waits for the element, then finds and clicks it in one go on the renderer (no render in between).</summary>
+    private static async Task Click(IRenderedComponent<IComponent> card, Func<IElement> find)
+    {
+        card.WaitForAssertion(() => find(), Wait);
+        await card.InvokeAsync(() => find().Click());
+    }
+
+    private static Task Click(IRenderedComponent<IComponent> card, string selector, string text) =>
+        Click(card, () => card.FindAll(selector).First(e => e.TextContent.Trim() == text));
+
+    private static Task Type(IRenderedComponent<IComponent> card, string name, string value) =>
+        card.InvokeAsync(() => DialogInput(card, name).Input(value));
 
     private (string Username, string Password, string Key)? Saved(Guid taxpayerId) =>
         Store.Read(d => d.EpsilonPayCredentials.FirstOrDefault(c => c.TaxpayerId == taxpayerId) is { } c ? (c.Username, c.Password, c.SubscriptionKey) : ((string, string, string)?)null);
@@ -67,12 +77,12 @@ public class CredentialsTests : AppTest
     {
         var card = await RenderCard(UninitializedTaxpayer);
 
-        Click(card, "#EpsilonPayCredentialsCard button", LocalResources.sAddEpsilonPayCredentials);
+        await Click(card, "#EpsilonPayCredentialsCard button", LocalResources.sAddEpsilonPayCredentials);
         card.WaitForAssertion(() => Assert.Contains("show", card.Find(".modal").ClassList), Wait);
-        DialogInput(card, "Username").Input("kyriakou.pay");
-        DialogInput(card, "Password").Input("pay-pass-03");
-        DialogInput(card, "SubscriptionKey").Input(" sk-demo-0003 ");
-        Click(card, ".modal-footer button", GlobalResources.sSave);
+        await Type(card, "Username", "kyriakou.pay");
+        await Type(card, "Password", "pay-pass-03");
+        await Type(card, "SubscriptionKey", " sk-demo-0003 ");
+        await Click(card, ".modal-footer button", GlobalResources.sSave);
 
         card.WaitForAssertion(() =>
         {
@@ -89,19 +99,19 @@ public class CredentialsTests : AppTest
     public async Task The_dialog_refuses_a_missing_field_without_asking_the_service()
     {
         var card = await RenderCard(ActiveTaxpayer);
-        Click(card, "#EpsilonPayCredentialsCard button", LocalResources.sEdit);
+        await Click(card, "#EpsilonPayCredentialsCard button", LocalResources.sEdit);
         card.WaitForAssertion(() => Assert.Equal("marinou.pay", DialogInput(card, "Username").GetAttribute("value")), Wait);
 
-        DialogInput(card, "Password").Input("");
-        Click(card, ".modal-footer button", GlobalResources.sSave);
+        await Type(card, "Password", "");
+        await Click(card, ".modal-footer button", GlobalResources.sSave);
 
         card.WaitForAssertion(() => Assert.Equal(LocalResources.sIsRequired, card.Find(".modal [data-field=Password]").TextContent), Wait);
         Assert.Contains("show", card.Find(".modal").ClassList);
 
         // Typed back as it was, the form has no change to save: the only alert is that one (a post of the empty
         // password would have brought the service's refusal first).
-        DialogInput(card, "Password").Input("demo-password");
-        Click(card, ".modal-footer button", GlobalResources.sSave);
+        await Type(card, "Password", "demo-password");
+        await Click(card, ".modal-footer button", GlobalResources.sSave);
         card.WaitForAssertion(() => Assert.Equal(LocalResources.sNoChangesFound, Assert.Single(card.FindAll(".swal2-html-container")).TextContent), Wait);
         Assert.Equal(("marinou.pay", "demo-password", "sk-demo-0001"), Saved(ActiveTaxpayer));
     }
@@ -110,11 +120,11 @@ public class CredentialsTests : AppTest
     public async Task The_service_refuses_wrong_credentials_and_the_saved_ones_stay()
     {
         var card = await RenderCard(ActiveTaxpayer);
-        Click(card, "#EpsilonPayCredentialsCard button", LocalResources.sEdit);
+        await Click(card, "#EpsilonPayCredentialsCard button", LocalResources.sEdit);
         card.WaitForAssertion(() => Assert.Equal("marinou.pay", DialogInput(card, "Username").GetAttribute("value")), Wait);
 
-        DialogInput(card, "Password").Input("not-the-password");
-        Click(card, ".modal-footer button", GlobalResources.sSave);
+        await Type(card, "Password", "not-the-password");
+        await Click(card, ".modal-footer button", GlobalResources.sSave);
 
         card.WaitForAssertion(() => Assert.Equal(LocalResources.sWrongCredentials, card.Find(".swal2-html-container").TextContent), Wait);
         Assert.Contains("show", card.Find(".modal").ClassList);
@@ -126,14 +136,14 @@ public class CredentialsTests : AppTest
     public async Task Delete_asks_first_keeps_the_credentials_when_cancelled_and_removes_them_when_confirmed()
     {
         var card = await RenderCard(ActiveTaxpayer);
-        card.WaitForAssertion(() => card.Find("#EpsilonPayCredentialsCard .card-toolbar button.btn-icon").Click(), Wait);
-        Click(card, ".swal2-actions button", GlobalResources.sCancel);
+        await Click(card, () => card.Find("#EpsilonPayCredentialsCard .card-toolbar button.btn-icon"));
+        await Click(card, ".swal2-actions button", GlobalResources.sCancel);
         card.WaitForAssertion(() => Assert.Empty(card.FindAll(".swal2-popup")), Wait);
         Assert.NotNull(Saved(ActiveTaxpayer));
 
-        card.Find("#EpsilonPayCredentialsCard .card-toolbar button.btn-icon").Click();
+        await Click(card, () => card.Find("#EpsilonPayCredentialsCard .card-toolbar button.btn-icon"));
         card.WaitForAssertion(() => Assert.Equal(LocalResources.sEpsilonPayDeleteQuestion, card.Find(".swal2-html-container").TextContent), Wait);
-        Click(card, ".swal2-actions button", LocalResources.sDelete);
+        await Click(card, ".swal2-actions button", LocalResources.sDelete);
 
         card.WaitForAssertion(() =>
         {
