@@ -27,7 +27,7 @@ namespace Common.Shared.Scrapers.Enums.Zenith
 
 namespace Common.Shared.Scrapers.Enums.Keao
 {
-    public enum RegulatedStatus { Open, Pending, OnRegulation, Paid, Lost }
+    public enum RegulatedStatus { Pending = 1, Open = 2, OnRegulation = 3, Paid = 4, Lost = 5 }
 }
 
 namespace Common.Shared.Scrapers.Enums.UserInfo
