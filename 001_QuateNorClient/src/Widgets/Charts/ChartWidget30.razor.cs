@@ -1,7 +1,6 @@
 using Metronic.Enums;
 using Microsoft.AspNetCore.Components;
 using Metronic.Components;
-using QuateNor.Client.Models;
 using Microsoft.JSInterop;
 using QuateNor.Shared.Models.Debts;
 

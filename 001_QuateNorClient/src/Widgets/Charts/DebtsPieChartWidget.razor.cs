@@ -11,7 +11,6 @@ using Microsoft.JSInterop;
 using System.Text.Json;
 using QuateNor.Client.Components;
 using QuateNor.Shared.Enums;
-using QuateNor.Shared.Extensions;
 using QuateNor.Shared.Models.Debts;
 using QuateNor.Shared.Resources;
 
@@ -95,7 +94,7 @@ public class DebtsPieChartWidget : ApplicationComponent {
               wrapperBuilder.AddAttribute(45, "ChildContent", (RenderFragment)(imageBuilder => {
                 // Under a custom period the notice shows a different image from the other periods.
                 // The text below it stays the same.
-                if(FilterPeriodValue == FilterPeriod.Custom) {
+                if(FilterPeriodValue == FilterPeriod.OverdueOnly) {
                   imageBuilder.OpenComponent<Img>(46);
                   imageBuilder.AddComponentParameter(47, "Src", "media/logos/no-debts-minus.png");
                   imageBuilder.AddComponentParameter(48, "Classes", new Enum[] { Width.w_100px });
@@ -213,7 +212,7 @@ public class DebtsPieChartWidget : ApplicationComponent {
         color = KTColor.info;
         name = LocalResources.sAadeOnRegulation;
         break;
-      case DebtType.KeaoDebts:
+      case DebtType.KeaoCurrent:
         color = KTColor.warning;
         name = LocalResources.sKeaoDebts;
         break;

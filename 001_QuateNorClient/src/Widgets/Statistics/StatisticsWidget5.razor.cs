@@ -5,7 +5,6 @@ using Metronic.Enums;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using QuateNor.Client.Components;
-using QuateNor.Shared.CultureResources;
 using QuateNor.Shared.Models.Debts;
 using QuateNor.Shared.Resources;
 using KTTheme = Metronic.Keenthemes.Libs.IKTTheme;
