@@ -3,7 +3,6 @@ using Metronic.Components.Forms;
 using Metronic.Components.Menu;
 using System.Text.Json;
 using QuateNor.Shared.Models.Debts;
-using Common.Shared.AccServices.Services;
 using Common.Libs.Extensions;
 
 namespace QuateNor.Client.Pages.Debts;

@@ -3,7 +3,6 @@ using Common.Libs.Models;
 using Common.Localization;
 using Common.Shared.AccServices.Enums.Debt;
 using Common.Shared.AccServices.Enums.TaxPayer;
-using Common.Shared.Scrapers.Models.AadeModels.Debts;
 using Metronic.Components.Containers;
 using Metronic.Components.Forms;
 using Metronic.Components.Menu;
@@ -17,8 +16,6 @@ using QuateNor.Client.Widgets.Cards;
 using QuateNor.Client.Widgets.Charts;
 using QuateNor.Client.Widgets.Dialogs.Debts;
 using QuateNor.Client.Widgets.Statistics;
-using QuateNor.Shared.Attributes;
-using QuateNor.Shared.Common;
 using QuateNor.Shared.Enums;
 using QuateNor.Shared.Models.Debts;
 using QuateNor.Shared.Resources;
@@ -36,7 +33,7 @@ namespace QuateNor.Client.Pages.Debts
         private StatisticsWidget5Dto StatisticsWidget5Data { get; set; } = new StatisticsWidget5Dto();
         private List<PeriodFilter> PeriodFilters { get; set; } = new List<PeriodFilter>
         {
-            new PeriodFilter { Key = (int)FilterPeriod.BeginOfMonth, Value = LocalResources.sThisMonth },
+            new PeriodFilter { Key = (int)FilterPeriod.ThisMonth, Value = LocalResources.sThisMonth },
             new PeriodFilter { Key = (int)FilterPeriod.PreviousMonth, Value = LocalResources.sPreviousMonth },
             new PeriodFilter { Key = (int)FilterPeriod.NextMonth, Value = LocalResources.sNextMonth },
             new PeriodFilter { Key = (int)FilterPeriod.OverdueOnly, Value = LocalResources.sOverdueOnly },
@@ -64,8 +61,8 @@ namespace QuateNor.Client.Pages.Debts
             base.OnInitialized();
 
             // The breadcrumb and the refresh trigger both track the debts sync only.
-            BreadcrumbSyncType = SyncType.debts;
-            RefreshSyncType = new SyncType[] { SyncType.debts };
+            BreadcrumbSyncType = SyncType.Debts;
+            RefreshSyncType = new SyncType[] { SyncType.Debts };
         }
          
         protected override async Task OnInitializedAsync()
@@ -200,7 +197,7 @@ namespace QuateNor.Client.Pages.Debts
 
                 switch (filterPeriodOption?.Key)
                 {
-                    case (int)FilterPeriod.BeginOfMonth:
+                    case (int)FilterPeriod.ThisMonth:
                         // AddMonths keeps the calendar month valid by clamping the day. From the
                         // 31st, one month ahead lands on the last day of the next month, and only
                         // its year and month are used below.
@@ -292,7 +289,7 @@ namespace QuateNor.Client.Pages.Debts
                 // The colour follows a fixed priority. Any Overdue row gives danger, otherwise
                 // ObligationSet gives primary, otherwise Partial gives warning, and anything else,
                 // including an empty list, gives success.
-                StatisticsWidget5Data.Color = statisticRawData.Any(x => x.Status == DebtInstallmentStatus.Overdue) ? BackgroundColor.danger : (statisticRawData.Any(x => x.Status == DebtInstallmentStatus.ObligationSet) ? BackgroundColor.primary : (statisticRawData.Any(x => x.Status == DebtInstallmentStatus.Partial) ? BackgroundColor.warning : BackgroundColor.success));
+                StatisticsWidget5Data.Color = statisticRawData.Any(x => x.Status == DebtInstallmentStatus.Overdue) ? BackgroundColor.danger : (statisticRawData.Any(x => x.Status == DebtInstallmentStatus.Pending) ? BackgroundColor.primary : (statisticRawData.Any(x => x.Status == DebtInstallmentStatus.PendingExpiring) ? BackgroundColor.warning : BackgroundColor.success));
             }
             finally
             {
@@ -536,7 +533,7 @@ namespace QuateNor.Client.Pages.Debts
             // filters.
             builder.AddComponentParameter(101, "DataUrl", "/debts/DebtsPlan");
             builder.AddComponentParameter(102, "ServerSide", true);
-            builder.AddComponentParameter(103, "Order", (IEnumerable<OrderOptions>)new OrderOptions[] { new OrderOptions { ColumnIndex = 6, Direction = OrderKind.asc } });
+            builder.AddComponentParameter(103, "Order", (IEnumerable<OrderOptions>)new OrderOptions[] { new OrderOptions { ColumnIndex = 7, Direction = OrderKind.asc } });
             builder.AddComponentParameter(104, "KeyFieldname", "Id");
             builder.AddComponentParameter(105, "PageLength", 25);
             builder.AddComponentParameter(106, "ProcessingContainerId", "debts-plan-table-card");
@@ -613,7 +610,7 @@ namespace QuateNor.Client.Pages.Debts
                 arg.Row is DebtsDto debt &&
                 !debt.Status.Equals(DebtInstallmentStatus.Paid) &&
                 debt.Balance > 0 &&
-                !debt.Status.Equals(DebtInstallmentStatus.MarkedAsPaid)));
+                !debt.Status.Equals(DebtInstallmentStatus.PaidByUser)));
             builder.AddComponentParameter(149, "OnClick", EventCallback.Factory.Create<CurrencyDataColumn.LinkRenderArgs>(this, async (CurrencyDataColumn.LinkRenderArgs arg) =>
             {
                 // The handler checks the same conditions again before opening the wizard, so a
@@ -621,7 +618,7 @@ namespace QuateNor.Client.Pages.Debts
                 if (arg.Row is DebtsDto debt &&
                     !debt.Status.Equals(DebtInstallmentStatus.Paid) &&
                     debt.Balance > 0 &&
-                    !debt.Status.Equals(DebtInstallmentStatus.MarkedAsPaid))
+                    !debt.Status.Equals(DebtInstallmentStatus.PaidByUser))
                 {
                     await _debtsPaymentsDialogWizard.Show(debt.Source, debt.Description, debt.Balance, debt.PaymentCode, debt.Id);
                 }
@@ -671,13 +668,13 @@ namespace QuateNor.Client.Pages.Debts
                 {
                     case DebtInstallmentStatus.Paid:
                         return BadgeColor.success;
-                    case DebtInstallmentStatus.MarkedAsPaid:
+                    case DebtInstallmentStatus.PaidByUser:
                         return BadgeColor.success;
-                    case DebtInstallmentStatus.PaidWithEpsilonPay:
+                    case DebtInstallmentStatus.PaidByEpsilonPay:
                         return BadgeColor.success;
-                    case DebtInstallmentStatus.Partial:
+                    case DebtInstallmentStatus.PendingExpiring:
                         return BadgeColor.warning;
-                    case DebtInstallmentStatus.ObligationSet:
+                    case DebtInstallmentStatus.Pending:
                         return BadgeColor.primary;
                     case DebtInstallmentStatus.Overdue:
                         return BadgeColor.danger;
@@ -768,8 +765,8 @@ namespace QuateNor.Client.Pages.Debts
                     Text = LocalResources.sPaymentWithEpsilonPay,
                     ShouldRender = arg => arg.Row != null &&
                                           (arg.Row as DebtsDto).Status != DebtInstallmentStatus.Paid &&
-                                          (arg.Row as DebtsDto).Status != DebtInstallmentStatus.MarkedAsPaid &&
-                                          (arg.Row as DebtsDto).Status != DebtInstallmentStatus.PaidWithEpsilonPay &&
+                                          (arg.Row as DebtsDto).Status != DebtInstallmentStatus.PaidByUser &&
+                                          (arg.Row as DebtsDto).Status != DebtInstallmentStatus.PaidByEpsilonPay &&
                                           (arg.Row as DebtsDto).Balance > 0
                 },
                 new ActionMenuDataColumn.ActionMenu
@@ -788,8 +785,8 @@ namespace QuateNor.Client.Pages.Debts
                     Text = LocalResources.sObligationPaid,
                     ShouldRender = arg => arg.Row != null &&
                                           (arg.Row as DebtsDto).Status != DebtInstallmentStatus.Paid &&
-                                          (arg.Row as DebtsDto).Status != DebtInstallmentStatus.MarkedAsPaid &&
-                                          (arg.Row as DebtsDto).Status != DebtInstallmentStatus.PaidWithEpsilonPay
+                                          (arg.Row as DebtsDto).Status != DebtInstallmentStatus.PaidByUser &&
+                                          (arg.Row as DebtsDto).Status != DebtInstallmentStatus.PaidByEpsilonPay
                 },
                 new ActionMenuDataColumn.ActionMenu
                 {
@@ -797,11 +794,11 @@ namespace QuateNor.Client.Pages.Debts
                     Text = LocalResources.sDiscardPayment,
                     ShouldRender = arg => arg.Row != null &&
                                           (arg.Row as DebtsDto).Status != DebtInstallmentStatus.Paid &&
-                                          (arg.Row as DebtsDto).Status == DebtInstallmentStatus.MarkedAsPaid ||
-                                          (arg.Row as DebtsDto).Status == DebtInstallmentStatus.PaidWithEpsilonPay,
+                                          (arg.Row as DebtsDto).Status == DebtInstallmentStatus.PaidByUser ||
+                                          (arg.Row as DebtsDto).Status == DebtInstallmentStatus.PaidByEpsilonPay,
                     ItemEnabled = arg => arg.Row != null &&
                                          (arg.Row as DebtsDto).Status != DebtInstallmentStatus.Paid &&
-                                         (arg.Row as DebtsDto).Status != DebtInstallmentStatus.PaidWithEpsilonPay
+                                         (arg.Row as DebtsDto).Status != DebtInstallmentStatus.PaidByEpsilonPay
                 }
             });
             builder.CloseComponent();

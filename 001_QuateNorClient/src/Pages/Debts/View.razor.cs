@@ -175,7 +175,7 @@ namespace QuateNor.Client.Pages.Debts
                                     // For Keao debts the certification date is shown as a
                                     // modification date, for other types as a confirmation date.
                                     // It is shown only when it has a value.
-                                    if (DetailPageDto.Type == DebtType.Keao)
+                                    if (DetailPageDto.Type == DebtType.KeaoCurrent)
                                     {
                                         if (DetailPageDto.CertificationDate.HasValue)
                                         {
@@ -318,7 +318,7 @@ namespace QuateNor.Client.Pages.Debts
 
                 columns.OpenComponent<DateDataColumn>(143);
                 // For Keao debts the same DueDate field is labelled as a certification date.
-                columns.AddComponentParameter(144, "Title", DetailPageDto.Type == DebtType.Keao ? LocalResources.sCertificationDate : LocalResources.sDueDate);
+                columns.AddComponentParameter(144, "Title", DetailPageDto.Type == DebtType.KeaoCurrent ? LocalResources.sCertificationDate : LocalResources.sDueDate);
                 columns.AddComponentParameter(145, "Data", "DueDate");
                 columns.AddComponentParameter(146, "DateTimeFormat", "dd/MM/yyyy");
                 columns.AddComponentParameter(147, "Width", (int?)7);
@@ -355,7 +355,7 @@ namespace QuateNor.Client.Pages.Debts
                 // Paid and have a positive balance.
                 columns.AddComponentParameter(172, "OnEnableClick", (Func<DataColumn.RenderArgs, bool>)(arg =>
                     arg.Row is DebtInstallmentDto installment
-                    && !installment.Status.Equals(DebtInstallmentStatus.Settled)
+                    && !installment.Status.Equals(DebtInstallmentStatus.Zero)
                     && !installment.Status.Equals(DebtInstallmentStatus.Paid)
                     && installment.TotalBalance > 0));
                 columns.AddComponentParameter(173, "OnClick", EventCallback.Factory.Create<CurrencyDataColumn.LinkRenderArgs>(this, async arg =>
@@ -363,7 +363,7 @@ namespace QuateNor.Client.Pages.Debts
                     // The same condition is checked again on click before the payment wizard opens
                     // with the row's balance and Id.
                     if (arg.Row is DebtInstallmentDto installment
-                        && !installment.Status.Equals(DebtInstallmentStatus.Settled)
+                        && !installment.Status.Equals(DebtInstallmentStatus.Zero)
                         && !installment.Status.Equals(DebtInstallmentStatus.Paid)
                         && installment.TotalBalance > 0)
                     {
@@ -397,20 +397,20 @@ namespace QuateNor.Client.Pages.Debts
                 {
                     switch ((row as DebtInstallmentDto).Status)
                     {
-                        case DebtInstallmentStatus.Settled:
+                        case DebtInstallmentStatus.Zero:
                         case DebtInstallmentStatus.Paid:
-                        case DebtInstallmentStatus.MarkAsPaid:
+                        case DebtInstallmentStatus.PaidByUser:
                             return BadgeColor.Success;
-                        case DebtInstallmentStatus.Open:
+                        case DebtInstallmentStatus.Pending:
                             return BadgeColor.Warning;
-                        case DebtInstallmentStatus.Partial:
+                        case DebtInstallmentStatus.PendingExpiring:
                             return BadgeColor.Info;
-                        case DebtInstallmentStatus.Delayed:
+                        case DebtInstallmentStatus.Overdue:
                             return BadgeColor.Danger;
-                        case DebtInstallmentStatus.Cancelled:
-                        case DebtInstallmentStatus.Suspended:
+                        case DebtInstallmentStatus.Keao:
+                        case DebtInstallmentStatus.OnSettlement:
                             return BadgeColor.Secondary;
-                        case DebtInstallmentStatus.Offset:
+                        case DebtInstallmentStatus.PaidByEpsilonPay:
                             return BadgeColor.Success;
                         default:
                             return BadgeColor.Light;
@@ -457,9 +457,9 @@ namespace QuateNor.Client.Pages.Debts
                         Action = "EpsilonPay",
                         Text = LocalResources.sPaymentWithEpsilonPay,
                         ShouldRender = arg => arg.Row is not null
-                            && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.Settled
+                            && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.Zero
                             && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.Paid
-                            && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.MarkAsPaid
+                            && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.PaidByUser
                             && (arg.Row as DebtInstallmentDto).TotalBalance > 0
                     },
                     new ActionMenuDataColumn.ActionMenu
@@ -467,21 +467,21 @@ namespace QuateNor.Client.Pages.Debts
                         Action = "markAsPaid",
                         Text = LocalResources.sObligationPaid,
                         ShouldRender = arg => arg.Row is not null
-                            && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.Settled
+                            && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.Zero
                             && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.Paid
-                            && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.MarkAsPaid
+                            && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.PaidByUser
                     },
                     new ActionMenuDataColumn.ActionMenu
                     {
                         Action = "markAsUnPaid",
                         Text = LocalResources.sDiscardPayment,
                         ShouldRender = arg => arg.Row is not null
-                            && ((arg.Row as DebtInstallmentDto).Status == DebtInstallmentStatus.Settled
+                            && ((arg.Row as DebtInstallmentDto).Status == DebtInstallmentStatus.Zero
                                 || (arg.Row as DebtInstallmentDto).Status == DebtInstallmentStatus.Paid
-                                || (arg.Row as DebtInstallmentDto).Status == DebtInstallmentStatus.MarkAsPaid),
+                                || (arg.Row as DebtInstallmentDto).Status == DebtInstallmentStatus.PaidByUser),
                         ItemEnabled = arg => arg.Row is not null
-                            && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.Settled
-                            && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.MarkAsPaid
+                            && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.Zero
+                            && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.PaidByUser
                     }
                 });
                 columns.CloseComponent();
@@ -493,7 +493,7 @@ namespace QuateNor.Client.Pages.Debts
         protected override void OnInitialized()
         {
             base.OnInitialized();
-            BreadcrumbSyncType = SyncType.debts;
+            BreadcrumbSyncType = SyncType.Debts;
             // Both URL parameters may be absent. Null or empty debtId means no preselected debt,
             // and status is compared only to "2".
             DebtId = TenantState.GetUrlParam("debtId");
@@ -591,7 +591,7 @@ namespace QuateNor.Client.Pages.Debts
                         {
                             // sf 0 keeps every installment. sf 1 keeps only Open, Partial and
                             // Delayed ones. Any other value leaves the table empty.
-                            if (sf == 0 || (sf == 1 && (item.Status == DebtInstallmentStatus.Open || item.Status == DebtInstallmentStatus.Partial || item.Status == DebtInstallmentStatus.Delayed)))
+                            if (sf == 0 || (sf == 1 && (item.Status == DebtInstallmentStatus.Pending || item.Status == DebtInstallmentStatus.PendingExpiring || item.Status == DebtInstallmentStatus.Overdue)))
                             {
                                 DebtInstallments.Add(item);
                             }
@@ -625,7 +625,7 @@ namespace QuateNor.Client.Pages.Debts
                 item.EPayAmount += data.Item2;
                 if (item.TotalBalance <= item.EPayAmount)
                 {
-                    item.Status = DebtInstallmentStatus.MarkAsPaid;
+                    item.Status = DebtInstallmentStatus.PaidByUser;
                 }
             }
             // The table is reloaded right away so the local change shows. After the 2 second wait,
