@@ -6,6 +6,9 @@ window.KTThemeMode = {
         localStorage.setItem('data-bs-theme', mode);
     }
 };
+window.KTUtil = {
+    focus: function (id, focus) { var e = document.getElementById(id); if (e) { if (focus) e.focus(); else e.blur(); } }
+};
 window.KTScroll = {
     toTop: function (element) { if (element) element.scrollTop = 0; }
 };
