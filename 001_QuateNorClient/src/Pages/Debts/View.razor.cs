@@ -603,7 +603,7 @@ namespace QuateNor.Client.Pages.Debts
                     // The table is reloaded after the list is refilled, so it picks up the new
                     // rows.
                     await _debtDetailListTbl.Reload();
-                    StateHasChanged();
+                    await InvokeAsync(StateHasChanged);
                 }
                 finally
                 {
