@@ -1,5 +1,4 @@
 using Common.Libs;
-using Common.Libs.Text;
 using Common.Shared.AccServices;
 using Common.Shared.Scrapers;
 using Metronic.Components;
@@ -11,16 +10,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Linq;
 using Microsoft.AspNetCore.Components.Forms;
-using Newtonsoft.Json;
 using Metronic;
 using Metronic.Services;
-using static QuateNor.Client.Pages.Authed.ContributionsPages.ExecutePaymentDebtsPage;
-using QuateNor.Client.GenericAppData.RetryHelpers;
 using System.Net.Http;
-using static Common.Shared.Scrapers.GetAgafDebtsPartialsScraper;
 using QuateNor.Shared;
 using System.Text;
-using QuateNor.Client.GenericAppData;
 using System.Net.Http.Json;
 using System.ComponentModel.DataAnnotations;
 using Microsoft.AspNetCore.Components;
@@ -107,7 +101,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
                 // refreshes the button state without waiting on it.
                 _ = Task.Run(async () =>
                 {
-                    await _nextBtn.Focus();
+                    await _nextBtnStep4.Focus();
 
                 });
             }

@@ -6,11 +6,10 @@ using Metronic.Keenthemes.Libs;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.SignalR.Client;
 using QuateNor.Client.Extensions;
-using QuateNor.Client.Widgets.Components;
 using QuateNor.Shared.Resources;
 using System.Net.Http.Json;
 using Metronic.Components;
-using static Common.Libs.Extensions.EnumExtensions;
+using Common.Libs.Extensions;
 
 namespace QuateNor.Client.Widgets.Dialogs.Debts;
 
@@ -46,16 +45,16 @@ public partial class DebtsPaymentsDialogWizard : KTComponent, IDisposable
 					case DebtType.ForeignLegalFault:
 						_organizationSearchName = "ΒΕΒΑΙΩΜΕΝΕΣ ΣΤΙΣ Δ.Ο.Υ. ΟΦΕΙΛΕΣ";
 						break;
-					case DebtType.OperatorSupplyRemaining:
-					case DebtType.OperatorSupplyRod:
+					case DebtType.KeaoCurrent:
+					case DebtType.KeaoOnRegulation:
 						_organizationSearchName = "Κ.Ε.Α.Ο.";
 						break;
-					case DebtType.EfkaBasic:
+					case DebtType.EfkaMainDebts:
 					case DebtType.EfkaMainPension:
 					case DebtType.EfkaAdditional:
 						_organizationSearchName = "ΕΦΚΑ (ΟΑΕΕ,ΟΓΑ,ΕΤΑΑ,ΕΤΑΠ-ΜΜΕ)";
 						break;
-					case DebtType.EfkaSocialFundAmount:
+					case DebtType.InsuranceCurrent:
 						_organizationSearchName = "ΕΦΚΑ ΕΡΓΟΔΟΤΙΚΕΣ ΕΙΣΦΟΡΕΣ";
 						break;
 				}

@@ -1,10 +1,8 @@
 using Common.Libs;
 using Common.Libs.Consts;
-using Common.Libs.Exceptions.Common;
 using Common.Libs.Exceptions.Services.EpsilonPay;
 using Common.Shared.AccServices.DataTransferObjects.EpsilonPay;
 using Common.Shared.AccServices.DataTransferObjects.EPayments;
-using Common.Shared.AccServices.DataTransferObjects.Payments;
 using Common.Shared.AccServices.Enums;
 using Common.Shared.AccServices.Enums.Debt;
 using Metronic;
@@ -19,14 +17,11 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
-using Newtonsoft.Json;
 using System.ComponentModel;
 using System.Globalization;
 using System.Text.RegularExpressions;
-using QuateNor.Client.PageComponents.Common;
 using QuateNor.Client.Services;
 using QuateNor.Client.Services.Interfaces;
-using QuateNor.Shared.Helpers;
 using QuateNor.Shared.Models.EPayments;
 using QuateNor.Shared.Resources;
 using static System.Net.Mime.MediaTypeNames;
@@ -238,12 +233,11 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
         public async Task Show(DebtType debtType, string debtDescription, decimal amount, string rfCode, Guid debtInstallmentId)
         {
             await ClearDataOnClose();
-            await CreateIbanAccountList();
             // For this debt type the RF code is split after its first three characters so it is
             // shown grouped. Example: "RF12345" becomes "RF1 2345". Codes shorter than three
             // characters are kept unspaced. The formatted code is also used as the organization
             // search name.
-            if (debtType.Equals(DebtType.AadeDebt) &&
+            if (debtType.Equals(DebtType.AadeCurrent) &&
                 !string.IsNullOrEmpty(rfCode))
             {
                 string cleanedRfCode = rfCode.Replace(" ", "");
@@ -279,10 +273,9 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
             InitialName = debtDescription;
             ClientName = debtDescription;
             _debtInstallmentId = debtInstallmentId;
-            // The activation status must be known before the dialog opens, because step 1 branches
-            // on it.
-            await GetEpsilonPayUserStatus();
-            await _debtPaymentsWizardDialog.Show();
+            // PrepareForPayment opens the dialog, checks the user and the accounts (step 1 shows what
+            // is missing) and moves on to step 2.
+            await PrepareForPayment(rfCode, debtInstallmentId, debtType, amount, debtDescription);
         }
 
         ///<summary>
@@ -541,7 +534,6 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
                     _currentStep++;
                     break;
                 case 6:
-                    await Step6WizardFunctionality();
                     _currentStep++;
                     await _closeBtn.SetFocus(true);
                     break;
@@ -621,9 +613,11 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
         private async Task Step4WizardFunctionality()
         {
             // A fresh timer is created for each OTP send, so resending restarts the countdown.
+            Timer.ClearSessionTimer();
+            Timer.OnTimerChanged -= OverTimeAndOnTickCallback;
             Timer = new();
             Timer.ResetSessionTimer();
-            Timer.OnTimerChanged += Handler_OnTimerChanged;
+            Timer.OnTimerChanged += OverTimeAndOnTickCallback;
             await OtpSend();
         }
 
@@ -649,7 +643,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
                 });
                 if (_executePaymentResponse is not null)
                 {
-                    await CreatePaymentDetails();
+                    await GetPaymentDetails();
                     _isSuccessfulPayment = true;
                 }
                 _isStep5ContentLoading = false;
@@ -692,7 +686,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
                 {
                     string outputHtml1 = $"{ibanAcc.Description} - {ibanAcc.Iban} - {ibanAcc.BankName} - {ibanAcc.AccountBalance} {ibanAcc.Currency}";
 
-                    _customIbanDisplay.Add(new CustomIbanDisplay(ibanAcc.Iban, outputHtml1, $"Υπόλοιπο:{ibanAcc.AvailableBalance}{ibanAcc.Currency}", ibanAcc.AvailableBalance));
+                    _customIbanDisplay.Add(new CustomIbanDisplay { Key = ibanAcc.Iban, Value = outputHtml1, SubValue = $"Υπόλοιπο:{ibanAcc.AvailableBalance}{ibanAcc.Currency}" });
                     StateHasChanged();
                 }
             }
@@ -828,7 +822,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
             _paymentDtlsTransactionDate = _executePaymentResponse?.TransactionTimeStamp ?? String.Empty;
             _receipt = new EPaymentReceiptDto
             {
-                TenantName = TenantState.TenantSelected.Name,
+                TenantName = (await TenantState.TenantInfo).Title,
                 Description = _organizationSearchName,
                 Amount = decimal.Parse(Amount),
                 ClientName = ClientName,
