@@ -113,7 +113,7 @@ public partial class DebtsPaymentsDialogWizard : KTComponent, IDisposable
 				_subTitle = debtDescription;
 				_debtOrganizationIcon = debtType.GetDebtOrganizationIconFromEnum("w-40px");
 
-				await IncreaseStep();
+				await NextWizard();
 			}
 		}
 		catch (RecordNotFoundException)
