@@ -101,4 +101,29 @@ public class PaymentWizardTests : DebtsTest
         app.WaitForAssertion(() => app.FindAll($"{Dialog} button").Last(b => b.TextContent.Trim() == LocalResources.sClose).Click(), Wait);
         app.WaitForAssertion(() => Assert.Contains(LocalResources.sPaidByEpsilonPay, Row(app, installment.Id).TextContent), Wait);
     }
+
+    [Fact]
+    public void An_account_too_poor_for_amount_and_commission_and_a_wrong_code_are_refused()
+    {
+        var installment = Payable();
+        var poor = Store.Read(d => d.BankAccounts.First(a => a.TaxpayerId == ActiveTaxpayer && a.AvailableBalance < installment.Amount));
+        var rich = Store.Read(d => d.BankAccounts.First(a => a.TaxpayerId == ActiveTaxpayer && a.AvailableBalance > 1000));
+        var alerts = Services.GetRequiredService<Metronic.Services.Interfaces.ISweetAlertService>();
+        var app = OpenWizard(installment);
+
+        PickIban(app, poor.Iban);
+        Next(app);
+        app.WaitForAssertion(() => Assert.Contains(alerts.Alerts, a => a.Title == LocalResources.sInsufficientAccountBalanceTitle), Wait);
+        alerts.Close(alerts.Alerts.Single(), true);
+
+        PickIban(app, rich.Iban);
+        Next(app);
+        Next(app);
+        app.WaitForAssertion(() => Assert.NotEmpty(Server.Services.GetRequiredService<Outbox>().Messages), Wait);
+        var wrong = SentCode() == "000000" ? "111111" : "000000";
+        TypeCode(app, wrong);
+        Next(app);
+        app.WaitForAssertion(() => Assert.Contains(alerts.Alerts, a => a.Title == Common.Localization.GlobalResources.sError), Wait);
+        Assert.DoesNotContain(Store.Read(d => d.EpsilonPayPayments.ToList()), p => p.DebtInstallmentId == installment.Id);
+    }
 }
