@@ -6,8 +6,8 @@ window.KTThemeMode = {
         localStorage.setItem('data-bs-theme', mode);
     }
 };
-window.KTElement = {
-    blur: function (element) { if (element) element.blur(); }
+window.KTUtil = {
+    focus: function (id, focus) { var e = document.getElementById(id); if (e) { if (focus) e.focus(); else e.blur(); } }
 };
 window.KTScroll = {
     toTop: function (element) { if (element) element.scrollTop = 0; }
