@@ -18,7 +18,12 @@ namespace Common.Shared.AccServices.Enums.Supplier
 
 namespace Common.Shared.AccServices.Enums.Document
 {
-    public enum TaxDocumentType { FormularioSimplificado }
+    public enum TaxDocumentType
+    {
+        FormularioSimplificado, E1, E3, E9, ENFIA, F2, APD, MYF, Inventory,
+        [System.ComponentModel.DataAnnotations.Display(Name = "Tax clearance")] TaxClearance,
+        [System.ComponentModel.DataAnnotations.Display(Name = "Payment receipt")] PaymentReceipt
+    }
 
     public enum DocumentTypeCategory { Tax, Income, Balance, Summary, Report, Petty, ReceiptOrInvoice }
 }

@@ -9,15 +9,15 @@ namespace Common.Shared.Scrapers.Enums
 
 namespace Common.Shared.Scrapers.Enums.Statements
 {
-    public enum PeriodKindEnum { }
+    public enum PeriodKindEnum { None, Initial, Amending }
 
-    public enum PeriodTypeEnum { }
+    public enum PeriodTypeEnum { None, Late }
 
     public enum StatementTaxPeriodType { Month, Trimester, Year }
 
-    public enum StatementPeriodDetailStatusEnum { }
+    public enum StatementPeriodDetailStatusEnum { None, Submitted, Cleared, Issued }
 
-    public enum StatementPeriodDetailXPMEnum { NoPayment, PartialPayment, TotalPayment, Install }
+    public enum StatementPeriodDetailXPMEnum { None, NoPayment, PartialPayment, TotalPayment, Install }
 }
 
 namespace Common.Shared.Scrapers.Enums.Zenith
