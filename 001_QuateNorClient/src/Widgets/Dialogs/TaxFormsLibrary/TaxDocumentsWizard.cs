@@ -682,7 +682,7 @@ public partial class TaxDocumentsWizard : ApplicationComponent, IDisposable
                 content.AddComponentParameter(2, "ChildContent", (RenderFragment)RenderStepperNav);
                 content.CloseComponent();
 
-                content.OpenComponent<StepperContent>(3);
+                content.OpenComponent<Metronic.Components.Stepper.StepperContent>(3);
                 content.AddComponentParameter(4, "Classes", new Enum[] { Padding.PxLg10, Padding.PyLg5 });
                 content.AddComponentParameter(5, "ChildContent", (RenderFragment)RenderStepperContent);
                 content.CloseComponent();
