@@ -85,9 +85,9 @@ public class OverviewTests : TflTest
         var year = documents.Select(d => d.Year).Where(y => y <= DateTime.Today.Year && y > DateTime.Today.Year - 5).Max();
 
         app.Find("#tax-form-docs-table-card .card-toolbar > button").Click();
-        Pick(app, 0, year.ToString(), "103", "11"); // the year, the 3rd trimester, November
-        Pick(app, 1, ((int)DocumentTypeCategory.Tax).ToString(), ((int)DocumentTypeCategory.Report).ToString());
-        Pick(app, 2, ((int)PeriodKindEnum.Initial).ToString());
+        Pick(app, "#tfl-fmenu", 0, year.ToString(), "103", "11"); // the year, the 3rd trimester, November
+        Pick(app, "#tfl-fmenu", 1, ((int)DocumentTypeCategory.Tax).ToString(), ((int)DocumentTypeCategory.Report).ToString());
+        Pick(app, "#tfl-fmenu", 2, ((int)PeriodKindEnum.Initial).ToString());
         Click(app, "#tfl-fmenu button", "Apply");
 
         var expected = documents.Where(d => d.Year == year
@@ -135,18 +135,5 @@ public class OverviewTests : TflTest
             Assert.Equal(added.Id, RowIds(app).First());
             Assert.Contains($"of {count} entries", Info(app));
         }, Wait);
-    }
-
-    /// <summary>Opens the filter menu's n-th select box and picks the options of these values.</summary>
-    private static void Pick(IRenderedComponent<App> app, int box, params string[] values)
-    {
-        foreach (var value in values)
-        {
-            var container = app.FindAll("#tfl-fmenu .select2-container")[box];
-            if (!container.ClassList.Contains("select2-container--open"))
-                container.QuerySelector(".select2-selection")!.Click();
-            app.WaitForAssertion(() => app.FindAll("#tfl-fmenu .select2-container")[box].QuerySelector($".select2-results__option[data-value='{value}']")!.Click(), Wait);
-            app.WaitForAssertion(() => Assert.NotNull(app.FindAll("#tfl-fmenu .select2-container")[box].QuerySelector($".select2-selection__choice[data-value='{value}']")), Wait);
-        }
     }
 }

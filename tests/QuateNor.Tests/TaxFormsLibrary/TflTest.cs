@@ -1,5 +1,9 @@
 using AngleSharp.Dom;
 using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
+using QuateNor.Server.Services;
+using Common.Shared.AccServices.Enums.TaxPayer;
 using QuateNor.Client;
 using QuateNor.Server.Store;
 using QuateNor.Tests.Helpers;
@@ -11,17 +15,32 @@ public abstract class TflTest : AppTest
 {
     protected static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
+    /// <summary>
+    /// A download's handler listens for its ticket only once the ticket is back, as in the browser, where the storage
+    /// takes longer than that; the stand-in's document delay is kept above the time a busy test machine may take.
+    /// </summary>
+    protected TflTest() => Server.Services.GetRequiredService<IOptions<DocumentOptions>>().Value.DelayMs = 300;
+
     /// <summary>The main user's documents as the store holds them (copies).</summary>
     protected List<TaxDocument> Documents => Store.Read(d => DataStore.Copy(d.TaxDocuments.Where(doc => doc.TaxpayerId == ActiveTaxpayer).ToList()));
 
     protected TaxDocument Document(Guid id) => Documents.Single(doc => doc.Id == id);
 
-    /// <summary>Signs the main user in and opens /tfl/overview, once its first rows are drawn.</summary>
+    /// <summary>
+    /// Signs the main user in and opens /tfl/overview, once its first rows are drawn and the app is in its tenant's hub
+    /// group: the session's auto sync, asked for after the group is joined, has reported back.
+    /// </summary>
     protected IRenderedComponent<App> OpenOverview()
     {
         SignIn(ActiveTaxpayer);
+        var started = DateTimeOffset.Now;
         var app = Start("/tfl/overview");
-        app.WaitForAssertion(() => Assert.NotEmpty(app.FindAll("#tax-form-docs-table-card tr[data-id]")), Wait);
+        app.WaitForAssertion(() =>
+        {
+            Assert.NotEmpty(app.FindAll("#tax-form-docs-table-card tr[data-id]"));
+            var logs = TenantState.DataSyncLogs;
+            Assert.True(logs.IsCompletedSuccessfully && logs.Result.Single(l => l.SyncType == SyncType.SonicLedgers).EndDate >= started);
+        }, Wait);
         return app;
     }
 
@@ -44,11 +63,11 @@ public abstract class TflTest : AppTest
         box.KeyUp("Enter");
     }
 
-    /// <summary>Searches the document by its submission number and waits for its row alone.</summary>
-    protected static void ShowOnly(IRenderedComponent<App> app, TaxDocument document)
+    /// <summary>Searches the document by its description and waits for its row.</summary>
+    protected static void ShowRow(IRenderedComponent<App> app, TaxDocument document)
     {
-        Search(app, document.SubmissionNumber);
-        app.WaitForAssertion(() => Assert.Equal([document.Id], RowIds(app)), Wait);
+        Search(app, document.Description);
+        app.WaitForAssertion(() => Assert.Contains(document.Id, RowIds(app)), Wait);
     }
 
     /// <summary>Clicks a row's action ("download", "send").</summary>
@@ -58,10 +77,23 @@ public abstract class TflTest : AppTest
     /// <summary>Opens a document's details from its description link.</summary>
     protected static IElement OpenDetails(IRenderedComponent<App> app, TaxDocument document)
     {
-        ShowOnly(app, document);
-        app.Find($"tr[data-id='{document.Id}'] td a").Click();
+        ShowRow(app, document);
+        app.WaitForAssertion(() => app.Find($"tr[data-id='{document.Id}'] td a").Click(), Wait);
         IElement dialog = null!;
         app.WaitForAssertion(() => dialog = app.FindAll(".modal.show").Single(m => m.TextContent.Contains(document.Description)), Wait);
         return dialog;
+    }
+
+    /// <summary>Opens the n-th select box inside the scope and picks the options of these values.</summary>
+    protected static void Pick(IRenderedComponent<App> app, string scope, int box, params string[] values)
+    {
+        IElement Box() => app.FindAll($"{scope} .select2-container")[box];
+        foreach (var value in values)
+        {
+            if (!Box().ClassList.Contains("select2-container--open"))
+                Box().QuerySelector(".select2-selection")!.Click();
+            app.WaitForAssertion(() => Box().QuerySelector($".select2-results__option[data-value='{value}']")!.Click(), Wait);
+            app.WaitForAssertion(() => Assert.NotNull(Box().QuerySelector($".select2-selection__choice[data-value='{value}']")), Wait);
+        }
     }
 }
