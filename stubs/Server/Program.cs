@@ -66,6 +66,7 @@ app.MapSyncEndpoints(api);
 app.MapPageEndpoints(api);
 app.MapDebtsEndpoints(api);
 app.MapEpsilonPayEndpoints(api);
+app.MapTflEndpoints(api);
 app.MapHub<TenantHub>("/hubs/tenant");
 
 app.MapFallbackToFile("index.html");
