@@ -61,13 +61,14 @@ var api = app.MapGroup("").RequireAuthorization().AddEndpointFilter(async (conte
 });
 
 app.MapSessionEndpoints(api);
+app.MapActivationEndpoints(api);
+app.MapCredentialsEndpoints(api);
 app.MapAccountEndpoints(api);
 app.MapSyncEndpoints(api);
 app.MapPageEndpoints(api);
 app.MapDebtsEndpoints(api);
 app.MapEpsilonPayEndpoints(api);
-app.MapActivationEndpoints(api);
-app.MapCredentialsEndpoints(api);
+app.MapTflEndpoints(api);
 app.MapHub<TenantHub>("/hubs/tenant");
 
 app.MapFallbackToFile("index.html");
