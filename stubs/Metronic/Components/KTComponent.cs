@@ -15,6 +15,9 @@ public abstract class KTComponent : ComponentBase
     [Parameter] public RenderFragment? ChildContent { get; set; }
     [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object>? Attributes { get; set; }
 
+    /// <summary>Shows a component that opens on demand (a dialog, a wizard); the base has nothing to show.</summary>
+    public virtual Task Show() => Task.CompletedTask;
+
     /// <summary>The component's own classes first, then its Classes and ExtraClasses.</summary>
     protected string Css(params string?[] own) => string.Join(' ', new[] { string.Join(' ', own.Where(c => !string.IsNullOrWhiteSpace(c))), Classes.ToCss(ExtraClasses) }.Where(c => c.Length > 0));
 }

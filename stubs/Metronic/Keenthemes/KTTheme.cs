@@ -1,6 +1,8 @@
 // Stand-in for Metronic.Keenthemes.Libs.IKTTheme: asset paths and icons of the theme. The theme's art is not
 // part of the stand-in, so icons are empty placeholders with the requested classes.
 using System.Resources;
+using Metronic.Enums;
+using Microsoft.JSInterop;
 
 namespace Metronic.Keenthemes.Libs;
 
@@ -10,10 +12,21 @@ public interface IKTTheme
     string GetSvgIcon(string path, string classNames);
     string GetSvgIcon(ResourceManager resources, string name, string classNames);
     string GetIcon(string name, string classNames, string extra = "");
+    /// <summary>The theme mode the page shows now.</summary>
+    ThemeMode GetMode();
 }
 
 public class KTTheme : IKTTheme
 {
+    private readonly IJSRuntime? _js;
+
+    public KTTheme() { }
+
+    public KTTheme(IJSRuntime js) => _js = js;
+
+    public ThemeMode GetMode() =>
+        _js is IJSInProcessRuntime inProcess && inProcess.Invoke<string?>("KTThemeMode.getMode") == "dark" ? ThemeMode.Dark : ThemeMode.Light;
+
     public string GetAssetPath(string path) => "/" + path.TrimStart('/');
 
     public string GetSvgIcon(string path, string classNames) =>

@@ -15,5 +15,7 @@ public abstract class BaseStateService(NavigationManager navigation)
 
     public void NavigateTo(string url) => Navigation.NavigateTo(url);
 
+    public void NavigateTo(string url, bool forceLoad, bool replace = false) => Navigation.NavigateTo(url, forceLoad, replace);
+
     public string? GetUrlParam(string name) => HttpUtility.ParseQueryString(new Uri(Navigation.Uri).Query)[name];
 }

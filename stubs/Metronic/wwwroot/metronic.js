@@ -4,6 +4,9 @@ window.KTThemeMode = {
         var applied = mode === 'system' ? (matchMedia('(prefers-color-scheme: dark)').matches ? 'dark' : 'light') : mode;
         document.documentElement.setAttribute('data-bs-theme', applied);
         localStorage.setItem('data-bs-theme', mode);
+    },
+    getMode: function () {
+        return document.documentElement.getAttribute('data-bs-theme') || 'light';
     }
 };
 window.KTScroll = {

@@ -1,5 +1,5 @@
 // Stand-in for Common.Libs.Extensions.HttpClientExtensions: JSON calls to the web API that throw a
-// WebApiException, carrying the server's message, on a status other than success.
+// WebApiException, carrying the server's message, on a status other than success (a RecordNotFoundException on a 404 with a message).
 using System.Net.Http.Json;
 using Common.Libs.Exceptions;
 
@@ -49,6 +49,8 @@ public static class HttpClientExtensions
             return;
 
         var message = await response.Content.ReadAsStringAsync();
+        if (response.StatusCode == System.Net.HttpStatusCode.NotFound && !string.IsNullOrWhiteSpace(message))
+            throw new RecordNotFoundException(message);
         throw new WebApiException(response.StatusCode, string.IsNullOrWhiteSpace(message) ? response.ReasonPhrase ?? response.StatusCode.ToString() : message);
     }
 }

@@ -22,7 +22,8 @@ namespace Common.Shared.Scrapers.Enums.Statements
 
 namespace Common.Shared.Scrapers.Enums.Zenith
 {
-    public enum BillType { }
+    /// <summary>A bill as issued: regular, estimated (on account) or a settlement (clearing).</summary>
+    public enum BillType { Regular, Estimated, Settlement }
 }
 
 namespace Common.Shared.Scrapers.Enums.Keao
