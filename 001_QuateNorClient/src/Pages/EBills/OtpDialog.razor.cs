@@ -1,4 +1,3 @@
-using Common.Libs.Blazor;
 using Common.Libs.Extensions;
 using Metronic;
 using Metronic.Components;

@@ -5,8 +5,6 @@ using Common.Shared.AccServices.Enums.TaxPayer;
 using Metronic.Components.Containers;
 using Metronic.Components.Forms;
 using Metronic.Components.Modals;
-using Metronic.Template;
-using QuateNor.Client.Auth;
 using QuateNor.Client.Services.Interfaces;
 using QuateNor.Client.Widgets.Cards;
 using QuateNor.Client.Widgets.Charts;

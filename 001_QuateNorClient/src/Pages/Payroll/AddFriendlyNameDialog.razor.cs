@@ -29,8 +29,8 @@ public class AddFriendlyNameDialog : ComponentBase
         builder.OpenComponent<Dialog>(0);
         builder.AddComponentParameter(1, "Classes", new Enum[] { ModalSize.Small });
         builder.AddComponentParameter(2, "HeaderText", sInsertFriendlyName);
-        builder.AddComponentParameter(3, "SaveButtonText", sSave);
-        builder.AddComponentParameter(4, "CloseButtonText", sCancel);
+        builder.AddComponentParameter(3, "SaveButtonText", Common.Localization.GlobalResources.sSave);
+        builder.AddComponentParameter(4, "CloseButtonText", Common.Localization.GlobalResources.sCancel);
         builder.AddComponentParameter(5, "OnSubmit", new Func<Task<bool>>(SubmitForm));
         builder.AddComponentParameter(6, "OnCancel", new Func<Task<bool>>(CancelForm));
         builder.AddAttribute(7, "Body", (RenderFragment)(body =>
@@ -160,7 +160,7 @@ public class AddFriendlyNameDialog : ComponentBase
                 true,
                 true,
                 sOk,
-                sCancel,
+                Common.Localization.GlobalResources.sCancel,
                 null);
 
             // Returning false keeps the dialog open when the confirmation is dismissed.

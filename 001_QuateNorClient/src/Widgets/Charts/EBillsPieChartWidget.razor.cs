@@ -8,9 +8,7 @@ using QuateNor.Shared.Models.EBills;
 using QuateNor.Shared.Resources;
 using Common.Shared.Scrapers.Enums;
 using Metronic.Components.Containers;
-using Metronic.Components.Buttons;
 using Metronic.Components.Models;
-using Common.Shared.AccServices.Responses;
 using Microsoft.AspNetCore.Components.Web;
 
 namespace QuateNor.Client.Widgets.Charts

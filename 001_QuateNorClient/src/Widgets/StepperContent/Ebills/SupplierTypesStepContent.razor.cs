@@ -46,7 +46,7 @@ namespace QuateNor.Client.Widgets.StepperContent.Ebills
             // on the first.
             switch (Type)
             {
-                case SupplierType.Electric:
+                case SupplierType.Electricity:
                     _symbolColor = mode == ThemeMode.Dark ? "bg-danger" : $"bg-light-danger";
                     _icon = (MarkupString)KTTheme.GetIcon("electricity", $"{color} fs-1", "");
                     break;
@@ -56,7 +56,7 @@ namespace QuateNor.Client.Widgets.StepperContent.Ebills
                     _icon = (MarkupString)KTTheme.GetIcon("drop", $"{color} fs-1", "");
                     break;
 
-                case SupplierType.Communication:
+                case SupplierType.Telephony:
                     _symbolColor = mode == ThemeMode.Dark ? "bg-success" : $"bg-light-success";
                     _icon = (MarkupString)KTTheme.GetIcon("whatsapp", $"{color} fs-1", "");
                     break;
