@@ -354,7 +354,7 @@ public class EbillsDialogWizard : KTComponent, IDisposable
             _nextButtonText = Shared.Resources.LocalResources.sClose;
 
             if (_newContractsAdded)
-                _ = Task.Run(CreateContractsBillsHistory);
+                _ = InvokeAsync(CreateContractsBillsHistory);
         }
     }
 
