@@ -1,5 +1,6 @@
 // Stand-in for Metronic.Extensions.EnumExtensions: the one rule that turns an enum member into a CSS class.
 using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
 using System.Reflection;
 using System.Text;
 
@@ -36,4 +37,9 @@ public static class EnumExtensions
     /// <summary>The CSS classes of a list of members, then the extra classes, space-separated.</summary>
     public static string ToCss(this IEnumerable<Enum>? values, params string?[] extra) =>
         string.Join(' ', (values ?? []).Select(GetDescription).Concat(extra).Where(c => !string.IsNullOrWhiteSpace(c)));
+
+    /// <summary>The members of an enum as number → display name ([Display] name, else the member's name).</summary>
+    public static Dictionary<int, string> ToDictionary<TEnum>() where TEnum : struct, Enum =>
+        Enum.GetValues<TEnum>().ToDictionary(v => Convert.ToInt32(v), v =>
+            typeof(TEnum).GetField(v.ToString())?.GetCustomAttribute<DisplayAttribute>()?.GetName() ?? v.ToString());
 }

@@ -13,9 +13,7 @@ public abstract class BaseStateService(NavigationManager navigation)
 
     public void InvokeChanges(string? tag) => HasChanged?.Invoke(tag);
 
-    public void NavigateTo(string url) => Navigation.NavigateTo(url);
-
-    public void NavigateTo(string url, bool forceLoad, bool replace = false) => Navigation.NavigateTo(url, forceLoad, replace);
+    public void NavigateTo(string url, bool forceLoad = false, bool replace = false) => Navigation.NavigateTo(url, forceLoad, replace);
 
     public string? GetUrlParam(string name) => HttpUtility.ParseQueryString(new Uri(Navigation.Uri).Query)[name];
 }
