@@ -47,13 +47,13 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
             // the open dialog, not as a silent return.
             await _billPaymentsWizardDialog.Show();
             await GetEpsilonPayUserStatus();
-            await CreateIbanAccountList();
+            await LoadSelectInputValues();
             _title = company.GetDisplayName();
             _supplierIcon = company.GetProviderIconFromEnum("w-40px");
             _organizationSearchName = company.GetDescription();
             // Only reached when the status check and the account loading both succeed. Any
             // exception skips the title setup and the step advance.
-            await IncreaseStep();
+            await OnClickAfterSavingChecks();
         }
         catch (RecordNotFoundException)
         {

@@ -3607,6 +3607,15 @@ namespace QuateNor.Shared.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The time to enter the OTP code is up. Please start the payment again..
+        /// </summary>
+        public static string sOtpTimesUp {
+            get {
+                return ResourceManager.GetString("sOtpTimesUp", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Overdue.
         /// </summary>
         public static string sOverdue {

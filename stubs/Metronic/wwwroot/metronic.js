@@ -9,6 +9,9 @@ window.KTThemeMode = {
         return document.documentElement.getAttribute('data-bs-theme') || 'light';
     }
 };
+window.KTElement = {
+    blur: function (element) { if (element) element.blur(); }
+};
 window.KTScroll = {
     toTop: function (element) { if (element) element.scrollTop = 0; }
 };

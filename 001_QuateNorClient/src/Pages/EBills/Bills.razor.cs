@@ -301,7 +301,7 @@ public class Bills : ActiveTaxpayerPage
                         columns.AddComponentParameter(160, "Significance", DataColumn.ColumnSignificance.High);
                         columns.AddComponentParameter(161, "ClassName", "dt-right");
                         columns.AddComponentParameter(162, "Width", (int?)15);
-                        columns.AddComponentParameter(163, "CurrencyUrlTooltip", LocalResources.sEvreRelCurrencyColumnTooltip);
+                        columns.AddComponentParameter(163, "CurrencyUrlTooltip", LocalResources.sEpsilonPayCurrencyColumnTooltip);
                         // A bill can be paid only when it is neither Pending nor Paid and its
                         // amount is above zero. The same three conditions appear in the OnClick
                         // handler and in the EvreRel menu item's ShouldRender, so change all
@@ -360,11 +360,11 @@ public class Bills : ActiveTaxpayerPage
                         columns.AddComponentParameter(192, "OnDynamicBadgeColor", new Func<BadgeColor, string, object, BadgeColor>((bcolor, data, row) =>
                             (row as EbillsListDto)!.Status switch
                             {
-                                BillStatus.Pending or BillStatus.Processing => BadgeColor.Warning,
+                                BillStatus.Pending or BillStatus.PendingExpiring => BadgeColor.Warning,
                                 BillStatus.Paid => BadgeColor.Success,
-                                BillStatus.Issued => BadgeColor.Primary,
+                                BillStatus.Archive => BadgeColor.Primary,
                                 BillStatus.Overdue => BadgeColor.Danger,
-                                BillStatus.PartiallyPaid => BadgeColor.Info,
+                                BillStatus.PaidByEpsilonPay => BadgeColor.Info,
                                 _ => BadgeColor.Light
                             }));
                         columns.CloseComponent();
@@ -380,7 +380,7 @@ public class Bills : ActiveTaxpayerPage
                                 // This Action string is matched literally in OnActionMenuClick,
                                 // and so are "copyRFCode" and "view".
                                 Action = "EvreRel",
-                                Text = LocalResources.sPaymentWithEvreRel,
+                                Text = LocalResources.sPaymentWithEpsilonPay,
                                 ShouldRender = arg =>
                                     arg.Row != null
                                     && !(arg.Row as EbillsListDto)!.Status.Equals(BillStatus.Pending)
@@ -445,7 +445,7 @@ public class Bills : ActiveTaxpayerPage
 
         var hasEbills = await TenantState.HasEbills;
         // This flag controls whether the EvreRel amount column is visible.
-        _hasEvreRel = await TenantState.HasEvreRel;
+        _hasEvreRel = await TenantState.HasEpsilonPay;
         
         // Tenants without e-bills are sent to the start page. The flags are read before the filter
         // menu is blocked.

@@ -9,6 +9,7 @@ namespace QuateNor.Client.Services.Interfaces
     {
         Task<bool> GetEpsilonPayUserStatus();
         Task<List<UserBankAccountResponseDto>> GetUserBankAccounts();
+        Task<List<UserBankAccountResponseDto>> GetUserIbanList() => GetUserBankAccounts();
         Task<OrganizationByRFRepsonseDto> GetOrganizationByRfCode(string rfCode);
         Task<List<OrganizationByNameResponseDto>> GetOrganizationByName(string orgName);
         Task<List<ExtraInputFieldsResponseDto>> GetPaymentExtraInputFields(string organizationId);
@@ -29,6 +30,7 @@ namespace QuateNor.Client.Services.Interfaces
         /// <summary>
         /// Both identifiers are nullable; either may be omitted.
         /// </summary>
-        Task<PaymentDetailsResponseDto> GetPaymentDetails(string instructionId, string customerName, Guid? debtInstallmentId, Guid? supplierContractBillId);
+        Task<PaymentDetailsResponseDto> GetPaymentDetails(string instructionId, string customerName, Guid? debtInstallmentId, Guid? supplierContractBillId = null);
+        Task UpdatePayment(Common.Shared.AccServices.DataTransferObjects.EPayments.CreatePaymentRequestDto request);
     }
 }

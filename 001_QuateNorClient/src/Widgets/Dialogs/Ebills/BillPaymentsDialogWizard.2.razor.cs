@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Common.Shared.AccServices.DataTransferObjects.EpsilonPay;
-using Common.Shared.Libs.Extensions;
 using global::Metronic.Components.Forms;
 using global::Metronic.Components.Forms.Validations;
 using global::Metronic.Enums;
@@ -15,14 +14,10 @@ using Microsoft.JSInterop;
 using System.Net.Http;
 using System.Net.Http.Json;
 using QuateNor.Shared;
-using QuateNor.Shared.DataTransferObjects;
-using QuateNor.Shared.DataTransferObjects.Account;
-using QuateNor.Shared.DataTransferObjects.Client;
 using QuateNor.Shared.Enums;
 using QuateNor.Shared.Models;
 using QuateNor.Shared.Models.EPayments;
 using QuateNor.Shared.Resources;
-using QuateNor.Shared.Validations;
 
 namespace QuateNor.Client.Widgets.Dialogs.Ebills
 {
@@ -231,7 +226,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Ebills
                                                     __builder9.CloseComponent();
                                                     __builder9.AddMarkupContent(84, "\r\n                                            ");
                                                     __builder9.OpenComponent<Metronic.Components.Forms.Button>(85);
-                                                    __builder9.AddComponentParameter(86, "OnClick", EventCallback.Factory.Create<Button>(this, delegate
+                                                    __builder9.AddComponentParameter(86, "OnClick", EventCallback.Factory.Create<Button>(this, (Action)delegate
                                                     {
                                                         // The external page opens in a new tab with
                                                         // noreferrer and noopener. The new tab gets no
@@ -260,7 +255,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Ebills
                                                 __builder8.AddAttribute(93, "ChildContent", (RenderFragment)delegate (RenderTreeBuilder __builder9)
                                                 {
                                                     __builder9.OpenComponent<Metronic.Components.Forms.Button>(94);
-                                                    __builder9.AddComponentParameter(95, "OnClick", EventCallback.Factory.Create<Button>(this, delegate
+                                                    __builder9.AddComponentParameter(95, "OnClick", EventCallback.Factory.Create<Button>(this, (Action)delegate
                                                     {
                                                         // This button opens the service's login page in a
                                                         // new tab, with the same window.open options as the
@@ -276,7 +271,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Ebills
                                                     __builder9.CloseComponent();
                                                     __builder9.AddMarkupContent(100, "\r\n                                            ");
                                                     __builder9.OpenComponent<Metronic.Components.Forms.Button>(101);
-                                                    __builder9.AddComponentParameter(102, "OnClick", EventCallback.Factory.Create<Button>(this, delegate
+                                                    __builder9.AddComponentParameter(102, "OnClick", EventCallback.Factory.Create<Button>(this, (Action)delegate
                                                     {
                                                         base.JS.InvokeVoid("window.open", LearnMoreUrl, "_blank", "noreferrer", "noopener");
                                                     }));
@@ -302,7 +297,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Ebills
                                                 __builder8.AddAttribute(109, "ChildContent", (RenderFragment)delegate (RenderTreeBuilder __builder9)
                                                 {
                                                     __builder9.OpenComponent<Metronic.Components.Forms.Button>(110);
-                                                    __builder9.AddComponentParameter(111, "OnClick", EventCallback.Factory.Create<Button>(this, delegate
+                                                    __builder9.AddComponentParameter(111, "OnClick", EventCallback.Factory.Create<Button>(this, (Action)delegate
                                                     {
                                                         // Credentials are entered on the account overview
                                                         // page of the current taxpayer. This navigates away
@@ -318,7 +313,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Ebills
                                                     __builder9.CloseComponent();
                                                     __builder9.AddMarkupContent(116, "\r\n                                            ");
                                                     __builder9.OpenComponent<Metronic.Components.Forms.Button>(117);
-                                                    __builder9.AddComponentParameter(118, "OnClick", EventCallback.Factory.Create<Button>(this, delegate
+                                                    __builder9.AddComponentParameter(118, "OnClick", EventCallback.Factory.Create<Button>(this, (Action)delegate
                                                     {
                                                         base.JS.InvokeVoid("window.open", LearnMoreUrl, "_blank", "noreferrer", "noopener");
                                                     }));
@@ -2215,7 +2210,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Ebills
                         __builder4.AddComponentParameter(799, "Text", _nextButtonText);
                         // This next button covers steps 2 and 3.
                         __builder4.AddComponentParameter(800, "Visible", _currentStep > 1 && _currentStep < 4);
-                        __builder4.AddComponentParameter(801, "OnClick", EventCallback.Factory.Create<Button>(this, IncreaseStep));
+                        __builder4.AddComponentParameter(801, "OnClick", EventCallback.Factory.Create<Button>(this, OnClickAfterSavingChecks));
                         __builder4.AddComponentReferenceCapture(802, delegate (object __value)
                         {
                             _nextBtn = (Button)__value;
@@ -2234,7 +2229,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Ebills
                         // Code-behind can disable or drive OTP submission apart from the earlier
                         // next button. Both call IncreaseStep.
                         __builder4.AddComponentParameter(808, "Visible", _currentStep == 4);
-                        __builder4.AddComponentParameter(809, "OnClick", EventCallback.Factory.Create<Button>(this, IncreaseStep));
+                        __builder4.AddComponentParameter(809, "OnClick", EventCallback.Factory.Create<Button>(this, OnClickAfterSavingChecks));
                         __builder4.AddComponentReferenceCapture(810, delegate (object __value)
                         {
                             _nextBtnStep4 = (Button)__value;

@@ -1,6 +1,5 @@
 using Common.Libs.Extensions;
 using Metronic.Components;
-using Metronic.Services.SweetAlertService;
 using Microsoft.AspNetCore.Components;
 using Common.Libs.Exceptions;
 using Microsoft.AspNetCore.Components.Routing;
@@ -12,25 +11,17 @@ using Common.Shared.AccServices.DataTransferObjects.EpsilonPay;
 using Metronic.Components.Forms;
 using Metronic.Keenthemes;
 using Metronic.Keenthemes.Libs;
-using Metronic.Pages.ExtraPages;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.Options;
 using QuateNor.Shared.Models.EPayments;
 using Microsoft.AspNetCore.Authorization;
-using QuateNor.Client.Helpers;
 using QuateNor.Client.Services;
-using QuateNor.Shared.Services;
 using Common.Shared.AccServices.DataTransferObjects.EPayments;
 using System.ComponentModel;
-using QuateNor.Shared.Models.EPayments.EPaymentBills.Requests;
-using QuateNor.Shared.Models.EPayments.EPaymentBills.Responses;
-using QuateNor.Shared.Models.EPayments.Lottery.Responses;
 using QuateNor.Shared.Resources;
 using static Metronic.Components.Forms.InputEdit;
 using System.Net.Http.Headers;
-using Common.Libs.Constants.Session;
-using QuateNor.Client.Helpers.EpsilonPay;
 
 namespace QuateNor.Client.Widgets.Dialogs.Ebills;
 

@@ -4,14 +4,13 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Common.Libs.Consts;
+using Common.Libs.Extensions;
 using Common.Libs.Exceptions.Services.EpsilonPay;
 using Common.Localization;
 using Common.Shared.AccServices.DataTransferObjects.EpsilonPay;
 using Common.Shared.AccServices.DataTransferObjects.EPayments;
 using Common.Shared.AccServices.Enums.Supplier;
-using Metronic.Exceptions.Services;
 using Metronic.Keenthemes.Libs;
-using Metronic.Models;
 using Metronic.Utilities;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
@@ -22,7 +21,6 @@ using QuateNor.Shared.Resources;
 using Metronic.Components;
 using Metronic.Components.Forms;
 using Metronic.Components.Modals;
-using Metronic.Options.Components.Forms;
 using System.Globalization;
 using System.Net.Http.Json;
 using Common.Shared.AccServices;
@@ -32,14 +30,12 @@ using Metronic.Enums;
 using Metronic.Services.Interfaces;
 using Common.Shared.AccServices.DataTransferObjects.Requests.BankAccounts;
 using Common.Shared.AccServices.DataTransferObjects.Responses.BankAccounts;
-using Metronic.Exceptions.Handlers;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.WebAssembly.Http;
 using Microsoft.Extensions.Primitives;
 using System.Linq.Expressions;
 using System.Net.Http;
 using Metronic.Services;
-using QuateNor.Client.Widgets.Dialogs.Bills.BillReader;
 
 namespace QuateNor.Client.Widgets.Dialogs.Ebills;
 
@@ -83,6 +79,7 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
 
     private bool _closeButtonEnabled;
     private Guid _supplierContractBillId;
+    private SupplierCompany _supplierCompanyId;
 
     private bool _needActionForModule;
     private bool _needActionForEpsilonPay;
@@ -101,6 +98,7 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
     [Inject] private TenantStateService TenantState { get; set; } = null!;
     [Inject] private WizardTimer? Timer { get; set; }
     [Inject] private IToastService? Toast { get; set; }
+    [Inject] private HttpClient Http { get; set; } = null!;
 
     #endregion
 
@@ -195,13 +193,11 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
         {
             await SW.ShowAlertWarning(LocalResources.sOtpTimesUp, GlobalResources.sSessionExpired);
 
-            ClearData();
-            await Hide();
+            await ClearDataOnClose();
+            await _billPaymentsWizardDialog!.Hide();
         }
 
-        _showRemainingTime = true;
-        _timeRemaining = timeLeft.ToString(@"mm\:ss");
-        StateHasChanged();
+        SetTimerForOtpExpiration(timeLeft);
     }
 
 
@@ -225,7 +221,7 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
     public async Task Show(SupplierCompany company, string clientName, decimal amount, string? rfCode, Guid contractBillId)
     {
         _supplierCompanyId = company;
-        _title = LocalResources.sEpsDialogTitle;
+        _title = LocalResources.sEpsilonPay;
         _subTitle = company.GetDisplayName();
         // Amount is set before ClientName and both are then stored as the initial values that
         // CancelForm compares against to decide whether to ask for confirmation.
@@ -238,7 +234,7 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
             RfCode = rfCode;
 
         _supplierContractBillId = contractBillId;
-        await _billPaymentsWizardDialog!.Show();
+        await Show(rfCode, amount, clientName, contractBillId, company);
     }
 
     /// <summary>
@@ -595,6 +591,7 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
             if (_executePaymentResponse != null)
             {
                 await CreatePaymentDetails();
+                await GetPaymentDetails();
                 _isSuccessfulPayment = true; //Payment is successful
             }
 
@@ -642,7 +639,7 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
         };
 
         //Fill Ibans with all the existing ibans as they are first configured.
-        PagedResponse<GetIbanAccountsResponse>? ibans = (await Http.Http.PostAsJsonAsync("AccServicesBankAccount/get-iban-account-list", request)).Content.ReadAsStringAsync().Result.Extract<PagedResponse<GetIbanAccountsResponse>>();
+        PagedResponse<GetIbanAccountsResponse>? ibans = (await Http.PostAsJsonAsync("AccServicesBankAccount/get-iban-account-list", request)).Content.ReadAsStringAsync().Result.Extract<PagedResponse<GetIbanAccountsResponse>>();
 
         _ibanDtlsList = ibans.Results.Select(x =>
         {
@@ -656,7 +653,7 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
             CustomIbanDisplay cOption = new();
             cOption.Key = x.Iban;
             cOption.Value = x.Iban;
-            cOption.Label = $"{x.Iban} ({(char)13}) €{x.Balance.ToString("N2")}";
+            cOption.SubValue = $"{x.Iban} ({(char)13}) €{x.Balance.ToString("N2")}";
             return cOption;
         }).ToList();
 
@@ -791,13 +788,13 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
         _receipt = new()
         {
             Description = _supplierCompanyId!.ConvertToPaymentTypeEnum().GetDisplayName(),
-            Recipient = $"{LocalResources.sRecepient} {ClientName}",
-            Iban = $"{LocalResources.sIban} {_selectedIban}",
-            RfCode = $"{LocalResources.sRfCode} {RfCode}",
+            Recipient = $"{LocalResources.sRecipients} {ClientName}",
+            Iban = $"{LocalResources.sIBANAccount} {_selectedIban}",
+            RfCode = $"{LocalResources.sPaymentCode} {RfCode}",
             Amount = _paymentDtlsAmount,
             Commission = _commission,
             FinalAmount = _totalAmountValue,
-            TransactionDate = $"{LocalResources.sTransactionDate}: {DateTimeOffset.Now.ToString(StringLiterals.GreekDateTimeLineLettersFormat)}",
+            TransactionDate = DateTimeOffset.Now,
             AllDetails = _executePaymentResponse?.AllDetails!
         };
 
@@ -819,8 +816,8 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
             Status = EPaymentApiStatus.Completed,
             RequestValue = string.Empty,
             ResponseValue = _executePaymentResponse?.AllDetails!,
-            PayerVat = TenantState.GetFirstAfm(),
-            PayerName = TenantState.Name,
+            PayerVat = (await TenantState.TaxpayerInfo).TIN,
+            PayerName = (await TenantState.UserSidebarInfo).Name,
             OrganizationId = _organizationId!,
             PaymentDetail = paymentDetailDto
         };
