@@ -322,14 +322,14 @@ public class View : ActiveTaxpayerPage {
             columns.AddComponentParameter(30, "ClassName", "dt-right");
             columns.AddComponentParameter(31, "Width", 20);
             columns.AddComponentParameter(32, "CurrencyUrlTooltip", LocalResources.sEpsilonPayCurrencyColumnTooltip);
-            // A bill amount is clickable only when the bill is not Canceled, its total is above
+            // A bill amount is clickable only when the bill is not Archive, its total is above
             // zero and it is not Paid. The same rule is repeated in the OnClick handler below and
             // in the EpsilonPay menu item's ShouldRender, so all three must change together.
-            columns.AddComponentParameter(33, "OnEnableClick", new Func<DataColumn.RenderArgs, bool>(bill => bill.Row is SupplierContractBillDto && !(bill.Row as SupplierContractBillDto).Status.Equals(BillStatus.Canceled) && (bill.Row as SupplierContractBillDto).TotalAmount > 0 && !(bill.Row as SupplierContractBillDto).Status.Equals(BillStatus.Paid)));
+            columns.AddComponentParameter(33, "OnEnableClick", new Func<DataColumn.RenderArgs, bool>(bill => bill.Row is SupplierContractBillDto && !(bill.Row as SupplierContractBillDto).Status.Equals(BillStatus.Archive) && (bill.Row as SupplierContractBillDto).TotalAmount > 0 && !(bill.Row as SupplierContractBillDto).Status.Equals(BillStatus.Paid)));
             columns.AddComponentParameter(34, "OnClick", EventCallback.Factory.Create<CurrencyDataColumn.LinkRenderArgs>(this, async (CurrencyDataColumn.LinkRenderArgs arg) => {
                 var current = arg.Row is SupplierContractBillDto ? (arg.Row as SupplierContractBillDto) : null;
                 if (current != null) {
-                    if (!(arg.Row as SupplierContractBillDto).Status.Equals(BillStatus.Canceled) && (arg.Row as SupplierContractBillDto).TotalAmount > 0) {
+                    if (!(arg.Row as SupplierContractBillDto).Status.Equals(BillStatus.Archive) && (arg.Row as SupplierContractBillDto).TotalAmount > 0) {
                         if (!(arg.Row as SupplierContractBillDto).Status.Equals(BillStatus.Paid)) {
                             //Open PaymentWizard for this bill only
                             await _billPaymentsDialogWizard.Show(SelectedProvider.SupplierCompany, SelectedProvider.ClientName, current.TotalAmount, current.PaymentCode, current.Id);
@@ -366,19 +366,19 @@ public class View : ActiveTaxpayerPage {
             columns.AddComponentParameter(54, "BadgeColor", BadgeColor.Dark);
             columns.AddComponentParameter(55, "Width", 10);
             columns.AddComponentParameter(56, "Searchable", false);
-            // Maps each bill status to a badge color. Canceled and MinimumPayment share the
+            // Maps each bill status to a badge color. Archive and PaidByEpsilonPay share the
             // secondary color, and any status not listed falls back to dark.
             columns.AddComponentParameter(57, "OnDynamicBadgeColor", new Func<BadgeColor, string, object, BadgeColor>((bcolor, data, row) => {
                 switch((row as SupplierContractBillDto).Status) {
-                    case BillStatus.Canceled: case BillStatus.MinimumPayment:
+                    case BillStatus.Archive: case BillStatus.PaidByEpsilonPay:
                         return BadgeColor.Secondary;
                     case BillStatus.Paid:
                         return BadgeColor.Success;
-                    case BillStatus.PendingValidation:
+                    case BillStatus.Pending:
                         return BadgeColor.Warning;
                     case BillStatus.Overdue:
                         return BadgeColor.Danger;
-                    case BillStatus.InArrear:
+                    case BillStatus.PendingExpiring:
                         return BadgeColor.Info;
                     default:
                         return BadgeColor.Dark;
@@ -432,7 +432,7 @@ public class View : ActiveTaxpayerPage {
                 new ActionMenuDataColumn.ActionMenu() {
                     Action = "EpsilonPay",
                     Text = LocalResources.sPaymentWithEpsilonPay,
-                    ShouldRender = bill => bill.Row is SupplierContractBillDto && (bill.Row as SupplierContractBillDto).Status != BillStatus.Canceled && (bill.Row as SupplierContractBillDto).TotalAmount > 0 && (bill.Row as SupplierContractBillDto).Status != BillStatus.Paid
+                    ShouldRender = bill => bill.Row is SupplierContractBillDto && (bill.Row as SupplierContractBillDto).Status != BillStatus.Archive && (bill.Row as SupplierContractBillDto).TotalAmount > 0 && (bill.Row as SupplierContractBillDto).Status != BillStatus.Paid
                 },
                 new ActionMenuDataColumn.ActionMenu() {
                     Action = "copyRFCode",
@@ -453,7 +453,7 @@ public class View : ActiveTaxpayerPage {
     /// tuple carries the bill id and the amount just paid. The status check runs before the amount
     /// is added, so it compares the bill total against the previous EPayAmount plus the new
     /// payment. Example: total 50.00, earlier EPayAmount 20.00 and a payment of 30.00 give 50 &lt;=
-    /// 50, so the status becomes MinimumPayment and EPayAmount becomes 50.00. A payment of 10.00
+    /// 50, so the status becomes PaidByEpsilonPay and EPayAmount becomes 50.00. A payment of 10.00
     /// leaves the status unchanged and EPayAmount at 30.00.
     /// </summary>
     private async Task OnWizardCloseWithSuccess((Guid, decimal) data) {
@@ -462,7 +462,7 @@ public class View : ActiveTaxpayerPage {
         if (bill != null) {
             //Set status
             if (bill.TotalAmount <= bill.EPayAmount + data.Item2) {
-                bill.Status = BillStatus.MinimumPayment;
+                bill.Status = BillStatus.PaidByEpsilonPay;
             }
 
             bill.EPayAmount = bill.EPayAmount + data.Item2;

@@ -169,7 +169,7 @@ namespace QuateNor.Client.Widgets.Lists
 			builder.AddComponentParameter(16, "OnDraw", EventCallback.Factory.Create(this, OnDrawEvent));
 			// Ordering is enabled only when an order field is set. The OrderFieldKind value is
 			// used directly as the column index in GetOrderOptions.
-			builder.AddComponentParameter(17, "Ordering", Order != OrderFieldKind.Undefined);
+			builder.AddComponentParameter(17, "Ordering", Order != OrderFieldKind.Default);
 			builder.AddComponentParameter(18, "Order", GetOrderOptions());
 			builder.AddAttribute(19, "ChildContent", (RenderFragment)BuildColumns);
 			builder.AddComponentReferenceCapture(20, value => _datatable = (Datatable<TItem>)value);
@@ -179,7 +179,7 @@ namespace QuateNor.Client.Widgets.Lists
 		private IEnumerable<OrderOptions> GetOrderOptions()
 		{
 			List<OrderOptions> options = new();
-			if (Order != OrderFieldKind.Undefined)
+			if (Order != OrderFieldKind.Default)
 			{
 				options.Add(new OrderOptions { ColumnIndex = (short)Order, Direction = OrderKind.Asc });
 			}
