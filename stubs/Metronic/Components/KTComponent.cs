@@ -29,6 +29,23 @@ public abstract class KTComponent : ComponentBase
     /// <summary>Shows a component that opens on demand (a dialog, a wizard); the base has nothing to show.</summary>
     public virtual Task Show() => Task.CompletedTask;
 
+    /// <summary>Moves the keyboard focus to the component's element (by its Id).</summary>
+    public async Task Focus()
+    {
+        if (Id is not null)
+            await JS.InvokeVoidAsync("KTUtil.focus", Id, true);
+    }
+
+    /// <summary>Takes the keyboard focus away from the component's element.</summary>
+    public async Task Blur()
+    {
+        if (Id is not null)
+            await JS.InvokeVoidAsync("KTUtil.focus", Id, false);
+    }
+
+    /// <summary>Focus (true) or Blur (false).</summary>
+    public Task SetFocus(bool focus) => focus ? Focus() : Blur();
+
     /// <summary>The component's own classes first, then its Classes and ExtraClasses.</summary>
     protected string Css(params string?[] own) => string.Join(' ', new[] { string.Join(' ', own.Where(c => !string.IsNullOrWhiteSpace(c))), Classes.ToCss(ExtraClasses) }.Where(c => c.Length > 0));
 }

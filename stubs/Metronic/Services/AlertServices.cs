@@ -174,10 +174,12 @@ namespace Metronic.Services
         public event Action? Changed;
         public bool IsBlocked(string elementId) => _blocked.Contains(elementId);
 
-        public Task Block(string elementId)
+        /// <summary>Blocks the element; like the theme's call through JS, it returns to the caller's context only after
+        /// what is pending there (a render) has run.</summary>
+        public async Task Block(string elementId)
         {
             if (_blocked.Add(elementId)) Changed?.Invoke();
-            return Task.CompletedTask;
+            await Task.Yield();
         }
 
         public Task Release(string elementId)

@@ -9,8 +9,8 @@ window.KTThemeMode = {
         return document.documentElement.getAttribute('data-bs-theme') || 'light';
     }
 };
-window.KTElement = {
-    blur: function (element) { if (element) element.blur(); }
+window.KTUtil = {
+    focus: function (id, focus) { var e = document.getElementById(id); if (e) { if (focus) e.focus(); else e.blur(); } }
 };
 window.KTScroll = {
     toTop: function (element) { if (element) element.scrollTop = 0; }
