@@ -383,7 +383,7 @@ namespace QuateNor.Client.Widgets.Lists
 								// Řez, že se provádí standardní nabušený výběr prvního záznamu. Ruší se tím před tím prováděná inicializace stránky.
 								if (cs.IsCancellationRequested) return;
 								await WaitingForLoadPane(false);
-								StateHasChanged();
+								await InvokeAsync(StateHasChanged);
 							}
 							catch (ObjectDisposedException) { }
 						}, cs.Token);
