@@ -1,0 +1,88 @@
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using QuateNor.Client;
+using QuateNor.Server.Services;
+using QuateNor.Shared.Models.EBills;
+using QuateNor.Shared.Resources;
+
+namespace QuateNor.Tests.EBills;
+
+public class BillPaymentWizardTests : EBillsTest
+{
+    private const string Shop = "60000000-0000-0000-0000-000000000001";
+    private static readonly Guid ShopBill = Guid.Parse("62000000-0001-0000-0000-000000000015");
+    private const string Phone = "6900000001";
+
+    public BillPaymentWizardTests() => JSInterop.Setup<string>("applicationCulture.get").SetResult("en-US");
+
+    private IRenderedComponent<App> OpenOverview()
+    {
+        var app = Open(Main, "/ebills/overview");
+        app.WaitForAssertion(() => app.Find($"tr[data-id='{Shop}']"), Wait);
+        return app;
+    }
+
+    private static void Next(IRenderedComponent<App> app) =>
+        app.WaitForAssertion(() => app.FindAll(".modal.show .modal-footer button").Last(b => b.TextContent.Contains(LocalResources.sNextButton) && !b.HasAttribute("disabled")).Click(), Wait);
+
+    private static void PickIban(IRenderedComponent<App> app, string alias)
+    {
+        Click(app, ".modal.show .select2-selection");
+        Click(app, ".modal.show .select2-results__option", alias);
+    }
+
+    private void TypeOtp(IRenderedComponent<App> app, string code)
+    {
+        for (var i = 0; i < 6; i++)
+            Type(app, $".modal.show input[name=code_{i + 1}]", code[i].ToString());
+    }
+
+    private static List<string?> Values(IRenderedComponent<App> app) => app.FindAll(".modal.show input").Select(i => i.GetAttribute("value")).ToList();
+
+    private string SentCode() => Server.Services.GetRequiredService<Outbox>().Messages.Last(m => m.To == Phone && m.Code is not null).Code!;
+
+    [Fact]
+    public void A_bill_is_paid_from_the_card_through_the_five_steps()
+    {
+        var app = OpenOverview();
+        var balance = Store.Read(d => d.BankAccounts.Single(a => a.Alias == "Business" && a.TaxpayerId == Main).AvailableBalance);
+
+        // Step 1 checks the EpsilonPay user and opens step 2 with the bill's values.
+        Click(app, "#card-widget-2 a[title]", "84.20");
+        app.WaitForAssertion(() => Assert.Equal("84.20", app.Find(".modal.show input[name=Amount]").GetAttribute("value")), Wait);
+        Assert.Equal("RF7831018000000170000015", app.Find(".modal.show input[name=PaymentCode]").GetAttribute("value"));
+        Assert.Equal("MARINOU ELENI", app.Find(".modal.show input[name=ClientName]").GetAttribute("value"));
+
+        // Step 2 to 3: the preview with the commission.
+        PickIban(app, "Business");
+        Next(app);
+        var commission = Store.Read(d => Math.Round(Math.Min(d.EpsilonPayCommission.FixedFee + 84.20m * d.EpsilonPayCommission.Percent / 100, d.EpsilonPayCommission.MaxFee), 2));
+        app.WaitForAssertion(() => Assert.Contains($"{commission:N2} €", Values(app)), Wait);
+
+        // Step 4: the code by SMS, with its countdown; a wrong code is refused.
+        Next(app);
+        app.WaitForAssertion(() => Assert.NotNull(SentCode()), Wait);
+        TypeOtp(app, SentCode() == "000000" ? "111111" : "000000");
+        Click(app, ".modal.show .modal-footer button", LocalResources.sNextButton);
+        See(app, "The code is not the one sent");
+        Click(app, ".swal2-confirm");
+        TypeOtp(app, SentCode());
+        Click(app, ".modal.show .modal-footer button", LocalResources.sNextButton);
+
+        // Step 5: paid, recorded, the receipt shown and downloadable.
+        app.WaitForAssertion(() => Assert.Contains(LocalResources.sClose, app.FindAll(".modal.show .modal-footer button").Last().TextContent), Wait);
+        var payment = Store.Read(d => d.EpsilonPayPayments.Single(p => p.SupplierBillId == ShopBill));
+        Assert.Equal(84.20m, payment.Amount);
+        Assert.Equal("Completed", payment.Status);
+        See(app, payment.ClearanceRef);
+        Assert.Equal(balance - 84.20m - commission, Store.Read(d => d.BankAccounts.Single(a => a.Alias == "Business" && a.TaxpayerId == Main).AvailableBalance));
+        Assert.Equal(BillStatus.PaidByEpsilonPay, Store.Read(d => d.SupplierBills.Single(b => b.Id == ShopBill).Status));
+
+        Click(app, $".modal.show button[title='{LocalResources.sDownload}']");
+        app.WaitForAssertion(() => Assert.EndsWith(".pdf", (string)JSInterop.VerifyInvoke("EpsPdfMakeComponent.download").Arguments[1]!), Wait);
+
+        // Closing hands the payment to the page, which shows the bill paid.
+        Click(app, ".modal.show .modal-footer button", LocalResources.sClose);
+        app.WaitForAssertion(() => Assert.Contains(LocalResources.sPaidByEpsilonPay, app.Find($"tr[data-id='{Shop}']").TextContent), Wait);
+    }
+}
