@@ -62,6 +62,7 @@ public class BillPaymentWizardTests : EBillsTest
         // Step 4: the code by SMS, with its countdown; a wrong code is refused.
         Next(app);
         app.WaitForAssertion(() => Assert.NotNull(SentCode()), Wait);
+        app.WaitForAssertion(() => Assert.Contains("01:5", app.Find(".modal.show").TextContent), Wait);
         TypeOtp(app, SentCode() == "000000" ? "111111" : "000000");
         Click(app, ".modal.show .modal-footer button", LocalResources.sNextButton);
         See(app, "The code is not the one sent");
@@ -84,5 +85,92 @@ public class BillPaymentWizardTests : EBillsTest
         // Closing hands the payment to the page, which shows the bill paid.
         Click(app, ".modal.show .modal-footer button", LocalResources.sClose);
         app.WaitForAssertion(() => Assert.Contains(LocalResources.sPaidByEpsilonPay, app.Find($"tr[data-id='{Shop}']").TextContent), Wait);
+    }
+
+    public enum Refusal { ModuleOff, NotLoggedIn, NoCredentials }
+
+    [Theory]
+    [InlineData(Refusal.ModuleOff)]
+    [InlineData(Refusal.NotLoggedIn)]
+    [InlineData(Refusal.NoCredentials)]
+    public void Step_one_shows_what_the_user_must_do_when_epsilonpay_refuses(Refusal refusal)
+    {
+        Store.Write(d =>
+        {
+            var user = d.EpsilonPayUsers.Single(u => u.TaxpayerId == Main);
+            if (refusal == Refusal.ModuleOff) user.ModuleEnabled = false;
+            if (refusal == Refusal.NotLoggedIn) user.LoggedIn = false;
+            if (refusal == Refusal.NoCredentials) d.EpsilonPayCredentials.RemoveAll(c => c.TaxpayerId == Main);
+        });
+        var app = OpenOverview();
+
+        Click(app, "#card-widget-2 a[title]", "84.20");
+
+        switch (refusal)
+        {
+            case Refusal.ModuleOff:
+                See(app, LocalResources.sEpsilonPayInactiveModuleTitle);
+                See(app, LocalResources.sEpsilonPayActivateModule);
+                break;
+            case Refusal.NotLoggedIn:
+                See(app, LocalResources.sEpsilonPayUserIsNotLoggedInNbgTitle);
+                Click(app, ".modal.show button", LocalResources.sEpsilonPayLogin);
+                app.WaitForAssertion(() => Assert.Contains(JSInterop.Invocations["window.open"], i => ((string)i.Arguments[0]!).Contains("login")), Wait);
+                break;
+            case Refusal.NoCredentials:
+                See(app, LocalResources.sEpsilonPayMissingCredentialsTitle);
+                Click(app, ".modal.show button", LocalResources.sEpsilonPayInsertCredentials);
+                app.WaitForAssertion(() => Assert.EndsWith($"/account/overview/{Main}", Navigation.Uri), Wait);
+                break;
+        }
+    }
+
+    [Fact]
+    public void Step_two_refuses_what_is_missing_or_invalid_and_step_three_a_payment_past_the_balance()
+    {
+        var app = OpenOverview();
+        Click(app, $"tr[data-id='{Shop}'] a[data-action=EpsilonPay]");
+        app.WaitForAssertion(() => Assert.Equal("84.20", app.Find(".modal.show input[name=Amount]").GetAttribute("value")), Wait);
+
+        // No IBAN, an amount that is no amount, no payer name: refused, the wizard stays on step 2.
+        Type(app, ".modal.show input[name=Amount]", "84,2,0");
+        Type(app, ".modal.show input[name=ClientName]", "");
+        Next(app);
+        See(app, LocalResources.sInvalidAmount);
+        Assert.True(app.FindAll(".modal.show").Single().TextContent.Split(LocalResources.sIsRequired).Length >= 3);
+        Assert.NotEmpty(app.FindAll(".modal.show input[name=Amount]"));
+
+        // The savings account cannot pay 84.20 and its commission.
+        Type(app, ".modal.show input[name=Amount]", "84.20");
+        Type(app, ".modal.show input[name=ClientName]", "MARINOU ELENI");
+        PickIban(app, "Savings");
+        Next(app);
+        See(app, LocalResources.sInsufficientAccountBalanceTitle);
+        Click(app, ".swal2-confirm");
+        Assert.Empty(Store.Read(d => d.EpsilonPayPayments.Where(p => p.SupplierBillId == ShopBill).ToList()));
+
+        // Closing after a change asks first.
+        Type(app, ".modal.show input[name=Amount]", "50.00");
+        Click(app, ".modal.show .btn-close");
+        See(app, LocalResources.sEpsilonPayDialogOnCloseQuestion);
+        Click(app, ".swal2-cancel");
+        app.WaitForAssertion(() => Assert.Empty(app.FindAll(".swal2-container")), Wait);
+        Assert.NotEmpty(app.FindAll(".modal.show input[name=Amount]"));
+        Click(app, ".modal.show .btn-close");
+        Click(app, ".swal2-confirm");
+        app.WaitForAssertion(() => Assert.Empty(app.FindAll(".modal.show input[name=Amount]")), Wait);
+    }
+
+    [Theory]
+    [InlineData("/ebills/bills", "62000000-0001-0000-0000-000000000015")]
+    [InlineData("/ebills/providers/view", "62000000-0001-0000-0000-000000000015")]
+    public void The_amount_of_a_payable_bill_opens_the_wizard_with_its_values(string route, string billId)
+    {
+        var app = Open(Main, route);
+
+        app.WaitForAssertion(() => app.Find($"tr[data-id='{billId}'] a[title]").Click(), Wait);
+
+        app.WaitForAssertion(() => Assert.Equal("84.20", app.Find(".modal.show input[name=Amount]").GetAttribute("value")), Wait);
+        Assert.Equal("RF7831018000000170000015", app.Find(".modal.show input[name=PaymentCode]").GetAttribute("value"));
     }
 }
