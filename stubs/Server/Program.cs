@@ -65,6 +65,7 @@ app.MapAccountEndpoints(api);
 app.MapSyncEndpoints(api);
 app.MapPageEndpoints(api);
 app.MapEBillsEndpoints(api);
+app.MapDebtsEndpoints(api);
 app.MapEpsilonPayEndpoints(api);
 app.MapHub<TenantHub>("/hubs/tenant");
 

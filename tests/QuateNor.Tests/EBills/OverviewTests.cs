@@ -2,6 +2,7 @@ using Bunit;
 using Common.Shared.AccServices.Enums.TaxPayer;
 using Metronic.Services.Interfaces;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
 using QuateNor.Client;
 using QuateNor.Server.Services;
 using QuateNor.Server.Store;
@@ -89,6 +90,8 @@ public class OverviewTests : EBillsTest
     {
         var app = OpenOverview();
         var outbox = Server.Services.GetRequiredService<Outbox>();
+        // A supplier takes its time to hand the file over; the upload event follows the ticket only after the client waits for it.
+        Server.Services.GetRequiredService<IOptions<DocumentOptions>>().Value.DelayMs = 500;
 
         Action(app, EleniMobile, "showPdf");
         app.WaitForAssertion(() => Assert.Contains(outbox.Messages, m => m.To == "6940000011" && m.Code is not null), Wait);
