@@ -67,6 +67,7 @@ app.MapPageEndpoints(api);
 app.MapEBillsEndpoints(api);
 app.MapDebtsEndpoints(api);
 app.MapEpsilonPayEndpoints(api);
+app.MapTflEndpoints(api);
 app.MapHub<TenantHub>("/hubs/tenant");
 
 app.MapFallbackToFile("index.html");
