@@ -23,6 +23,10 @@ public class OverviewTests : EBillsTest
         return app;
     }
 
+    /// <summary>The session's auto sync reports over the hub only after the app has joined its tenant's group.</summary>
+    private void WaitForTheHub(IRenderedComponent<App> app) =>
+        app.WaitForAssertion(() => Assert.Contains(TenantState.DataSyncLogs.Result, l => l.IsCompleted && l.EndDate > DateTimeOffset.Now.AddMinutes(-1)), Wait);
+
     private static void Action(IRenderedComponent<App> app, string contractId, string action) =>
         Click(app, $"tr[data-id='{contractId}'] a[data-action={action}]");
 
@@ -92,6 +96,7 @@ public class OverviewTests : EBillsTest
         var outbox = Server.Services.GetRequiredService<Outbox>();
         // A supplier takes its time to hand the file over; the upload event follows the ticket only after the client waits for it.
         Server.Services.GetRequiredService<IOptions<DocumentOptions>>().Value.DelayMs = 500;
+        WaitForTheHub(app);
 
         Action(app, EleniMobile, "showPdf");
         app.WaitForAssertion(() => Assert.Contains(outbox.Messages, m => m.To == "6940000011" && m.Code is not null), Wait);
@@ -144,6 +149,7 @@ public class OverviewTests : EBillsTest
     {
         var app = OpenOverview();
         var before = UnpaidBills();
+        WaitForTheHub(app);
         See(app, string.Format(LocalResources.sYouHaveUnpaidBills, before));
 
         // The supplier issues a new bill for the shop, which the next e-bills sync brings.
