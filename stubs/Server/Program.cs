@@ -66,6 +66,7 @@ app.MapCredentialsEndpoints(api);
 app.MapAccountEndpoints(api);
 app.MapSyncEndpoints(api);
 app.MapPageEndpoints(api);
+app.MapEBillsEndpoints(api);
 app.MapDebtsEndpoints(api);
 app.MapEpsilonPayEndpoints(api);
 app.MapTflEndpoints(api);
