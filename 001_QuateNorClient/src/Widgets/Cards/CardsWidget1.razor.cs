@@ -205,24 +205,24 @@ public class CardsWidget1 : ApplicationComponent
                                             // column, but the row and amount still show.
                                             switch (item.Category)
                                             {
-                                                case DebtCategory.AADE:
+                                                case DebtCategory.AADE_NonRegulated:
                                                     __builder7.AddContent(79, (global::Microsoft.AspNetCore.Components.MarkupString)KTTheme.GetSvgIcon(ClientResources.ResourceManager, "AADE_DARK", "svg-icon svg-icon-3 theme-dark-show"));
                                                     __builder7.AddContent(80, (global::Microsoft.AspNetCore.Components.MarkupString)KTTheme.GetSvgIcon(ClientResources.ResourceManager, "AADE_LIGHT", "svg-icon svg-icon-3 theme-light-show"));
                                                     break;
-                                                case DebtCategory.DEH:
+                                                case DebtCategory.AADE_Regulated:
                                                     __builder7.AddContent(81, (global::Microsoft.AspNetCore.Components.MarkupString)KTTheme.GetIcon("calendar-tick", "fs-2", ""));
                                                     break;
-                                                case DebtCategory.HYDROGEIOS:
+                                                case DebtCategory.KEAO_Debts:
                                                     __builder7.AddContent(82, (global::Microsoft.AspNetCore.Components.MarkupString)KTTheme.GetIcon("calendar-tick", "fs-2", ""));
                                                     break;
-                                                case DebtCategory.OTE:
+                                                case DebtCategory.KEAO_Regulated:
                                                     __builder7.AddContent(83, (global::Microsoft.AspNetCore.Components.MarkupString)KTTheme.GetIcon("calendar-tick", "fs-2", ""));
                                                     break;
                                                 case DebtCategory.EFKA:
                                                     __builder7.AddContent(84, (global::Microsoft.AspNetCore.Components.MarkupString)KTTheme.GetSvgIcon(ClientResources.ResourceManager, "EFKA_DARK", "svg-icon svg-icon-3 theme-dark-show"));
                                                     __builder7.AddContent(85, (global::Microsoft.AspNetCore.Components.MarkupString)KTTheme.GetSvgIcon(ClientResources.ResourceManager, "EFKA_LIGHT", "svg-icon svg-icon-3 theme-light-show"));
                                                     break;
-                                                case DebtCategory.EBILLS:
+                                                case DebtCategory.Bills:
                                                     __builder7.AddContent(86, (global::Microsoft.AspNetCore.Components.MarkupString)KTTheme.GetIcon("finance-calculator", "fs-2", ""));
                                                     break;
                                             }
@@ -243,7 +243,7 @@ public class CardsWidget1 : ApplicationComponent
                                                 {
                                                     // E-bills have their own overview page; every other
                                                     // category shares the debts overview.
-                                                    if (item.Category == DebtCategory.EBILLS)
+                                                    if (item.Category == DebtCategory.Bills)
                                                         TenantState.NavigateTo("/ebills/overview");
                                                     else
                                                         TenantState.NavigateTo("/debts/overview");
