@@ -36,6 +36,7 @@ builder.Services.AddSingleton<TenantEvents>();
 builder.Services.AddSingleton<SyncRunner>();
 builder.Services.AddSingleton<DocumentStore>();
 builder.Services.AddSingleton<Outbox>();
+builder.Services.AddSingleton<EpsilonPayInstructions>();
 
 var app = builder.Build();
 
@@ -65,6 +66,8 @@ app.MapSyncEndpoints(api);
 app.MapPageEndpoints(api);
 app.MapTflEndpoints(api);
 app.MapDashboardEndpoints(api);
+app.MapDebtsEndpoints(api);
+app.MapEpsilonPayEndpoints(api);
 app.MapHub<TenantHub>("/hubs/tenant");
 
 app.MapFallbackToFile("index.html");
