@@ -67,6 +67,7 @@ app.MapPageEndpoints(api);
 app.MapTflEndpoints(api);
 app.MapDashboardEndpoints(api);
 app.MapDebtsEndpoints(api);
+app.MapEBillsEndpoints(api);
 app.MapEpsilonPayEndpoints(api);
 app.MapHub<TenantHub>("/hubs/tenant");
 

@@ -26,6 +26,9 @@ public abstract class KTComponent : ComponentBase
     /// <summary>Releases the block of Block.</summary>
     public Task Unblock() => Id is null ? Task.CompletedTask : BlockUI.Release(Id);
 
+    /// <summary>Shows a component that opens on demand (a dialog, a wizard); the base has nothing to show.</summary>
+    public virtual Task Show() => Task.CompletedTask;
+
     /// <summary>Moves the keyboard focus to the component's element (by its Id).</summary>
     public async Task Focus()
     {
