@@ -6,7 +6,6 @@ using Metronic.Components.Containers;
 using Metronic.Enums;
 using Metronic.Layout.Content;
 using Metronic.Layout.Models;
-using QuateNor.Client.Pages.Shared;
 using QuateNor.Client.Widgets.Cards;
 using QuateNor.Client.Widgets.Charts;
 using QuateNor.Client.Widgets.Lists;
@@ -14,9 +13,8 @@ using QuateNor.Client.Widgets.Notifications;
 using QuateNor.Shared.Resources;
 using Common.Libs.Extensions;
 using Common.Shared.AccServices.DataTransferObjects.Notification;
-using Common.Shared.AccServices.Enums;
+using TaxPayer = Common.Shared.AccServices.Enums.TaxPayer;
 using Common.Shared.AccServices.Enums.Notification;
-using QuateNor.Shared.Extensions;
 
 namespace QuateNor.Client.Pages;
 
@@ -132,6 +130,16 @@ public class Index : ActiveTaxpayerPage
             content.CloseComponent();
         }));
         builder.CloseComponent();
+    }
+
+    /// <summary>
+    /// The widgets show the debts, the e-bills, the tax documents and the payroll periods, so they reload
+    /// when those syncs complete.
+    /// </summary>
+    protected override void OnInitialized()
+    {
+        base.OnInitialized();
+        RefreshSyncType = new[] { TaxPayer.SyncType.Debts, TaxPayer.SyncType.Ebills, TaxPayer.SyncType.secondTime, TaxPayer.SyncType.TP_SYNC_TA_PAYROLL };
     }
 
     /// <summary>

@@ -5,7 +5,6 @@ using Metronic.Components.Menu;
 using Metronic.Components.Models;
 using Metronic.Components.Typography;
 using Metronic.Enums;
-using Metronic.UIBlocking;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using QuateNor.Client.Components;
