@@ -1,6 +1,5 @@
 using Metronic.Components.Modals;
 using Metronic.Enums;
-using Metronic.Services.Components;
 using Metronic.Services.Interfaces;
 using Microsoft.AspNetCore.Components;
 using System.ComponentModel.DataAnnotations;
@@ -9,9 +8,7 @@ using System.Text.RegularExpressions;
 using QuateNor.Shared.Resources;
 using Common.Libs.Extensions;
 using Common.Localization;
-using QuateNor.Shared.OtherDtos;
 using Common.Libs;
-using Metronic.Components.Forms.Form;
 
 namespace QuateNor.Client.Pages.Payroll
 {

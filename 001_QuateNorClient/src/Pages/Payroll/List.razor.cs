@@ -3,7 +3,6 @@ using Common.Shared.AccServices.Enums.TaxPayer;
 using Metronic.Components.Forms;
 using Metronic.Components.Menu;
 using Metronic.Enums;
-using QuateNor.Client.Models;
 using QuateNor.Shared.Enums;
 using QuateNor.Shared.Models.Payroll;
 using QuateNor.Shared.Resources;

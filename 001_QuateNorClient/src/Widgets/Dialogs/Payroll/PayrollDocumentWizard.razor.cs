@@ -386,7 +386,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Payroll
                     content.AddAttribute(19, "ChildContent", new RenderFragment(RenderStepNavigation));
                     content.CloseComponent();
 
-                    content.OpenComponent<StepperContent>(33);
+                    content.OpenComponent<Metronic.Components.Stepper.StepperContent>(33);
                     content.AddComponentParameter(34, "Classes", new Enum[] { Padding.PyLg10, Padding.PxLg10 });
                     content.AddAttribute(35, "ChildContent", new RenderFragment(steps =>
                     {

@@ -37,19 +37,29 @@ namespace Common.Shared.Scrapers.Enums.UserInfo
 
 namespace Common.Shared.Scrapers.Enums.Ergani
 {
+    using System.ComponentModel.DataAnnotations;
+
     public enum Gender { Male, Female }
 
-    public enum ErganiMaritalStatus { }
+    public enum ErganiMaritalStatus { Single, Married }
 
-    public enum CharacterizationType { }
+    public enum CharacterizationType { Employee, Worker }
 
     public enum ResponsiblePositionType { }
 
-    public enum WorkRelationshipType { }
+    public enum WorkRelationshipType
+    {
+        [Display(Name = "Full time")] FullTime,
+        [Display(Name = "Part time")] PartTime
+    }
 
-    public enum WorkType { }
+    public enum WorkType { Permanent, Seasonal }
 
-    public enum WeekDays { }
+    public enum WeekDays
+    {
+        [Display(Name = "Monday to Friday")] MonToFri,
+        [Display(Name = "Monday to Saturday")] MonToSat
+    }
 
     public enum SpecialCaseType { }
 }
