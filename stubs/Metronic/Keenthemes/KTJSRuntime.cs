@@ -8,6 +8,7 @@ public interface IKTJSRuntime
     void InvokeVoid(string identifier, params object?[]? args);
     ValueTask InvokeVoidAsync(string identifier, params object?[]? args);
     ValueTask<T> InvokeAsync<T>(string identifier, params object?[]? args);
+    ValueTask InvokeVoidAsyncWithToken(string identifier, CancellationToken cancellationToken, params object?[]? args);
 }
 
 public class KTJSRuntime(IJSRuntime js) : IKTJSRuntime
@@ -23,4 +24,6 @@ public class KTJSRuntime(IJSRuntime js) : IKTJSRuntime
     public ValueTask InvokeVoidAsync(string identifier, params object?[]? args) => js.InvokeVoidAsync(identifier, args);
 
     public ValueTask<T> InvokeAsync<T>(string identifier, params object?[]? args) => js.InvokeAsync<T>(identifier, args);
+
+    public ValueTask InvokeVoidAsyncWithToken(string identifier, CancellationToken cancellationToken, params object?[]? args) => js.InvokeVoidAsync(identifier, cancellationToken, args);
 }

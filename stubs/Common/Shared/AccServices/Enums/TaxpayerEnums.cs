@@ -13,5 +13,7 @@ namespace Common.Shared.AccServices.Enums.Taxpayer
 {
     public enum TaxpayerType { NaturalPerson, SoleProprietor, LegalEntity }
 
-    public enum EServiceType { None, ACC, EFKA, Ika }
+    /// <summary>ACC, the TaxisNet login a taxpayer activates with, is the first member (the default): the account page
+    /// neither offers it when adding credentials nor deletes it.</summary>
+    public enum EServiceType { ACC, None, EFKA, Ika }
 }

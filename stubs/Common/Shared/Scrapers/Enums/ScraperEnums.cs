@@ -32,7 +32,8 @@ namespace Common.Shared.Scrapers.Enums.Keao
 
 namespace Common.Shared.Scrapers.Enums.UserInfo
 {
-    public enum MaritalStatus { }
+    /// <summary>As AADE's registry of natural persons reads it; Unknown when it reads none.</summary>
+    public enum MaritalStatus { Unknown, Single, Married, Divorced, Widowed }
 }
 
 namespace Common.Shared.Scrapers.Enums.Ergani

@@ -1,0 +1,41 @@
+// Stand-in for helpers of Common.Libs.Extensions: an enum as a key/name list, a byte count as text, an exception's root.
+// The classes are partial, since other helpers of the same classes stand elsewhere.
+using System.Globalization;
+
+namespace Common.Libs.Extensions;
+
+public static partial class EnumExtensions
+{
+    /// <summary>Every member of the enum: its value as the key, its display name as the text.</summary>
+    public static Dictionary<int, string> ToDictionary<TEnum>() where TEnum : struct, Enum =>
+        Enum.GetValues<TEnum>().ToDictionary(v => Convert.ToInt32(v, CultureInfo.InvariantCulture), v => v.GetDisplayName());
+}
+
+public static partial class StorageExtensions
+{
+    private static readonly string[] Units = ["B", "KB", "MB", "GB", "TB", "PB"];
+
+    /// <summary>A byte count in the largest binary unit it fills, with up to two decimals: 1536 → "1.5 KB".</summary>
+    public static string ToStorageString(this long bytes)
+    {
+        double value = bytes;
+        var unit = 0;
+        while (Math.Abs(value) >= 1024 && unit < Units.Length - 1)
+        {
+            value /= 1024;
+            unit++;
+        }
+        return $"{value.ToString("0.##", CultureInfo.CurrentCulture)} {Units[unit]}";
+    }
+}
+
+public static partial class ExceptionExtensions
+{
+    /// <summary>The innermost exception of the chain of inner exceptions.</summary>
+    public static Exception GetRootException(this Exception exception)
+    {
+        while (exception.InnerException is not null)
+            exception = exception.InnerException;
+        return exception;
+    }
+}

@@ -1,0 +1,23 @@
+// Stand-in for the Common.Shared.AccServices data transfer objects of the taxpayer's alerts: the alert e-mail and phone,
+// and per alert the channels it goes by.
+using Common.Shared.AccServices.Enums.TaxpayerAlert;
+
+namespace Common.Shared.AccServices.DataTransferObjects.TaxpayerAlert;
+
+public class TaxpayerAlertDto
+{
+    public string Email { get; set; } = string.Empty;
+    public string PhoneNumber { get; set; } = string.Empty;
+    public AlertType DocumentSubmited { get; set; }
+    public AlertType NewDebt { get; set; }
+    public AlertType ExpDueDateDebt { get; set; }
+    public AlertType NewEbill { get; set; }
+    public AlertType ExpDueDateEbill { get; set; }
+    public AlertType UploadedPayRollPaymentRcpts { get; set; }
+    public AlertType UploadedPayRollPeriods { get; set; }
+}
+
+public class TaxpayerAlertsEmailDto
+{
+    public string Email { get; set; } = string.Empty;
+}
