@@ -1,8 +1,6 @@
 using Metronic.Components.Forms;
 using Metronic.Components.Modals;
-using Metronic.Components.Toasts;
 using Metronic.Enums;
-using Metronic.Models.Toasts;
 using Metronic.Services.Interfaces;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;

@@ -197,7 +197,7 @@ namespace QuateNor.Client.Pages.Account
             
             // ACC and NONE can never be picked; the rest of the enum fills the dropdown.
             dict.Remove((int)EServiceType.ACC);
-            dict.Remove((int)EServiceType.NONE);
+            dict.Remove((int)EServiceType.None);
             
             _dropDownData = dict.ToDictionary(x => x.Key, x => x.Value);
         }

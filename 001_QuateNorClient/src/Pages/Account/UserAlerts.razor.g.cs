@@ -79,7 +79,6 @@ using QuateNor.Client.Layout;
 #nullable disable
 #nullable restore
 #line 11 "C:\Users\mivador\source\repos\QuateNor\QuateNor.Client\_Imports.razor"
-using QuateNor.Client.Routing;
 
 #line default
 #line hidden
@@ -107,7 +106,6 @@ using QuateNor.Client.Pages;
 #nullable disable
 #nullable restore
 #line 15 "C:\Users\mivador\source\repos\QuateNor\QuateNor.Client\_Imports.razor"
-using QuateNor.Client.Pages.Authentication;
 
 #line default
 #line hidden
@@ -135,14 +133,12 @@ using Metronic.Components.Forms;
 #nullable disable
 #nullable restore
 #line 19 "C:\Users\mivador\source\repos\QuateNor\QuateNor.Client\_Imports.razor"
-using Metronic.Components.Grid;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 20 "C:\Users\mivador\source\repos\QuateNor\QuateNor.Client\_Imports.razor"
-using Metronic.Components.Icons;
 
 #line default
 #line hidden
@@ -163,49 +159,42 @@ using Metronic.Components.Typography;
 #nullable disable
 #nullable restore
 #line 23 "C:\Users\mivador\source\repos\QuateNor\QuateNor.Client\_Imports.razor"
-using Metronic.Components.Spinners;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 24 "C:\Users\mivador\source\repos\QuateNor\QuateNor.Client\_Imports.razor"
-using Metronic.Components.Tables;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 25 "C:\Users\mivador\source\repos\QuateNor\QuateNor.Client\_Imports.razor"
-using Metronic.Components.Images;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 26 "C:\Users\mivador\source\repos\QuateNor\QuateNor.Client\_Imports.razor"
-using Metronic.Components.TreeView;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 27 "C:\Users\mivador\source\repos\QuateNor\QuateNor.Client\_Imports.razor"
-using QuateNor.Shared.DtOs;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 28 "C:\Users\mivador\source\repos\QuateNor\QuateNor.Client\_Imports.razor"
-using Metronic.Components.Cookies;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 29 "C:\Users\mivador\source\repos\QuateNor\QuateNor.Client\_Imports.razor"
-using QuateNor.Shared.Authorization;
 
 #line default
 #line hidden
@@ -246,7 +235,6 @@ using QuateNor.Client.Components;
 #nullable disable
 #nullable restore
 #line 35 "C:\Users\mivador\source\repos\QuateNor\QuateNor.Client\_Imports.razor"
-using Metronic.Components.Wizard;
 
 #line default
 #line hidden
@@ -260,7 +248,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 #nullable disable
 #nullable restore
 #line 37 "C:\Users\mivador\source\repos\QuateNor\QuateNor.Client\_Imports.razor"
-using Metronic.Components.Toasts;
 
 #line default
 #line hidden
@@ -295,7 +282,6 @@ using Common.Libs.Extensions;
 #nullable disable
 #nullable restore
 #line 8 "C:\Users\mivador\source\repos\QuateNor\QuateNor.Client\Pages\Account\UserAlerts.razor"
-using Common.Localization.Resources;
 
 #line default
 #line hidden
@@ -1694,12 +1680,12 @@ using Common.Localization.Resources;
             _docEmailChecked = false;
             _docSmsChecked = false;
         }
-        else if (UserAlertsData.DocumentSubmited == AlertType.Email)
+        else if (UserAlertsData.DocumentSubmited == AlertType.EMail)
         {
             _docEmailChecked = true;
             _docSmsChecked = false;
         }
-        else if (UserAlertsData.DocumentSubmited == AlertType.Sms)
+        else if (UserAlertsData.DocumentSubmited == AlertType.SMS)
         {
             _docEmailChecked = false;
             _docSmsChecked = true;
@@ -1717,11 +1703,11 @@ using Common.Localization.Resources;
     {
         checkBox.RemoveIndeterminateState();
 
-        if (values.All(x => x == AlertType.None || (x == AlertType.Email && !isEmailCheckbox) || (x == AlertType.Sms && isEmailCheckbox)))
+        if (values.All(x => x == AlertType.None || (x == AlertType.EMail && !isEmailCheckbox) || (x == AlertType.SMS && isEmailCheckbox)))
         {
             await checkBox.SetChecked(false);
         }
-        else if (values.All(x => x == AlertType.Both || (x == AlertType.Email && isEmailCheckbox) || (x == AlertType.Sms && !isEmailCheckbox)))
+        else if (values.All(x => x == AlertType.Both || (x == AlertType.EMail && isEmailCheckbox) || (x == AlertType.SMS && !isEmailCheckbox)))
         {
             await checkBox.SetChecked(true);
         }

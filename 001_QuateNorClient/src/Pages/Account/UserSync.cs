@@ -3,10 +3,8 @@ using Common.Libs.Models;
 using Common.Shared.AccServices;
 using Common.Shared.AccServices.Entities;
 using Common.Shared.AccServices.Enums.TaxPayer;
-using Common.Shared.AccServices.Enums.Treasury;
 using Metronic.Components;
 using Metronic.Components.Containers;
-using Metronic.Components.Feedback;
 using Metronic.Components.Forms;
 using Metronic.Enums;
 using Microsoft.AspNetCore.Components;
@@ -17,7 +15,6 @@ using System.Net.Http;
 using System.Net.Http.Json;
 using QuateNor.Client.Components;
 using QuateNor.Client.Services;
-using QuateNor.Shared.Dto;
 using QuateNor.Shared.Enums;
 using QuateNor.Shared.Models;
 using QuateNor.Shared.Models.Account;
@@ -156,8 +153,8 @@ namespace QuateNor.Client.Pages.Account
                                             dt = TableData.FirstOrDefault(t => t.SyncType == SyncType.Debts);
                                             await Http.Post("synchronization/sync-debts");
                                             break;
-                                        case SyncType.EBills:
-                                            dt = TableData.FirstOrDefault(t => t.SyncType == SyncType.EBills);
+                                        case SyncType.Ebills:
+                                            dt = TableData.FirstOrDefault(t => t.SyncType == SyncType.Ebills);
                                             await Http.Post("Synchronization/sync-ebills");
                                             break;
                                         case SyncType.Payroll:
