@@ -63,6 +63,8 @@ app.MapSessionEndpoints(api);
 app.MapAccountEndpoints(api);
 app.MapSyncEndpoints(api);
 app.MapPageEndpoints(api);
+app.MapAccountPageEndpoints(api);
+app.MapUserSyncEndpoints(api);
 app.MapHub<TenantHub>("/hubs/tenant");
 
 app.MapFallbackToFile("index.html");

@@ -4,6 +4,7 @@ using Common.Libs.Extensions;
 using Common.Shared.AccServices.DataTransferObjects.Notification;
 using Common.Shared.AccServices.Enums.Notification;
 using Common.Shared.AccServices.Enums.Taxpayer;
+using Common.Shared.AccServices.Enums.TaxPayer;
 using Microsoft.AspNetCore.Mvc;
 using QuateNor.Server.Store;
 using QuateNor.Shared.Models.Account;
@@ -19,7 +20,7 @@ public static class AccountEndpoints
         api.MapGet("/account/DataSyncLog", (ClaimsPrincipal user, DataStore store) => store.Read(d =>
         {
             var taxpayer = d.Taxpayer(user.Claims.GetTaxpayerGuidId());
-            return d.DataSyncLogs.Where(l => l.TaxpayerId == taxpayer.Id).OrderBy(l => l.SyncType).Select(l => new DataSyncLogDto
+            return d.DataSyncLogs.Where(l => l.TaxpayerId == taxpayer.Id && Listed(l.SyncType)).OrderBy(l => l.SyncType).Select(l => new DataSyncLogDto
             {
                 Username = taxpayer.Name,
                 SyncType = l.SyncType,
@@ -80,6 +81,10 @@ public static class AccountEndpoints
             return Results.Ok();
         });
     }
+
+    /// <summary>Whether the sync log lists a sync: all but Initial, the sign-up import. The client takes its completion as
+    /// the end of the sign-up (it renews the session and reloads), so sync-all, which runs every listed sync, leaves it out.</summary>
+    public static bool Listed(SyncType type) => type != SyncType.Initial;
 
     /// <summary>The taxpayer's notifications of one kind, newest first, as DTOs.</summary>
     private static IEnumerable<NotificationDto> Notifications(StoreData d, ClaimsPrincipal user, NotificationKind kind) =>

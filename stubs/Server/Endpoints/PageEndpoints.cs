@@ -35,7 +35,7 @@ public static class PageEndpoints
                 : Results.NotFound());
     }
 
-    private static IResult Page(string title, string text, string? extra = null) => Results.Content(
+    internal static IResult Page(string title, string text, string? extra = null) => Results.Content(
         $"""
         <!DOCTYPE html>
         <html><head><meta charset="utf-8"><title>{WebUtility.HtmlEncode(title)}</title></head>
