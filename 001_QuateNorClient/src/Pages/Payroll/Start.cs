@@ -8,7 +8,6 @@ using Metronic.Components.Forms;
 using Metronic.Components.Typography;
 using Metronic.Enums;
 using Metronic.Layout.Content;
-using Metronic.Menu;
 using QuateNor.Client.Pages.Account;
 using static QuateNor.Shared.Resources.LocalResources;
 
