@@ -130,6 +130,10 @@ public class EmployeeListTests : PayrollTest
         Store.Write(d => d.Credentials.RemoveAll(c => c.TaxpayerId == ActiveTaxpayer && c.Source == Common.Shared.AccServices.Enums.Taxpayer.EServiceType.Ika));
         var app = StartSignedIn(Route);
 
-        app.WaitForAssertion(() => Assert.EndsWith("/payroll/start", Navigation.Uri), Wait);
+        app.WaitForAssertion(() =>
+        {
+            Assert.EndsWith("/payroll/start", Navigation.Uri);
+            Assert.Contains(LocalResources.sPayrollStartPageMessage, app.Markup);
+        }, Wait);
     }
 }
