@@ -36,6 +36,7 @@ builder.Services.AddSingleton<TenantEvents>();
 builder.Services.AddSingleton<SyncRunner>();
 builder.Services.AddSingleton<DocumentStore>();
 builder.Services.AddSingleton<Outbox>();
+builder.Services.AddSingleton<EpsilonPayInstructions>();
 
 var app = builder.Build();
 
@@ -66,6 +67,8 @@ app.MapPageEndpoints(api);
 app.MapAccountPageEndpoints(api);
 app.MapUserSyncEndpoints(api);
 app.MapPayrollEndpoints(api);
+app.MapDebtsEndpoints(api);
+app.MapEpsilonPayEndpoints(api);
 app.MapHub<TenantHub>("/hubs/tenant");
 
 app.MapFallbackToFile("index.html");
