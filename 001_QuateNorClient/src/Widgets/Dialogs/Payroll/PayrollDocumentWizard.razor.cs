@@ -124,6 +124,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Payroll
             // The subject is pushed into the input component, not just the model, so the prefilled
             // text shows up and also serves as the baseline CancelForm compares against.
             _emailSubject.SetValue(_defaultSubject);
+            Subject = _defaultSubject;
             await _taxDocsWizardDialog.Show();
         }
 
