@@ -1,6 +1,6 @@
 // Stand-in for the backend's payroll endpoints: the branches, the employees as Ergani lists them with their pay receipts,
-// the pay periods with the totals of their receipts, a receipt's file, the e-mail the user types for an employee, and a
-// receipt sent by e-mail (to the outbox; the result goes back over the hub).
+// the pay periods with the totals of their receipts, a receipt's file (a URL of the document storage), the e-mail the user
+// types for an employee, and a receipt sent by e-mail (to the outbox; the result goes back over the hub).
 using System.ComponentModel;
 using System.Globalization;
 using System.Reflection;
@@ -54,17 +54,15 @@ public static class PayrollEndpoints
             return Table(post, all.Count, rows, e => e.FullName);
         }));
 
-        // A receipt's file: a ticket at once, completed by the hub's upload event; "" when the receipt has no file.
+        // A receipt's file: the URL it is served at, at once (the file is in storage already); "" when the receipt has none.
         api.MapGet("/payroll/GetDownloadUrl", (Guid documentId, ClaimsPrincipal user, DataStore store, DocumentStore documents) =>
         {
             var taxpayerId = TaxpayerOf(user);
-            var found = store.Read(d => d.PayrollReceipts.FirstOrDefault(r => r.Id == documentId && r.TaxpayerId == taxpayerId) is { } receipt
-                ? (Receipt: receipt, TenantId: d.Taxpayer(taxpayerId).TenantId) : default);
-            if (found.Receipt is null)
+            var file = store.Read(d => d.PayrollReceipts.FirstOrDefault(r => r.Id == documentId && r.TaxpayerId == taxpayerId) is { } receipt
+                ? (Found: true, File: receipt.FileId is null ? null : ReceiptFile(d, documentId)) : default);
+            if (!file.Found)
                 return Results.NotFound("The payment receipt was not found.");
-            if (found.Receipt.FileId is null)
-                return DocumentStore.Answer(string.Empty);
-            return DocumentStore.Answer(documents.SaveLater(found.TenantId, taxpayerId, () => Task.FromResult(store.Read(d => ReceiptFile(d, documentId)))));
+            return DocumentStore.Answer(file.File is null ? string.Empty : documents.Save(taxpayerId, file.File));
         });
 
         // The e-mail the user types for an employee (keyed by TIN); an empty one removes it.
