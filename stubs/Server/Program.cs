@@ -69,6 +69,7 @@ app.MapUserSyncEndpoints(api);
 app.MapPayrollEndpoints(api);
 app.MapDebtsEndpoints(api);
 app.MapEpsilonPayEndpoints(api);
+app.MapTflEndpoints(api);
 app.MapHub<TenantHub>("/hubs/tenant");
 
 app.MapFallbackToFile("index.html");

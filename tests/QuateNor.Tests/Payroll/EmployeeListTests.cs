@@ -82,17 +82,20 @@ public class EmployeeListTests : PayrollTest
         var app = StartSignedIn(Route);
         var id = Store.Read(d => d.Employees.First(e => e.FullName == "PAPADAKI KATERINA").Id);
         app.WaitForAssertion(() => app.Find($"tr[data-id='{id}'] a").Click(), Wait);
-        Assert.EndsWith($"/payroll/employees/view?employeeId={id}&status=0", Navigation.Uri);
+        app.WaitForAssertion(() => Assert.EndsWith($"/payroll/employees/view?employeeId={id}&status=0", Navigation.Uri), Wait);
+        WaitForSelection(app, "PAPADAKI KATERINA");
 
         // A left employee, through the row menu, after the status filter is cleared.
-        var left = Store.Read(d => d.Employees.First(e => e.FullName == Employees(false)[0]).Id);
+        var leftName = Employees(false)[0];
+        var left = Store.Read(d => d.Employees.First(e => e.FullName == leftName).Id);
         Navigation.NavigateTo(Route);
         app.WaitForAssertion(() => app.Find(".card-toolbar > button").Click(), Wait);
         Clear(app, 1);
         Click(app, ".menu-sub-dropdown.show button", "Apply");
         app.WaitForAssertion(() => app.Find($"tr[data-id='{left}'] button[aria-label=Actions]").Click(), Wait);
         Click(app, $"tr[data-id='{left}'] .menu-link", LocalResources.sEmployeeView);
-        Assert.EndsWith($"/payroll/employees/view?employeeId={left}&status=1", Navigation.Uri);
+        app.WaitForAssertion(() => Assert.EndsWith($"/payroll/employees/view?employeeId={left}&status=1", Navigation.Uri), Wait);
+        WaitForSelection(app, leftName);
     }
 
     [Fact]

@@ -37,7 +37,7 @@ public class EmployeeViewTests : PayrollTest
     private IRenderedComponent<App> StartOnReceipts(string name)
     {
         var app = StartSignedIn($"{Route}?employeeId={Employee(name).Id}&status=0");
-        app.WaitForAssertion(() => Assert.Equal(name, Selected(app)), Wait);
+        WaitForSelection(app, name);
         Click(app, ".col-xl-8 .nav-link", LocalResources.sPaymentReceipts);
         app.WaitForAssertion(() => Assert.NotEmpty(app.FindAll("#paymentReceipts tbody tr[data-id]")), Wait);
         return app;
@@ -61,10 +61,10 @@ public class EmployeeViewTests : PayrollTest
         var active = Employees(active: true);
         var first = Employee(active[0]);
 
+        WaitForSelection(app, first.FullName);
         app.WaitForAssertion(() =>
         {
             Assert.Equal(active, Contacts(app));
-            Assert.Equal(first.FullName, Selected(app));
             Assert.Contains(first.AMKA, Pane(app).TextContent);
         }, Wait);
         Assert.Equal($"{first.IdentityNumber} ({first.IdentityType})", Detail(app, "personalInfo", LocalResources.sIdentificationDocument));
@@ -90,9 +90,9 @@ public class EmployeeViewTests : PayrollTest
         var app = StartSignedIn($"{Route}?employeeId={Employee(name).Id}&status={(active ? 0 : 1)}");
         var shown = active ? Employees(true) : Employees(true).Concat(Employees(false)).Order(StringComparer.CurrentCultureIgnoreCase).ToList();
 
+        WaitForSelection(app, name);
         app.WaitForAssertion(() =>
         {
-            Assert.Equal(name, Selected(app));
             Assert.Equal(shown, Contacts(app));
             Assert.Contains(Employee(name).Tin, Pane(app).TextContent);
         }, Wait);
@@ -104,7 +104,7 @@ public class EmployeeViewTests : PayrollTest
     {
         var app = StartSignedIn(Route);
         var left = Employees(false)[0];
-        app.WaitForAssertion(() => Assert.Equal(Employees(true)[0], Selected(app)), Wait);
+        WaitForSelection(app, Employees(true)[0]);
 
         PickStatus(app, LocalResources.sAllEmployees);
         app.WaitForAssertion(() => Assert.Equal(Employees(true).Count + Employees(false).Count, Contacts(app).Count), Wait);
@@ -143,7 +143,7 @@ public class EmployeeViewTests : PayrollTest
         var employee = Employee(name);
         Assert.Null(employee.Email);
         var app = StartSignedIn($"{Route}?employeeId={employee.Id}&status=0");
-        app.WaitForAssertion(() => Assert.Equal(name, Selected(app)), Wait);
+        WaitForSelection(app, name);
 
         Click(app, ".col-xl-8 a", LocalResources.sInsert);
         app.WaitForAssertion(() => Assert.Contains("show", app.FindAll(".modal").Single(m => m.TextContent.Contains(LocalResources.sInsertEmail)).ClassName), Wait);
@@ -154,6 +154,7 @@ public class EmployeeViewTests : PayrollTest
         Assert.Null(Employee(name).Email);
 
         app.Find(".modal.show input[name=Email]").Input("nikos.a@example.com");
+        app.WaitForAssertion(() => Assert.DoesNotContain(LocalResources.sEmailIsNotValid, app.Find(".modal.show").TextContent), Wait);
         Click(app, ".modal.show .modal-footer button", "Save");
         app.WaitForAssertion(() =>
         {
@@ -238,6 +239,7 @@ public class EmployeeViewTests : PayrollTest
         Assert.Empty(Outbox);
 
         app.Find("#tax-docs-wizard .tagify__input").Input($"{employee.Email}, accountant@example.com,");
+        app.WaitForAssertion(() => Assert.Equal(2, app.FindAll("#tax-docs-wizard .tagify__tag").Count), Wait);
         Click(app, "#tax-docs-wizard .modal-footer button", LocalResources.sSend);
         app.WaitForAssertion(() => Assert.Equal(LocalResources.sDocumentsSent, app.Find("#tax-docs-wizard label.form-check-label").TextContent), Wait);
         Assert.Equal([employee.Email, "accountant@example.com"], Outbox.Select(m => m.To));

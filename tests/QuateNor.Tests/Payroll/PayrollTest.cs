@@ -28,6 +28,13 @@ public abstract class PayrollTest : AppTest
 
     protected static string Info(IRenderedComponent<App> app) => app.Find(".dataTables_info").TextContent;
 
+    /// <summary>Waits until the employee view has made its first selection: that employee, and the status select enabled.</summary>
+    protected static void WaitForSelection(IRenderedComponent<App> app, string name) => app.WaitForAssertion(() =>
+    {
+        Assert.Equal(name, app.Find(".col-xl-4 tbody tr.selected span.fs-6").TextContent.Trim());
+        Assert.Equal("false", app.Find("#kt_app_toolbar .select2-selection").GetAttribute("aria-disabled"));
+    }, Wait);
+
     /// <summary>Picks an item of the select box at that position in the open filter menu.</summary>
     protected static void Pick(IRenderedComponent<App> app, int select, string item)
     {

@@ -1,15 +1,8 @@
-// Stand-in for helpers of Common.Libs.Extensions: an enum as a key/name list, a byte count as text, an exception's root.
+// Stand-in for helpers of Common.Libs.Extensions: a byte count as text, an exception's root.
 // The classes are partial, since other helpers of the same classes stand elsewhere.
 using System.Globalization;
 
 namespace Common.Libs.Extensions;
-
-public static partial class EnumExtensions
-{
-    /// <summary>Every member of the enum: its value as the key, its display name as the text.</summary>
-    public static Dictionary<int, string> ToDictionary<TEnum>() where TEnum : struct, Enum =>
-        Enum.GetValues<TEnum>().ToDictionary(v => Convert.ToInt32(v, CultureInfo.InvariantCulture), v => v.GetDisplayName());
-}
 
 public static partial class StorageExtensions
 {
