@@ -265,7 +265,7 @@ namespace QuateNor.Client.Pages.Account
                     await SyncAllButton.StopIndicator();
                 }
             }
-            StateHasChanged();
+            await InvokeAsync(StateHasChanged);
         }
 
         /// <summary>
