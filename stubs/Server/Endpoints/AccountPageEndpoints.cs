@@ -138,7 +138,8 @@ public static partial class AccountPageEndpoints
             var setting = d.AlertSettings.FirstOrDefault(s => s.TaxpayerId == user.Claims.GetTaxpayerGuidId()) ?? new AlertSetting();
             return new TaxpayerAlertDto
             {
-                Email = setting.Email, PhoneNumber = setting.PhoneNumber,
+                Email = string.IsNullOrEmpty(setting.Email) ? null : setting.Email,
+                PhoneNumber = string.IsNullOrEmpty(setting.PhoneNumber) ? null : setting.PhoneNumber,
                 DocumentSubmited = Type(setting.DocumentSubmited), NewDebt = Type(setting.NewDebt), ExpDueDateDebt = Type(setting.ExpDueDateDebt),
                 NewEbill = Type(setting.NewEbill), ExpDueDateEbill = Type(setting.ExpDueDateEbill),
                 UploadedPayRollPaymentRcpts = Type(setting.UploadedPayRollPaymentRcpts), UploadedPayRollPeriods = Type(setting.UploadedPayRollPeriods),

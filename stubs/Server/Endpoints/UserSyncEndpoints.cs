@@ -1,6 +1,6 @@
 // Stand-in for the backend's synchronization endpoints of the account page's sync table: sync everything, or one kind of
-// data. Each answers at once and starts its run once the answer is sent, so the client marks its rows pending before
-// the run's events arrive.
+// data. Each answers at once and queues its run: a run waits its turn (setting Sync:QueueDelayMs, 1 s when not set)
+// before it starts, as the backend's job queue does, so the client has marked its rows pending by the run's first event.
 using System.Security.Claims;
 using Common.Libs.Extensions;
 using Common.Shared.AccServices.Enums.TaxPayer;
@@ -14,12 +14,12 @@ public static class UserSyncEndpoints
     public static void MapUserSyncEndpoints(this IEndpointRouteBuilder app, IEndpointRouteBuilder api)
     {
         // Every sync the taxpayer's log lists (account/DataSyncLog), one after another.
-        api.MapPost("/synchronization/sync-all", (HttpContext http, DataStore store, SyncRunner runner) =>
+        api.MapPost("/synchronization/sync-all", (ClaimsPrincipal user, DataStore store, SyncRunner runner, IConfiguration config) =>
         {
-            var taxpayerId = http.User.Claims.GetTaxpayerGuidId();
+            var taxpayerId = user.Claims.GetTaxpayerGuidId();
             var types = store.Read(d => d.DataSyncLogs.Where(l => l.TaxpayerId == taxpayerId && AccountEndpoints.Listed(l.SyncType))
                 .Select(l => l.SyncType).Distinct().OrderBy(t => t).ToArray());
-            return StartAfterAnswer(http, runner, taxpayerId, types);
+            return Queue(runner, config, taxpayerId, types);
         });
 
         MapSingle(api, "/synchronization/sync-tax-docs", SyncType.TaxDocuments);
@@ -30,14 +30,15 @@ public static class UserSyncEndpoints
     }
 
     private static void MapSingle(IEndpointRouteBuilder api, string route, SyncType type) =>
-        api.MapPost(route, (HttpContext http, SyncRunner runner) => StartAfterAnswer(http, runner, http.User.Claims.GetTaxpayerGuidId(), type));
+        api.MapPost(route, (ClaimsPrincipal user, SyncRunner runner, IConfiguration config) => Queue(runner, config, user.Claims.GetTaxpayerGuidId(), type));
 
-    private static IResult StartAfterAnswer(HttpContext http, SyncRunner runner, Guid taxpayerId, params SyncType[] types)
+    private static IResult Queue(SyncRunner runner, IConfiguration config, Guid taxpayerId, params SyncType[] types)
     {
-        http.Response.OnCompleted(() =>
+        var wait = config.GetValue("Sync:QueueDelayMs", 1000);
+        _ = Task.Run(async () =>
         {
-            runner.Start(taxpayerId, types.Select(t => new SyncStep(t)).ToArray());
-            return Task.CompletedTask;
+            await Task.Delay(wait);
+            await runner.Start(taxpayerId, types.Select(t => new SyncStep(t)).ToArray());
         });
         return Results.Ok();
     }

@@ -6,8 +6,10 @@ namespace Common.Shared.AccServices.DataTransferObjects.TaxpayerAlert;
 
 public class TaxpayerAlertDto
 {
-    public string Email { get; set; } = string.Empty;
-    public string PhoneNumber { get; set; } = string.Empty;
+    /// <summary>Null while no alert e-mail is set.</summary>
+    public string? Email { get; set; }
+    /// <summary>Null while no alert phone is set.</summary>
+    public string? PhoneNumber { get; set; }
     public AlertType DocumentSubmited { get; set; }
     public AlertType NewDebt { get; set; }
     public AlertType ExpDueDateDebt { get; set; }
