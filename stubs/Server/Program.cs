@@ -36,6 +36,7 @@ builder.Services.AddSingleton<TenantEvents>();
 builder.Services.AddSingleton<SyncRunner>();
 builder.Services.AddSingleton<DocumentStore>();
 builder.Services.AddSingleton<Outbox>();
+builder.Services.AddSingleton<EpsilonPayInstructions>();
 
 var app = builder.Build();
 
@@ -60,9 +61,15 @@ var api = app.MapGroup("").RequireAuthorization().AddEndpointFilter(async (conte
 });
 
 app.MapSessionEndpoints(api);
+app.MapActivationEndpoints(api);
+app.MapCredentialsEndpoints(api);
 app.MapAccountEndpoints(api);
 app.MapSyncEndpoints(api);
 app.MapPageEndpoints(api);
+app.MapEBillsEndpoints(api);
+app.MapDebtsEndpoints(api);
+app.MapEpsilonPayEndpoints(api);
+app.MapTflEndpoints(api);
 app.MapAccountPageEndpoints(api);
 app.MapUserSyncEndpoints(api);
 app.MapHub<TenantHub>("/hubs/tenant");

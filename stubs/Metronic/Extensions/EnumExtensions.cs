@@ -1,5 +1,6 @@
 // Stand-in for Metronic.Extensions.EnumExtensions: the one rule that turns an enum member into a CSS class.
 using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
 using System.Reflection;
 using System.Text;
 

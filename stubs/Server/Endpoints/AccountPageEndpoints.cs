@@ -1,5 +1,6 @@
 // Stand-in for the backend's endpoints of the account page: storage quota, the taxpayer's documents and business
-// activities, the AMKA, the e-service credentials (checked against what the offices accept) and the alert settings.
+// activities, the AMKA, the e-service credentials' list and deletion (CredentialsEndpoints saves them), the alert
+// settings, and the subscription portal's profile and storage pages.
 using System.Security.Claims;
 using System.Text.RegularExpressions;
 using Common.Libs.Extensions;
@@ -94,32 +95,6 @@ public static partial class AccountPageEndpoints
             d.Credentials.Where(c => c.TaxpayerId == user.Claims.GetTaxpayerGuidId()).OrderBy(c => c.Source)
                 .Select(c => new ServiceCredentialsDto { Id = c.Id, Source = c.Source, Username = c.Username, Password = c.Password }).ToList()));
 
-        api.MapPost("/account/credentials/create", (ClaimsPrincipal user, DataStore store, ServiceCredentialsDto dto) => store.Write(d =>
-        {
-            var taxpayer = d.Taxpayer(user.Claims.GetTaxpayerGuidId());
-            if (dto.Source is not (EServiceType.EFKA or EServiceType.Ika))
-                return Results.Text("Credentials of this service cannot be added.", statusCode: StatusCodes.Status400BadRequest);
-            if (d.Credentials.Any(c => c.TaxpayerId == taxpayer.Id && c.Source == dto.Source))
-                return Results.Text($"Credentials of {dto.Source} are saved already.", statusCode: StatusCodes.Status409Conflict);
-            if (Refused(d, taxpayer, dto.Source.Value, dto) is { } refused)
-                return refused;
-            d.Credentials.Add(new ServiceCredential { Id = Guid.NewGuid(), TaxpayerId = taxpayer.Id, Source = dto.Source.Value, Username = dto.Username, Password = dto.Password });
-            return Results.Ok();
-        }));
-
-        api.MapPost("/account/credentials/update", (ClaimsPrincipal user, DataStore store, ServiceCredentialsDto dto) => store.Write(d =>
-        {
-            var taxpayer = d.Taxpayer(user.Claims.GetTaxpayerGuidId());
-            var saved = d.Credentials.FirstOrDefault(c => c.TaxpayerId == taxpayer.Id && c.Id == dto.Id);
-            if (saved is null)
-                return Results.Text("These credentials are not saved.", statusCode: StatusCodes.Status404NotFound);
-            if (Refused(d, taxpayer, saved.Source, dto) is { } refused)
-                return refused;
-            saved.Username = dto.Username;
-            saved.Password = dto.Password;
-            return Results.Ok();
-        }));
-
         api.MapPost("/account/credentials/delete", (ClaimsPrincipal user, DataStore store, [FromBody] Guid id) => store.Write(d =>
         {
             var saved = d.Credentials.FirstOrDefault(c => c.TaxpayerId == user.Claims.GetTaxpayerGuidId() && c.Id == id);
@@ -189,16 +164,6 @@ public static partial class AccountPageEndpoints
         return file is null
             ? Results.Text("This document is not available for the taxpayer.", statusCode: StatusCodes.Status404NotFound)
             : Results.File(Convert.FromBase64String(file.ContentBase64), file.ContentType, file.FileName);
-    }
-
-    /// <summary>Null when the office of the service accepts the login for the taxpayer's TIN, else the refusal.</summary>
-    private static IResult? Refused(StoreData d, Taxpayer taxpayer, EServiceType source, ServiceCredentialsDto dto)
-    {
-        if (string.IsNullOrWhiteSpace(dto.Username) || string.IsNullOrEmpty(dto.Password))
-            return Results.Text("A username and a password are needed.", statusCode: StatusCodes.Status400BadRequest);
-        var accepted = d.OfficeLogins.Any(l => l.TIN == taxpayer.TIN && l.Source == source
-            && string.Equals(l.Username, dto.Username.Trim(), StringComparison.OrdinalIgnoreCase) && l.Password == dto.Password);
-        return accepted ? null : Results.Text($"{source} did not accept these credentials.", statusCode: StatusCodes.Status400BadRequest);
     }
 
     private static AlertType Type(AlertChannels channels) => (channels.Email, channels.Sms) switch

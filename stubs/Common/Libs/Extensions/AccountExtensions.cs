@@ -1,17 +1,9 @@
-// Stand-in for helpers of Common.Libs.Extensions: an enum as a key/name list, a byte count as text, an exception's root.
-// The classes are partial, since other helpers of the same classes stand elsewhere.
+// Stand-in for helpers of Common.Libs.Extensions: a byte count as text, an exception's root.
 using System.Globalization;
 
 namespace Common.Libs.Extensions;
 
-public static partial class EnumExtensions
-{
-    /// <summary>Every member of the enum: its value as the key, its display name as the text.</summary>
-    public static Dictionary<int, string> ToDictionary<TEnum>() where TEnum : struct, Enum =>
-        Enum.GetValues<TEnum>().ToDictionary(v => Convert.ToInt32(v, CultureInfo.InvariantCulture), v => v.GetDisplayName());
-}
-
-public static partial class StorageExtensions
+public static class StorageExtensions
 {
     private static readonly string[] Units = ["B", "KB", "MB", "GB", "TB", "PB"];
 
@@ -29,7 +21,7 @@ public static partial class StorageExtensions
     }
 }
 
-public static partial class ExceptionExtensions
+public static class ExceptionExtensions
 {
     /// <summary>The innermost exception of the chain of inner exceptions.</summary>
     public static Exception GetRootException(this Exception exception)

@@ -9,25 +9,26 @@ namespace Common.Shared.Scrapers.Enums
 
 namespace Common.Shared.Scrapers.Enums.Statements
 {
-    public enum PeriodKindEnum { }
+    public enum PeriodKindEnum { None, Initial, Amending }
 
-    public enum PeriodTypeEnum { }
+    public enum PeriodTypeEnum { None, Late }
 
     public enum StatementTaxPeriodType { Month, Trimester, Year }
 
-    public enum StatementPeriodDetailStatusEnum { }
+    public enum StatementPeriodDetailStatusEnum { None, Submitted, Cleared, Issued }
 
-    public enum StatementPeriodDetailXPMEnum { NoPayment, PartialPayment, TotalPayment, Install }
+    public enum StatementPeriodDetailXPMEnum { None, NoPayment, PartialPayment, TotalPayment, Install }
 }
 
 namespace Common.Shared.Scrapers.Enums.Zenith
 {
-    public enum BillType { }
+    /// <summary>A bill as issued: regular, estimated (on account) or a settlement (clearing).</summary>
+    public enum BillType { Regular, Estimated, Settlement }
 }
 
 namespace Common.Shared.Scrapers.Enums.Keao
 {
-    public enum RegulatedStatus { Open, Pending, OnRegulation, Paid, Lost }
+    public enum RegulatedStatus { Pending = 1, Open = 2, OnRegulation = 3, Paid = 4, Lost = 5 }
 }
 
 namespace Common.Shared.Scrapers.Enums.UserInfo
