@@ -61,15 +61,18 @@ var api = app.MapGroup("").RequireAuthorization().AddEndpointFilter(async (conte
 });
 
 app.MapSessionEndpoints(api);
+app.MapActivationEndpoints(api);
+app.MapCredentialsEndpoints(api);
 app.MapAccountEndpoints(api);
 app.MapSyncEndpoints(api);
 app.MapPageEndpoints(api);
-app.MapAccountPageEndpoints(api);
-app.MapUserSyncEndpoints(api);
-app.MapPayrollEndpoints(api);
+app.MapEBillsEndpoints(api);
 app.MapDebtsEndpoints(api);
 app.MapEpsilonPayEndpoints(api);
 app.MapTflEndpoints(api);
+app.MapAccountPageEndpoints(api);
+app.MapUserSyncEndpoints(api);
+app.MapPayrollEndpoints(api);
 app.MapHub<TenantHub>("/hubs/tenant");
 
 app.MapFallbackToFile("index.html");

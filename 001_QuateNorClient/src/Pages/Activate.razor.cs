@@ -69,7 +69,7 @@ public class Activate : ApplicationComponent
 	private bool _canChangeVAT;
 	private bool _onlyCredentials;
 
-	private string SelectedOption { get; set; } = EnumExtensions.GetDescription(ActivationKind.SMS);
+	private string SelectedOption { get; set; } = Metronic.Extensions.EnumExtensions.GetDescription(ActivationKind.SMS);
 
 	/// <summary>
 	/// Ticks once a second only while a code countdown runs; Elapsed fires off the render thread,

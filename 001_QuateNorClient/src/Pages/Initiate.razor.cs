@@ -1,6 +1,4 @@
 using Common.Localization;
-using Common.Shared.Scrapers.Models.EFKA;
-using Common.Shared.Scrapers.Models.TaxisNet.Incomes;
 using AccEnums = Common.Shared.AccServices.Enums;
 using Common.Shared.AccServices.Entities;
 using Common.Libs.Extensions;
@@ -223,7 +221,7 @@ namespace QuateNor.Client.Pages
 				// Shows the newest logger entry's message; an empty logger is filtered out above,
 				// so Last() cannot throw here.
 				_SyncEventMessage = syncLog.ActionLogger.Last().Value.Message!;
-				StateHasChanged();
+				await InvokeAsync(StateHasChanged);
 			}
 			// The base handler always runs after the local update, whatever the sync type.
 			await base.OnSyncEvent(kind, syncId, syncLog);

@@ -37,7 +37,7 @@ public class PayrollStartTests : PayrollTest
         app.Find(".modal input[name=Username]").Input("marinou.payroll");
         app.Find(".modal input[name=Password]").Input("wrong-password");
         Click(app, ".modal-footer button", "Save");
-        app.WaitForAssertion(() => Assert.Contains("did not accept", app.Find(".swal2-popup").TextContent), Wait);
+        app.WaitForAssertion(() => Assert.Contains(LocalResources.sWrongCredentials, app.Find(".swal2-popup").TextContent), Wait);
         app.Find(".swal2-confirm").Click();
         Assert.Equal(0, IkaCredentials());
         Assert.EndsWith(Route, Navigation.Uri);

@@ -1,10 +1,9 @@
 // Stand-in for helpers of Common.Libs.Extensions: a byte count as text, an exception's root.
-// The classes are partial, since other helpers of the same classes stand elsewhere.
 using System.Globalization;
 
 namespace Common.Libs.Extensions;
 
-public static partial class StorageExtensions
+public static class StorageExtensions
 {
     private static readonly string[] Units = ["B", "KB", "MB", "GB", "TB", "PB"];
 
@@ -22,7 +21,7 @@ public static partial class StorageExtensions
     }
 }
 
-public static partial class ExceptionExtensions
+public static class ExceptionExtensions
 {
     /// <summary>The innermost exception of the chain of inner exceptions.</summary>
     public static Exception GetRootException(this Exception exception)
