@@ -71,6 +71,9 @@ app.MapDebtsEndpoints(api);
 app.MapEpsilonPayEndpoints(api);
 app.MapTflEndpoints(api);
 app.MapDashboardEndpoints(api);
+app.MapAccountPageEndpoints(api);
+app.MapUserSyncEndpoints(api);
+app.MapPayrollEndpoints(api);
 app.MapHub<TenantHub>("/hubs/tenant");
 
 app.MapFallbackToFile("index.html");

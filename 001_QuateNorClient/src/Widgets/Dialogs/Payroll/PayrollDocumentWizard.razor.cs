@@ -124,6 +124,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Payroll
             // The subject is pushed into the input component, not just the model, so the prefilled
             // text shows up and also serves as the baseline CancelForm compares against.
             _emailSubject.SetValue(_defaultSubject);
+            Subject = _defaultSubject;
             await _taxDocsWizardDialog.Show();
         }
 
@@ -386,7 +387,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Payroll
                     content.AddAttribute(19, "ChildContent", new RenderFragment(RenderStepNavigation));
                     content.CloseComponent();
 
-                    content.OpenComponent<StepperContent>(33);
+                    content.OpenComponent<Metronic.Components.Stepper.StepperContent>(33);
                     content.AddComponentParameter(34, "Classes", new Enum[] { Padding.PyLg10, Padding.PxLg10 });
                     content.AddAttribute(35, "ChildContent", new RenderFragment(steps =>
                     {

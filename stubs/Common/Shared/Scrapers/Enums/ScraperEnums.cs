@@ -33,24 +33,35 @@ namespace Common.Shared.Scrapers.Enums.Keao
 
 namespace Common.Shared.Scrapers.Enums.UserInfo
 {
-    public enum MaritalStatus { }
+    /// <summary>As AADE's registry of natural persons reads it; Unknown when it reads none.</summary>
+    public enum MaritalStatus { Unknown, Single, Married, Divorced, Widowed }
 }
 
 namespace Common.Shared.Scrapers.Enums.Ergani
 {
+    using System.ComponentModel.DataAnnotations;
+
     public enum Gender { Male, Female }
 
-    public enum ErganiMaritalStatus { }
+    public enum ErganiMaritalStatus { Single, Married }
 
-    public enum CharacterizationType { }
+    public enum CharacterizationType { Employee, Worker }
 
     public enum ResponsiblePositionType { }
 
-    public enum WorkRelationshipType { }
+    public enum WorkRelationshipType
+    {
+        [Display(Name = "Full time")] FullTime,
+        [Display(Name = "Part time")] PartTime
+    }
 
-    public enum WorkType { }
+    public enum WorkType { Permanent, Seasonal }
 
-    public enum WeekDays { }
+    public enum WeekDays
+    {
+        [Display(Name = "Monday to Friday")] MonToFri,
+        [Display(Name = "Monday to Saturday")] MonToSat
+    }
 
     public enum SpecialCaseType { }
 }
