@@ -120,7 +120,8 @@ public class BillPaymentWizardTests : EBillsTest
             case Refusal.NoCredentials:
                 See(app, LocalResources.sEpsilonPayMissingCredentialsTitle);
                 Click(app, ".modal.show button", LocalResources.sEpsilonPayInsertCredentials);
-                app.WaitForAssertion(() => Assert.EndsWith($"/account/overview/{Main}", Navigation.Uri), Wait);
+                // The account page it goes to opens its EpsilonPay tab at once.
+                app.WaitForAssertion(() => Assert.Contains(((Bunit.TestDoubles.BunitNavigationManager)Navigation).History, h => h.Uri.EndsWith($"/account/overview/{Main}")), Wait);
                 break;
         }
     }
