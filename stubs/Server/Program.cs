@@ -70,6 +70,7 @@ app.MapEBillsEndpoints(api);
 app.MapDebtsEndpoints(api);
 app.MapEpsilonPayEndpoints(api);
 app.MapTflEndpoints(api);
+app.MapDashboardEndpoints(api);
 app.MapAccountPageEndpoints(api);
 app.MapUserSyncEndpoints(api);
 app.MapHub<TenantHub>("/hubs/tenant");
