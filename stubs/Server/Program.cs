@@ -64,11 +64,11 @@ app.MapSessionEndpoints(api);
 app.MapAccountEndpoints(api);
 app.MapSyncEndpoints(api);
 app.MapPageEndpoints(api);
+app.MapEBillsEndpoints(api);
+app.MapDebtsEndpoints(api);
+app.MapEpsilonPayEndpoints(api);
 app.MapTflEndpoints(api);
 app.MapDashboardEndpoints(api);
-app.MapDebtsEndpoints(api);
-app.MapEBillsEndpoints(api);
-app.MapEpsilonPayEndpoints(api);
 app.MapHub<TenantHub>("/hubs/tenant");
 
 app.MapFallbackToFile("index.html");

@@ -2,6 +2,7 @@ using Bunit;
 using Common.Shared.AccServices.Enums.TaxPayer;
 using Metronic.Services.Interfaces;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
 using QuateNor.Client;
 using QuateNor.Server.Services;
 using QuateNor.Server.Store;
@@ -21,6 +22,10 @@ public class OverviewTests : EBillsTest
         app.WaitForAssertion(() => app.Find($"tr[data-id='{Shop}']"), Wait);
         return app;
     }
+
+    /// <summary>The session's auto sync reports over the hub only after the app has joined its tenant's group.</summary>
+    private void WaitForTheHub(IRenderedComponent<App> app) =>
+        app.WaitForAssertion(() => Assert.Contains(TenantState.DataSyncLogs.Result, l => l.IsCompleted && l.EndDate > DateTimeOffset.Now.AddMinutes(-1)), Wait);
 
     private static void Action(IRenderedComponent<App> app, string contractId, string action) =>
         Click(app, $"tr[data-id='{contractId}'] a[data-action={action}]");
@@ -89,6 +94,9 @@ public class OverviewTests : EBillsTest
     {
         var app = OpenOverview();
         var outbox = Server.Services.GetRequiredService<Outbox>();
+        // A supplier takes its time to hand the file over; the upload event follows the ticket only after the client waits for it.
+        Server.Services.GetRequiredService<IOptions<DocumentOptions>>().Value.DelayMs = 500;
+        WaitForTheHub(app);
 
         Action(app, EleniMobile, "showPdf");
         app.WaitForAssertion(() => Assert.Contains(outbox.Messages, m => m.To == "6940000011" && m.Code is not null), Wait);
@@ -141,6 +149,7 @@ public class OverviewTests : EBillsTest
     {
         var app = OpenOverview();
         var before = UnpaidBills();
+        WaitForTheHub(app);
         See(app, string.Format(LocalResources.sYouHaveUnpaidBills, before));
 
         // The supplier issues a new bill for the shop, which the next e-bills sync brings.

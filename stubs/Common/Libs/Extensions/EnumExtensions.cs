@@ -1,4 +1,4 @@
-// Stand-in for Common.Libs.Extensions.EnumExtensions: the display name of an enum member, typed by its enum.
+// Stand-in for Common.Libs.Extensions.EnumExtensions: display names of enum members, typed by their enum.
 using System.ComponentModel.DataAnnotations;
 using System.Reflection;
 
@@ -12,4 +12,8 @@ public static class EnumExtensions
         var display = typeof(T).GetField(value.ToString(), BindingFlags.Public | BindingFlags.Static)?.GetCustomAttribute<DisplayAttribute>();
         return display?.GetName() ?? value.ToString();
     }
+
+    /// <summary>The members of an enum as number → display name.</summary>
+    public static Dictionary<int, string> ToDictionary<TEnum>() where TEnum : struct, Enum =>
+        Enum.GetValues<TEnum>().ToDictionary(v => Convert.ToInt32(v), v => v.GetDisplayName());
 }
