@@ -72,12 +72,15 @@ public class ExpireSoonTests : DashboardTest
 
         ClickAmount(app, row);
 
-        app.WaitForAssertion(() => Assert.Equal(Money(row.Left), Input(app, "Amount")), Wait);
-        Assert.Equal(code, Input(app, "PaymentCode"));
-        if (isDebt)
-            Assert.Contains(row.Title, app.Find(".modal.show").TextContent);
-        else
-            Assert.Equal(client, Input(app, "ClientName"));
+        app.WaitForAssertion(() =>
+        {
+            Assert.Equal(Money(row.Left), Input(app, "Amount"));
+            Assert.Equal(code, Input(app, "PaymentCode"));
+            if (isDebt)
+                Assert.Contains(row.Title, app.Find(".modal.show").TextContent);
+            else
+                Assert.Equal(client, Input(app, "ClientName"));
+        }, Wait);
     }
 
     [Fact]
@@ -90,8 +93,15 @@ public class ExpireSoonTests : DashboardTest
         var outbox = Server.Services.GetRequiredService<Outbox>();
 
         ClickAmount(app, row);
-        app.WaitForAssertion(() => app.Find(".modal.show .select2-selection").Click(), Wait);
-        app.WaitForAssertion(() => app.Find($".modal.show li.select2-results__option[data-value='{iban}']").Click(), Wait);
+        app.WaitForAssertion(() =>
+        {
+            // The box stays disabled while the wizard loads the accounts.
+            var box = app.Find(".modal.show .select2-selection");
+            Assert.Equal("false", box.GetAttribute("aria-disabled"));
+            if (box.GetAttribute("aria-expanded") != "true")
+                box.Click();
+            app.Find($".modal.show li.select2-results__option[data-value='{iban}']").Click();
+        }, Wait);
         Next(app);
         Next(app);
         app.WaitForAssertion(() => Assert.Contains(outbox.Messages, m => m.Code is not null), Wait);

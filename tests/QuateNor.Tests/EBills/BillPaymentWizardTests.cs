@@ -27,8 +27,15 @@ public class BillPaymentWizardTests : EBillsTest
 
     private static void PickIban(IRenderedComponent<App> app, string alias)
     {
-        Click(app, ".modal.show .select2-selection");
-        Click(app, ".modal.show .select2-results__option", alias);
+        app.WaitForAssertion(() =>
+        {
+            // The box stays disabled while the wizard loads the accounts.
+            var box = app.Find(".modal.show .select2-selection");
+            Assert.Equal("false", box.GetAttribute("aria-disabled"));
+            if (box.GetAttribute("aria-expanded") != "true")
+                box.Click();
+            app.FindAll(".modal.show .select2-results__option").First(o => o.TextContent.Contains(alias)).Click();
+        }, Wait);
     }
 
     private void TypeOtp(IRenderedComponent<App> app, string code)
