@@ -32,6 +32,20 @@ public class AccountPageTests : AccountTest
     }
 
     [Fact]
+    public void The_link_with_the_taxpayers_id_opens_the_epsilonpay_tab_and_its_credentials_dialog()
+    {
+        var card = Open<EpsilonPayCredentials>($"/account/overview/{ActiveTaxpayer}");
+
+        App.WaitForAssertion(() => Assert.Equal(["epsilonPay"], App.FindComponents<TabPane>().Where(p => p.Instance.IsShown).Select(p => p.Instance.Id)), Wait);
+        card.WaitForAssertion(() =>
+        {
+            Assert.Contains(LocalResources.sEditCredentials, Dialog(card).TextContent);
+            Assert.Equal("marinou.pay", Dialog(card).QuerySelector("input[name=Username]")!.GetAttribute("value"));
+        }, Wait);
+        Assert.EndsWith("/account/overview_3#epsilonPay", Navigation.Uri);
+    }
+
+    [Fact]
     public void The_sidebar_card_shows_the_user_the_subscription_end_and_the_storage_used()
     {
         var quota = Store.Read(d => d.StorageQuotas.Single(q => q.TaxpayerId == ActiveTaxpayer));
