@@ -77,20 +77,20 @@ public static class EpsilonPayEndpoints
             }).ToList());
         }));
 
-        // "RFkk" + reference: the organisation whose creditor code starts the reference; JSON null when none.
+        // The organisation of an RF code; JSON null when none.
         api.MapGet("/epayments/OrganizationByRfCode", (string? rfCode, DataStore store) => store.Read(d =>
         {
-            var code = Normalize(rfCode);
-            var reference = code.Length > 4 && code.StartsWith("RF", StringComparison.OrdinalIgnoreCase) ? code[4..] : null;
-            var organisation = reference is null ? null
-                : d.PaymentOrganisations.FirstOrDefault(o => !string.IsNullOrEmpty(o.RfCreditorCode) && reference.StartsWith(o.RfCreditorCode));
+            var organisation = ByRfCode(d, rfCode);
             return organisation is null ? null : new OrganizationByRFRepsonseDto { OrganizationId = organisation.Id, OrganizationName = organisation.Name };
         }));
 
-        // The organisations whose name holds the text, the one of exactly that name first.
+        // The organisations whose name holds the text, the one of exactly that name first; for an RF code (the debt
+        // wizard searches AADE debts by theirs), the organisation of that code.
         api.MapGet("/epayments/OrganizationsByName", (string? name, DataStore store) => store.Read(d =>
         {
             var text = name?.Trim() ?? "";
+            if (ByRfCode(d, text) is { } byCode)
+                return [new OrganizationByNameResponseDto { Id = byCode.Id, Name = byCode.Name }];
             return text.Length == 0 ? [] : d.PaymentOrganisations
                 .Where(o => o.Name.Contains(text, StringComparison.CurrentCultureIgnoreCase))
                 .OrderBy(o => o.Name.Equals(text, StringComparison.CurrentCultureIgnoreCase) ? 0 : 1)
@@ -302,6 +302,15 @@ public static class EpsilonPayEndpoints
         : Refuse("InsufficientBalance", "The available balance of the account does not cover the amount and the commission.");
 
     private static string Normalize(string? code) => (code ?? "").Replace(" ", "");
+
+    /// <summary>"RFkk" + reference: the organisation whose creditor code starts the reference; null when none.</summary>
+    private static PaymentOrganisation? ByRfCode(StoreData d, string? rfCode)
+    {
+        var code = Normalize(rfCode);
+        var reference = code.Length > 4 && code.StartsWith("RF", StringComparison.OrdinalIgnoreCase) ? code[4..] : null;
+        return reference is null ? null
+            : d.PaymentOrganisations.FirstOrDefault(o => !string.IsNullOrEmpty(o.RfCreditorCode) && reference.StartsWith(o.RfCreditorCode));
+    }
 
     /// <summary>
     /// Records the payment of an instruction and adds it to the paid amount of what its payment code names: the
