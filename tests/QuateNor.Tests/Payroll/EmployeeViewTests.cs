@@ -121,6 +121,20 @@ public class EmployeeViewTests : PayrollTest
     }
 
     [Fact]
+    public void Leaving_the_view_while_its_first_selection_loads_raises_no_error()
+    {
+        // The page is left at a few moments of its start; the first selection then arrives at a disposed list.
+        foreach (var delay in new[] { 0, 40, 80, 120 })
+        {
+            var app = StartSignedIn(Route);
+            Thread.Sleep(delay);
+            app.InvokeAsync(() => Navigation.NavigateTo("/payroll/payrollperiods")).Wait();
+            Thread.Sleep(500);
+            app.WaitForAssertion(() => app.Find(".dataTable"), Wait);
+        }
+    }
+
+    [Fact]
     public void The_receipts_tab_lists_the_employees_receipts_newest_first_by_year()
     {
         var name = "PAPADAKI KATERINA";

@@ -32,6 +32,7 @@ namespace QuateNor.Client.Widgets.Lists
 		private string _selectAfterScrollId;
 		private int? _selectAfterSearchIndex;
 		private bool _isInSearch;
+		private bool _disposed;
 
 
 		[Parameter] public IEnumerable<TItem> Data { get; set; }
@@ -365,6 +366,8 @@ namespace QuateNor.Client.Widgets.Lists
 						// the token source. The new source is kept in a local so the task below
 						// checks its own token even after a later selection swaps the property
 						// again.
+						// A selection that arrives after the page was left (its first load still running) is dropped.
+						if (_disposed) return;
 						CancellationSource.Cancel();
 						CancellationSource.Dispose();
 						CancellationTokenSource cs = new();
@@ -418,11 +421,12 @@ namespace QuateNor.Client.Widgets.Lists
 
 		/// <summary>
 		/// Disposes only the current token source. A load still running on a replaced source ends
-		/// through its own token checks or the ObjectDisposedException catch.
+		/// through its own token checks or the ObjectDisposedException catch; a later selection is dropped.
 		/// </summary>
 		public void Dispose()
 		{
 			GC.SuppressFinalize(this);
+			_disposed = true;
 			CancellationSource.Dispose();
 		}
 
