@@ -49,32 +49,11 @@ public static partial class AccountPageEndpoints
             if (!string.IsNullOrWhiteSpace(post.Search))
                 rows = rows.Where(a => new[] { a.Kwdikos, a.Drasthriothta, a.EidosText }.Any(v => v.Contains(post.Search.Trim(), StringComparison.CurrentCultureIgnoreCase)));
             // Without an order asked for: the main activity first, then by start.
-            var ordered = rows.OrderBy(a => a.EidosText == "Main" ? 0 : 1).ThenBy(a => a.HmEnarxhs).ThenBy(a => a.Kwdikos);
-            foreach (var order in post.Order.AsEnumerable().Reverse())
+            var ordered = rows.OrderBy(a => a.EidosText == "Main" ? 0 : 1).ThenBy(a => a.HmEnarxhs).ThenBy(a => a.Kwdikos).Select(a => new BusinessActivity
             {
-                Func<BusinessActivityRecord, object?> key = order.Column.ToLowerInvariant() switch
-                {
-                    "kwdikos" => a => a.Kwdikos,
-                    "drasthriothta" => a => a.Drasthriothta,
-                    "eidostext" => a => a.EidosText,
-                    "hmenarxhs" => a => a.HmEnarxhs,
-                    "hmdiakophs" => a => a.HmDiakophs,
-                    _ => _ => null,
-                };
-                ordered = order.Descending ? ordered.OrderByDescending(key) : ordered.OrderBy(key);
-            }
-            var filtered = ordered.ToList();
-            var page = post.Length < 0 ? filtered.Skip(post.Start) : filtered.Skip(post.Start).Take(post.Length);
-            return new DatatableBaseResult
-            {
-                Draw = post.Draw,
-                RecordsTotal = all.Count,
-                RecordsFiltered = filtered.Count,
-                Data = page.Select(a => new BusinessActivity
-                {
-                    Kwdikos = a.Kwdikos, Drasthriothta = a.Drasthriothta, EidosText = a.EidosText, HmEnarxhs = a.HmEnarxhs, HmDiakophs = a.HmDiakophs,
-                }).ToList(),
-            };
+                Kwdikos = a.Kwdikos, Drasthriothta = a.Drasthriothta, EidosText = a.EidosText, HmEnarxhs = a.HmEnarxhs, HmDiakophs = a.HmDiakophs,
+            });
+            return DataTables.Page(post, all.Count, ordered);
         }));
 
         // An AMKA the user types is not the official one of the insurance registry.

@@ -29,7 +29,7 @@ public static class DebtsEndpoints
         {
             var all = d.Debts.Where(x => x.TaxpayerId == user.Claims.GetTaxpayerGuidId()).Select(x => ListRow(d, x)).ToList();
             var rows = all.Where(r => Matches(post, "type", (int)r.Type) && Matches(post, "status", (int)r.Status) && Searched(post, r.Description));
-            return Page(post, all.Count, rows);
+            return DataTables.Page(post, all.Count, rows);
         }));
 
         // A page of the installment plan; filters "dueDate" (FilterPeriod: 0 this month, 1 previous, 2 next, 3 overdue only)
@@ -38,7 +38,7 @@ public static class DebtsEndpoints
         {
             var all = PlanRows(d, user.Claims.GetTaxpayerGuidId());
             var rows = all.Where(r => Matches(post, "source", (int)r.Source) && InPeriod(post, r) && Searched(post, r.Description));
-            return Page(post, all.Count, rows);
+            return DataTables.Page(post, all.Count, rows);
         }));
 
         // The rows the overview's widgets add up: every unpaid installment of the chosen services (all periods, since the
@@ -215,22 +215,5 @@ public static class DebtsEndpoints
             default: month = now; break;
         }
         return row.DueDate is { } due && due.Year == month.Year && due.Month == month.Month;
-    }
-
-    /// <summary>Orders the rows by the post's columns (field names), then answers the page asked for.</summary>
-    private static DatatableBaseResult Page<T>(DataTablePostDto post, int total, IEnumerable<T> rows)
-    {
-        IOrderedEnumerable<T>? ordered = null;
-        foreach (var order in post.Order.Where(o => typeof(T).GetProperty(o.Column, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.IgnoreCase) is not null))
-        {
-            var property = typeof(T).GetProperty(order.Column, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.IgnoreCase)!;
-            Func<T, object?> key = row => property.GetValue(row);
-            ordered = ordered is null
-                ? (order.Descending ? rows.OrderByDescending(key) : rows.OrderBy(key))
-                : (order.Descending ? ordered.ThenByDescending(key) : ordered.ThenBy(key));
-        }
-        var list = (ordered ?? rows).ToList();
-        var page = post.Length < 0 ? list.Skip(post.Start) : list.Skip(post.Start).Take(post.Length);
-        return new DatatableBaseResult { Draw = post.Draw, RecordsTotal = total, RecordsFiltered = list.Count, Data = page.ToList() };
     }
 }

@@ -393,29 +393,11 @@ public static class EBillsEndpoints
     }
 
     /// <summary>One page of rows: searched (any of the texts contains the search), ordered by the posted columns, paged.</summary>
-    public static DatatableBaseResult Page<T>(List<T> rows, DataTablePostDto post, Func<T, IEnumerable<string?>> texts)
+    private static DatatableBaseResult Page<T>(List<T> rows, DataTablePostDto post, Func<T, IEnumerable<string?>> texts)
     {
         IEnumerable<T> found = rows;
         if (!string.IsNullOrWhiteSpace(post.Search))
             found = found.Where(r => texts(r).Any(t => t?.Contains(post.Search.Trim(), StringComparison.CurrentCultureIgnoreCase) == true));
-        IOrderedEnumerable<T>? ordered = null;
-        foreach (var order in post.Order)
-        {
-            var property = typeof(T).GetProperties().FirstOrDefault(p => p.Name.Equals(order.Column, StringComparison.OrdinalIgnoreCase));
-            if (property is null)
-                continue;
-            Func<T, object?> key = r => property.GetValue(r);
-            ordered = ordered is null
-                ? order.Descending ? found.OrderByDescending(key) : found.OrderBy(key)
-                : order.Descending ? ordered.ThenByDescending(key) : ordered.ThenBy(key);
-        }
-        var list = (ordered ?? found).ToList();
-        return new DatatableBaseResult
-        {
-            Draw = post.Draw,
-            RecordsTotal = rows.Count,
-            RecordsFiltered = list.Count,
-            Data = post.Length < 0 ? list : list.Skip(post.Start).Take(post.Length).ToList(),
-        };
+        return DataTables.Page(post, rows.Count, found);
     }
 }

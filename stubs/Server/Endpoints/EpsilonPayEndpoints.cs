@@ -245,26 +245,7 @@ public static class EpsilonPayEndpoints
             if (!string.IsNullOrWhiteSpace(post.Search))
                 rows = rows.Where(r => r.Description.Contains(post.Search, StringComparison.CurrentCultureIgnoreCase)
                     || r.PaymentRef.Contains(post.Search, StringComparison.CurrentCultureIgnoreCase));
-            var order = post.Order.Select(o => (Property: typeof(EPaymentGridDto).GetProperty(o.Column, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase), o.Descending))
-                .Where(o => o.Property is not null).ToList();
-            if (order.Count == 0)
-                order.Add((typeof(EPaymentGridDto).GetProperty(nameof(EPaymentGridDto.TransactionDate)), true));
-            IOrderedEnumerable<EPaymentGridDto>? ordered = null;
-            foreach (var (property, descending) in order)
-            {
-                Func<EPaymentGridDto, object?> key = r => property!.GetValue(r);
-                ordered = ordered is null
-                    ? (descending ? rows.OrderByDescending(key) : rows.OrderBy(key))
-                    : (descending ? ordered.ThenByDescending(key) : ordered.ThenBy(key));
-            }
-            var filtered = ordered!.ToList();
-            return new DatatableBaseResult
-            {
-                Draw = post.Draw,
-                RecordsTotal = all.Count,
-                RecordsFiltered = filtered.Count,
-                Data = (post.Length < 0 ? filtered : filtered.Skip(post.Start).Take(post.Length)).ToList(),
-            };
+            return DataTables.Page(post, all.Count, rows, r => r.TransactionDate, defaultDescending: true);
         }));
     }
 

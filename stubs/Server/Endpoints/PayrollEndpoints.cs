@@ -41,7 +41,7 @@ public static class PayrollEndpoints
             var filters = Filters(post);
             var rows = all.Where(e => Allows(filters, "status", (int)e.Status) && Allows(filters, "branchNumber", e.BranchNumber)
                 && Matches(post.Search, e.FullName, e.Tin, e.Speciality));
-            return Table(post, all.Count, rows, e => e.FullName);
+            return DataTables.Page(post, all.Count, rows, e => e.FullName);
         }));
 
         // The employee view's contact list: whole employees with their receipts; filter "status", search in name and TIN.
@@ -51,7 +51,7 @@ public static class PayrollEndpoints
             var filters = Filters(post);
             var rows = all.Where(e => Allows(filters, "status", (int)StatusOf(e)) && Matches(post.Search, e.FullName, e.Tin))
                 .Select(e => ToDto(d, e));
-            return Table(post, all.Count, rows, e => e.FullName);
+            return DataTables.Page(post, all.Count, rows, e => e.FullName);
         }));
 
         // A receipt's file: the URL it is served at, at once (the file is in storage already); "" when the receipt has none.
@@ -158,7 +158,7 @@ public static class PayrollEndpoints
                     TotalCost = receipts.Sum(r => r.TotalEarnings + r.EmployerContributions),
                 };
             });
-            return Table(post, periods.Count, rows, null);
+            return DataTables.Page(post, periods.Count, rows);
         }));
     }
 
@@ -224,34 +224,4 @@ public static class PayrollEndpoints
 
     private static bool Matches(string? search, params string?[] fields) =>
         string.IsNullOrWhiteSpace(search) || fields.Any(f => f?.Contains(search.Trim(), StringComparison.CurrentCultureIgnoreCase) == true);
-
-    /// <summary>Orders the rows by the posted columns (else by the default key), then takes the posted page.</summary>
-    private static DatatableBaseResult Table<T>(DataTablePostDto post, int total, IEnumerable<T> rows, Func<T, object?>? defaultOrder)
-    {
-        IOrderedEnumerable<T>? ordered = null;
-        foreach (var order in post.Order)
-        {
-            var property = typeof(T).GetProperty(order.Column, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
-            if (property is null)
-                continue;
-            Func<T, object?> key = row => property.GetValue(row);
-            ordered = ordered is null
-                ? (order.Descending ? rows.OrderByDescending(key, Comparer) : rows.OrderBy(key, Comparer))
-                : (order.Descending ? ordered.ThenByDescending(key, Comparer) : ordered.ThenBy(key, Comparer));
-        }
-        var list = (ordered ?? (defaultOrder is null ? rows : rows.OrderBy(defaultOrder, Comparer))).ToList();
-        var start = Math.Max(post.Start, 0);
-        var page = post.Length < 0 ? list.Skip(start) : list.Skip(start).Take(post.Length);
-        return new DatatableBaseResult { Draw = post.Draw, RecordsTotal = total, RecordsFiltered = list.Count, Data = page.ToList() };
-    }
-
-    private static readonly Comparer<object?> Comparer = Comparer<object?>.Create((a, b) => (a, b) switch
-    {
-        (null, null) => 0,
-        (null, _) => -1,
-        (_, null) => 1,
-        (string x, string y) => string.Compare(x, y, StringComparison.CurrentCultureIgnoreCase),
-        (IComparable x, _) => x.CompareTo(b),
-        _ => 0,
-    });
 }
