@@ -1,6 +1,11 @@
+using System.Reflection;
+using System.Text.RegularExpressions;
+using AngleSharp.Dom;
 using Bunit;
+using Metronic.Services;
 using Microsoft.Extensions.DependencyInjection;
 using QuateNor.Client;
+using QuateNor.Client.Widgets.Dialogs.Ebills;
 using QuateNor.Server.Services;
 using QuateNor.Shared.Models.EBills;
 using QuateNor.Shared.Resources;
@@ -45,6 +50,8 @@ public class BillPaymentWizardTests : EBillsTest
     }
 
     private static List<string?> Values(IRenderedComponent<App> app) => app.FindAll(".modal.show input").Select(i => i.GetAttribute("value")).ToList();
+
+    private static IElement Step(IRenderedComponent<App> app) => app.Find(".modal.show [data-kt-stepper-element=content].current");
 
     private string SentCode() => Server.Services.GetRequiredService<Outbox>().Messages.Last(m => m.To == Phone && m.Code is not null).Code!;
 
@@ -167,6 +174,51 @@ public class BillPaymentWizardTests : EBillsTest
         Click(app, ".modal.show .btn-close");
         Click(app, ".swal2-confirm");
         app.WaitForAssertion(() => Assert.Empty(app.FindAll(".modal.show input[name=Amount]")), Wait);
+    }
+
+    [Fact]
+    public async Task Step_four_counts_down_and_when_the_time_runs_out_closes_the_wizard_instead_of_offering_the_resend()
+    {
+        var app = OpenOverview();
+        var iban = Store.Read(d => d.BankAccounts.Single(a => a.Alias == "Business" && a.TaxpayerId == Main).Iban);
+        Click(app, "#card-widget-2 a[title]", "84.20");
+        PickIban(app, "Business");
+        Next(app);
+        app.WaitForAssertion(() => Assert.Contains(iban, Values(app)), Wait);
+        Next(app);
+        app.WaitForAssertion(() => Assert.NotNull(SentCode()), Wait);
+
+        // The countdown starts at two minutes and runs down; meanwhile the resend is plain text.
+        TimeSpan Left() => TimeSpan.ParseExact(Regex.Match(Step(app).TextContent, @"\d\d:\d\d").Value, @"mm\:ss", null);
+        var first = TimeSpan.Zero;
+        app.WaitForAssertion(() => Assert.InRange(first = Left(), TimeSpan.FromSeconds(110), TimeSpan.FromMinutes(2)), Wait);
+        app.WaitForAssertion(() => Assert.True(Left() < first), Wait);
+        Assert.Contains(LocalResources.sResendOtp, Step(app).TextContent);
+        Assert.Empty(Step(app).QuerySelectorAll("a"));
+
+        // The wizard's timer cut to a second: when it runs out, the wizard says so and closes; no new code is sent.
+        var wizard = app.FindComponents<BillPaymentsDialogWizard>().Single(w => w.FindAll(".modal.show").Any()).Instance;
+        var timer = (WizardTimer)typeof(BillPaymentsDialogWizard).GetProperty("Timer", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(wizard)!;
+        await app.InvokeAsync(() => { timer.Length = TimeSpan.FromSeconds(1); timer.ResetSessionTimer(); });
+        See(app, LocalResources.sOtpTimesUp);
+        Assert.Empty(Step(app).QuerySelectorAll("a"));
+        Click(app, ".swal2-confirm");
+        app.WaitForAssertion(() => Assert.Empty(app.FindAll(".modal.show")), Wait);
+        Assert.Single(Server.Services.GetRequiredService<Outbox>().Messages, m => m.To == Phone && m.Code is not null);
+        Assert.Empty(Store.Read(d => d.EpsilonPayPayments.Where(p => p.SupplierBillId == ShopBill).ToList()));
+    }
+
+    [Fact]
+    public void Closing_without_a_change_closes_at_once()
+    {
+        var app = OpenOverview();
+        Click(app, $"tr[data-id='{Shop}'] a[data-action=EpsilonPay]");
+        app.WaitForAssertion(() => Assert.Equal("false", app.Find(".modal.show .select2-selection").GetAttribute("aria-disabled")), Wait);
+
+        Click(app, ".modal.show .btn-close");
+
+        app.WaitForAssertion(() => Assert.Empty(app.FindAll(".modal.show")), Wait);
+        Assert.Empty(app.FindAll(".swal2-container"));
     }
 
     [Theory]
