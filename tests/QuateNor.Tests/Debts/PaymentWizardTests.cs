@@ -1,9 +1,12 @@
+using System.Reflection;
 using AngleSharp.Dom;
 using Bunit;
 using Common.Shared.AccServices.Enums.Debt;
+using Common.Shared.Scrapers.Enums.Keao;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
 using QuateNor.Client;
+using QuateNor.Client.Widgets.Dialogs.Debts;
 using QuateNor.Server.Services;
 using QuateNor.Server.Store;
 using QuateNor.Shared.Models.Debts;
@@ -14,6 +17,8 @@ namespace QuateNor.Tests.Debts;
 public class PaymentWizardTests : DebtsTest
 {
     private const string Dialog = ".modal";
+    /// <summary>The content of the wizard's current step.</summary>
+    private const string Current = ".modal [data-kt-stepper-element=content].current";
 
     /// <summary>The first unpaid installment, due this month, of an EFKA debt whose earlier installments are paid.</summary>
     private DebtInstallment Payable()
@@ -55,6 +60,13 @@ public class PaymentWizardTests : DebtsTest
             app.WaitForAssertion(() => app.Find($"{Dialog} input[name='{name}']").KeyUp(new KeyboardEventArgs { Key = digit }), Wait);
         }
     }
+
+    /// <summary>Waits until step 2 shows its inputs and its Next button is enabled.</summary>
+    private static void OnStepTwo(IRenderedComponent<App> app) => app.WaitForAssertion(() =>
+    {
+        Assert.NotNull(app.Find($"{Current} input[name=Amount]"));
+        Assert.Contains(app.FindAll($"{Dialog} .modal-footer button"), b => b.TextContent.Trim() == LocalResources.sNextButton && !b.HasAttribute("disabled"));
+    }, Wait);
 
     private string SentCode() => Server.Services.GetRequiredService<Outbox>().Messages.Last().Code!;
 
@@ -125,5 +137,151 @@ public class PaymentWizardTests : DebtsTest
         Next(app);
         app.WaitForAssertion(() => Assert.Contains(alerts.Alerts, a => a.Title == Common.Localization.GlobalResources.sError), Wait);
         Assert.DoesNotContain(Store.Read(d => d.EpsilonPayPayments.ToList()), p => p.DebtInstallmentId == installment.Id);
+    }
+
+    public enum Refusal { ModuleOff, NotLoggedIn, NoCredentials }
+
+    [Theory]
+    [InlineData(Refusal.ModuleOff)]
+    [InlineData(Refusal.NotLoggedIn)]
+    [InlineData(Refusal.NoCredentials)]
+    public void Step_one_shows_what_the_user_must_do_when_epsilonpay_refuses(Refusal refusal)
+    {
+        Store.Write(d =>
+        {
+            var user = d.EpsilonPayUsers.Single(u => u.TaxpayerId == ActiveTaxpayer);
+            if (refusal == Refusal.ModuleOff) user.ModuleEnabled = false;
+            if (refusal == Refusal.NotLoggedIn) user.LoggedIn = false;
+            if (refusal == Refusal.NoCredentials) d.EpsilonPayCredentials.RemoveAll(c => c.TaxpayerId == ActiveTaxpayer);
+        });
+        var app = OpenWizard(Payable());
+
+        var (title, button) = refusal switch
+        {
+            Refusal.ModuleOff => (LocalResources.sEpsilonPayInactiveModuleTitle, LocalResources.sEpsilonPayActivateModule),
+            Refusal.NotLoggedIn => (LocalResources.sEpsilonPayUserIsNotLoggedInNbgTitle, LocalResources.sEpsilonPayLogin),
+            _ => (LocalResources.sEpsilonPayMissingCredentialsTitle, LocalResources.sEpsilonPayInsertCredentials),
+        };
+        app.WaitForAssertion(() => Assert.Contains(title, Step(app).TextContent), Wait);
+        Button(app, Dialog, button);
+
+        if (refusal == Refusal.NoCredentials)
+            app.WaitForAssertion(() => Assert.Contains(((Bunit.TestDoubles.BunitNavigationManager)Navigation).History, h => h.Uri.EndsWith($"/account/overview/{ActiveTaxpayer}")), Wait);
+        else
+            app.WaitForAssertion(() => Assert.Contains(JSInterop.Invocations["window.open"],
+                i => ((string)i.Arguments[0]!).Contains(refusal == Refusal.ModuleOff ? "account" : "login")), Wait);
+    }
+
+    [Theory]
+    [InlineData("IbanList", null)]
+    [InlineData("Amount", "12,3,4")]
+    [InlineData("ClientName", "")]
+    public void Step_two_refuses_no_iban_an_amount_that_is_no_amount_and_no_payer_name(string field, string? value)
+    {
+        var rich = Store.Read(d => d.BankAccounts.First(a => a.TaxpayerId == ActiveTaxpayer && a.AvailableBalance > 1000));
+        var app = OpenWizard(Payable());
+        OnStepTwo(app);
+        if (value is not null)
+        {
+            PickIban(app, rich.Iban);
+            app.WaitForAssertion(() => app.Find($"{Dialog} input[name={field}]").Input(value), Wait);
+        }
+
+        Next(app);
+
+        var error = field == "Amount" ? LocalResources.sInvalidAmount : LocalResources.sIsRequired;
+        app.WaitForAssertion(() => Assert.Equal(error, app.Find($"{Current} [data-field={field}]").TextContent), Wait);
+        OnStepTwo(app);
+    }
+
+    [Fact]
+    public void An_aade_installment_opened_from_its_debts_page_reaches_step_two_with_its_amount_and_payment_code()
+    {
+        var debts = MyDebts().Where(d => d.Type == DebtType.AadeCurrent && d.Status == RegulatedStatus.Open).ToDictionary(d => d.Id);
+        var installment = MyInstallments().First(i => debts.ContainsKey(i.DebtId) && i.PaidAmount < i.Amount
+            && Shown(i) is DebtInstallmentStatus.Pending or DebtInstallmentStatus.PendingExpiring or DebtInstallmentStatus.Overdue);
+        JSInterop.Setup<string>("applicationCulture.get").SetResult(System.Globalization.CultureInfo.CurrentCulture.Name);
+        var app = Open($"/debts/view?debtId={installment.DebtId}");
+
+        app.WaitForAssertion(() => Row(app, installment.Id).QuerySelector("a[class='text-hover-primary']")!.Click(), Wait);
+
+        OnStepTwo(app);
+        Assert.Equal((installment.Amount - installment.PaidAmount).ToString("N2"), app.Find($"{Current} input[name=Amount]").GetAttribute("value"));
+        Assert.Equal(debts[installment.DebtId].PaymentCode, app.Find($"{Current} input[name=PaymentCode]").GetAttribute("value"));
+        Assert.Empty(Services.GetRequiredService<Metronic.Services.Interfaces.ISweetAlertService>().Alerts);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void Closing_asks_first_only_when_something_was_changed(bool changed)
+    {
+        var alerts = Services.GetRequiredService<Metronic.Services.Interfaces.ISweetAlertService>();
+        var app = OpenWizard(Payable());
+        OnStepTwo(app);
+
+        if (changed)
+        {
+            app.WaitForAssertion(() => app.Find($"{Dialog} input[name=Amount]").Input("1"), Wait);
+            app.WaitForAssertion(() => app.Find(".modal.show .btn-close").Click(), Wait);
+            app.WaitForAssertion(() => Assert.Contains(LocalResources.sEpsilonPayDialogOnCloseQuestion, app.Find(".swal2-container").TextContent), Wait);
+            app.WaitForAssertion(() => app.Find(".swal2-cancel").Click(), Wait);
+            app.WaitForAssertion(() =>
+            {
+                Assert.Empty(app.FindAll(".swal2-container"));
+                Assert.NotEmpty(app.FindAll(".modal.show"));
+                Assert.Equal("1", app.Find($"{Current} input[name=Amount]").GetAttribute("value"));
+            }, Wait);
+            app.WaitForAssertion(() => app.Find(".modal.show .btn-close").Click(), Wait);
+            app.WaitForAssertion(() => app.Find(".swal2-confirm").Click(), Wait);
+        }
+        else
+            app.WaitForAssertion(() => app.Find(".modal.show .btn-close").Click(), Wait);
+
+        app.WaitForAssertion(() => Assert.Empty(app.FindAll(".modal.show")), Wait);
+        Assert.Empty(alerts.Alerts);
+    }
+
+    [Fact]
+    public async Task Step_four_offers_a_new_code_only_once_its_countdown_runs_out_and_the_new_code_pays()
+    {
+        var installment = Payable();
+        var rich = Store.Read(d => d.BankAccounts.First(a => a.TaxpayerId == ActiveTaxpayer && a.AvailableBalance > 1000));
+        var outbox = Server.Services.GetRequiredService<Outbox>();
+        var app = OpenWizard(installment);
+        // The resend is the last element of its text (the title above it reads the same in English).
+        IElement Resend() => app.FindAll($"{Current} span, {Current} a").Last(e => e.TextContent.Trim() == LocalResources.sResendOtp);
+        PickIban(app, rich.Iban);
+        Next(app);
+        Next(app);
+
+        // Two minutes to type the code; until they run out the resend is plain text.
+        app.WaitForAssertion(() =>
+        {
+            Assert.Single(outbox.Messages);
+            Assert.Contains("01:5", Step(app).TextContent);
+            Assert.Equal("SPAN", Resend().TagName);
+        }, Wait);
+
+        var wizard = app.FindComponent<DebtsPaymentsDialogWizard>().Instance;
+        var timer = (Metronic.Services.WizardTimer)typeof(DebtsPaymentsDialogWizard).GetProperty("Timer", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(wizard)!;
+        await app.InvokeAsync(() => { timer.Length = TimeSpan.FromSeconds(1); timer.ResetSessionTimer(); });
+
+        // Run out, the wizard stays on step 4 and the resend becomes a link that sends a new code, which pays.
+        app.WaitForAssertion(() =>
+        {
+            Assert.Contains("00:00", Step(app).TextContent);
+            Assert.NotNull(app.Find($"{Current} input[name=code_1]"));
+            Assert.Equal("A", Resend().TagName);
+            Resend().Click();
+        }, Wait);
+        app.WaitForAssertion(() =>
+        {
+            Assert.Equal(2, outbox.Messages.Count);
+            Assert.Contains("01:5", Step(app).TextContent);
+        }, Wait);
+        TypeCode(app, SentCode());
+        Next(app);
+        app.WaitForAssertion(() => Assert.Equal(DebtInstallmentStatus.PaidByEpsilonPay, Store.Read(d => d.DebtInstallments.Single(i => i.Id == installment.Id).Status)), Wait);
     }
 }
