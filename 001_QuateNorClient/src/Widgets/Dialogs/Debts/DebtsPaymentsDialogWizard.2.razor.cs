@@ -192,7 +192,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
         {
             // Unsubscribing stops the timer from calling into this dialog after it is disposed.
             if (Timer is not null)
-                Timer.OnTimerChanged -= Handler_OnTimerChanged;
+                Timer.OnTimerChanged -= OverTimeAndOnTickCallback;
 
             GC.SuppressFinalize(this);
         }
