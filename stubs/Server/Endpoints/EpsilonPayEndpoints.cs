@@ -5,7 +5,6 @@
 // A refusal of the payment service answers 409 with { code, message }; the code names the refusal (ModuleActivation,
 // UserToken, UserAuthorizationForModule, LoggedInNbg, WrongOtp, LockedOtpAccount, or another for the rest).
 using System.Globalization;
-using System.Reflection;
 using System.Security.Claims;
 using System.Text.Json;
 using Common.Libs.Extensions;

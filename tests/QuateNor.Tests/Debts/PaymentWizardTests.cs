@@ -139,21 +139,13 @@ public class PaymentWizardTests : DebtsTest
         Assert.DoesNotContain(Store.Read(d => d.EpsilonPayPayments.ToList()), p => p.DebtInstallmentId == installment.Id);
     }
 
-    public enum Refusal { ModuleOff, NotLoggedIn, NoCredentials }
-
     [Theory]
     [InlineData(Refusal.ModuleOff)]
     [InlineData(Refusal.NotLoggedIn)]
     [InlineData(Refusal.NoCredentials)]
     public void Step_one_shows_what_the_user_must_do_when_epsilonpay_refuses(Refusal refusal)
     {
-        Store.Write(d =>
-        {
-            var user = d.EpsilonPayUsers.Single(u => u.TaxpayerId == ActiveTaxpayer);
-            if (refusal == Refusal.ModuleOff) user.ModuleEnabled = false;
-            if (refusal == Refusal.NotLoggedIn) user.LoggedIn = false;
-            if (refusal == Refusal.NoCredentials) d.EpsilonPayCredentials.RemoveAll(c => c.TaxpayerId == ActiveTaxpayer);
-        });
+        RefuseEpsilonPay(refusal);
         var app = OpenWizard(Payable());
 
         var (title, button) = refusal switch

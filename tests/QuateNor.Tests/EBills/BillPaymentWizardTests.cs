@@ -101,21 +101,13 @@ public class BillPaymentWizardTests : EBillsTest
         app.WaitForAssertion(() => Assert.Contains(LocalResources.sPaidByEpsilonPay, app.Find($"tr[data-id='{Shop}']").TextContent), Wait);
     }
 
-    public enum Refusal { ModuleOff, NotLoggedIn, NoCredentials }
-
     [Theory]
     [InlineData(Refusal.ModuleOff)]
     [InlineData(Refusal.NotLoggedIn)]
     [InlineData(Refusal.NoCredentials)]
     public void Step_one_shows_what_the_user_must_do_when_epsilonpay_refuses(Refusal refusal)
     {
-        Store.Write(d =>
-        {
-            var user = d.EpsilonPayUsers.Single(u => u.TaxpayerId == Main);
-            if (refusal == Refusal.ModuleOff) user.ModuleEnabled = false;
-            if (refusal == Refusal.NotLoggedIn) user.LoggedIn = false;
-            if (refusal == Refusal.NoCredentials) d.EpsilonPayCredentials.RemoveAll(c => c.TaxpayerId == Main);
-        });
+        RefuseEpsilonPay(refusal);
         var app = OpenOverview();
 
         Click(app, "#card-widget-2 a[title]", "84.20");

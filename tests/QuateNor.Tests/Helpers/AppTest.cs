@@ -48,6 +48,17 @@ public abstract class AppTest : BunitContext
 
     protected DataStore Store => Server.Services.GetRequiredService<DataStore>();
 
+    public enum Refusal { ModuleOff, NotLoggedIn, NoCredentials }
+
+    /// <summary>Puts the main user's EpsilonPay in the state that makes the payment wizards' first step refuse.</summary>
+    protected void RefuseEpsilonPay(Refusal refusal) => Store.Write(d =>
+    {
+        var user = d.EpsilonPayUsers.Single(u => u.TaxpayerId == ActiveTaxpayer);
+        if (refusal == Refusal.ModuleOff) user.ModuleEnabled = false;
+        if (refusal == Refusal.NotLoggedIn) user.LoggedIn = false;
+        if (refusal == Refusal.NoCredentials) d.EpsilonPayCredentials.RemoveAll(c => c.TaxpayerId == ActiveTaxpayer);
+    });
+
     protected TenantStateService TenantState => Services.GetRequiredService<TenantStateService>();
 
     protected NavigationManager Navigation => Services.GetRequiredService<NavigationManager>();
