@@ -60,10 +60,11 @@ public class ViewTests : DebtsTest
     }
 
     [Fact]
-    public void Mark_paid_writes_the_users_mark_and_its_discard_is_refused_with_the_info_alert()
+    public void A_payment_the_user_marked_is_discarded_and_one_paid_at_the_office_is_not()
     {
         var first = MyDebts().First(d => d.Status == RegulatedStatus.Open);
         var installment = MyInstallments().First(i => i.DebtId == first.Id && OpenStatuses.Contains(Shown(i)) && !i.MarkedPaidByUser);
+        var office = MyInstallments().First(i => i.DebtId == first.Id && Shown(i) == DebtInstallmentStatus.Paid);
         var app = Open("/debts/view");
         app.WaitForAssertion(() => Assert.Contains(installment.Id.ToString(), RowIds(app, Details)), Wait);
 
@@ -78,8 +79,14 @@ public class ViewTests : DebtsTest
         Pick(app, Details, LocalResources.sDebtInstallmentsAll);
         app.WaitForAssertion(() => Assert.Contains(LocalResources.sPaidByUser, Row(app, installment.Id).TextContent), Wait);
         Action(app, installment.Id, "markAsUnPaid");
+        app.WaitForAssertion(() =>
+        {
+            Assert.False(Store.Read(d => d.DebtInstallments.Single(i => i.Id == installment.Id).MarkedPaidByUser));
+            Assert.DoesNotContain(LocalResources.sPaidByUser, Row(app, installment.Id).TextContent);
+        }, Wait);
+
+        Action(app, office.Id, "markAsUnPaid");
         app.WaitForAssertion(() => Assert.Contains(Services.GetRequiredService<ISweetAlertService>().Alerts,
             a => a.Kind == AlertKind.Info && a.Message == LocalResources.sDiscardPaymentActionNotAllowed), Wait);
-        Assert.True(Store.Read(d => d.DebtInstallments.Single(i => i.Id == installment.Id).MarkedPaidByUser));
     }
 }

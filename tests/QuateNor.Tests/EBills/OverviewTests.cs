@@ -1,4 +1,5 @@
 using Bunit;
+using Common.Libs.Extensions;
 using Common.Shared.AccServices.Enums.TaxPayer;
 using Metronic.Services.Interfaces;
 using Microsoft.Extensions.DependencyInjection;
@@ -33,6 +34,16 @@ public class OverviewTests : EBillsTest
     /// <summary>The taxpayer's bills still to pay, as the store holds them.</summary>
     private int UnpaidBills() => Store.Read(d => d.SupplierBills.Count(b => d.SupplierContracts.Any(c => c.TaxpayerId == Main && c.SupplyId == b.SupplyId)
         && b.Status is not (BillStatus.Paid or BillStatus.Archive) && b.Amount > b.PaidAmount));
+
+    [Fact]
+    public void The_toolbar_shows_the_title_and_the_last_ebills_sync()
+    {
+        var app = OpenOverview();
+        var synced = Store.Read(d => d.SyncLog(Main, SyncType.Ebills).EndDate!.Value.LocalDateTime.HumanizeDateTime());
+
+        Assert.Equal(LocalResources.sEBills, app.Find("#kt_app_toolbar h1").TextContent);
+        Assert.Equal([LocalResources.sLastSyncDate, synced], app.FindAll("#kt_app_toolbar .breadcrumb-item").Select(i => i.TextContent.Trim()));
+    }
 
     [Fact]
     public void The_card_lists_the_unpaid_bills_and_leads_to_the_supplier()

@@ -434,9 +434,9 @@ namespace QuateNor.Client.Pages.Debts
                     }
                     else if (arg.MenuItem.Action == "markAsUnPaid")
                     {
-                        // The undo item is shown for Settled, Paid and MarkAsPaid rows. However,
-                        // ItemEnabled is true only for Paid, so on the other two the click shows
-                        // an info alert instead of calling the server.
+                        // The undo item is shown for Zero, Paid and PaidByUser rows. However,
+                        // ItemEnabled is true only for PaidByUser, so on the other two the click
+                        // shows an info alert instead of calling the server.
                         if (!arg.Enabled)
                         {
                             await Alert.ShowAlertInfo(LocalResources.sDiscardPaymentActionNotAllowed);
@@ -480,8 +480,7 @@ namespace QuateNor.Client.Pages.Debts
                                 || (arg.Row as DebtInstallmentDto).Status == DebtInstallmentStatus.Paid
                                 || (arg.Row as DebtInstallmentDto).Status == DebtInstallmentStatus.PaidByUser),
                         ItemEnabled = arg => arg.Row is not null
-                            && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.Zero
-                            && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.PaidByUser
+                            && (arg.Row as DebtInstallmentDto).Status == DebtInstallmentStatus.PaidByUser
                     }
                 });
                 columns.CloseComponent();
