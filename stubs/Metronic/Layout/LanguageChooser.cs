@@ -2,15 +2,15 @@
 // "ApplicationCulture" and the app starts again, reading it at its start.
 using Common.Libs.Consts;
 using Metronic.Keenthemes.Libs;
-using Microsoft.AspNetCore.Components;
 
 namespace Metronic.Layout;
 
-public class LanguageChooser(IKTJSRuntime js, NavigationManager navigation)
+public class LanguageChooser(IKTJSRuntime js)
 {
     public async Task Choose(Language language)
     {
         await js.InvokeVoidAsync("localStorage.setItem", "ApplicationCulture", language.Culture.Name);
-        navigation.NavigateTo(navigation.Uri, forceLoad: true);
+        // A reload, not a navigation to the same URL: with a #fragment that would only scroll.
+        await js.InvokeVoidAsync("location.reload");
     }
 }

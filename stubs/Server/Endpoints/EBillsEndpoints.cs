@@ -7,12 +7,14 @@ using Common.Libs.Extensions;
 using Common.Libs.Models;
 using Common.Shared.AccServices.DataTransferObjects.Base;
 using Common.Shared.AccServices.DataTransferObjects.Supplier;
+using Common.Shared.AccServices.Enums.Notification;
 using Common.Shared.AccServices.Enums.Supplier;
 using Common.Shared.AccServices.Enums.Taxpayer;
 using Common.Shared.AccServices.Enums.TaxPayer;
 using Common.Shared.Scrapers.Enums;
 using Metronic.Components.Models;
 using Metronic.Enums;
+using QuateNor.Server.Hubs;
 using QuateNor.Server.Services;
 using QuateNor.Server.Store;
 using QuateNor.Shared.Models.EBills;
@@ -110,8 +112,9 @@ public static class EBillsEndpoints
             });
         });
 
-        // Reads the bills history of the new contracts in an e-bills sync (hub events) and answers when it ends.
-        api.MapPost("/ebills/create-contracts-bills-history", async (ClaimsPrincipal user, DataStore store, SyncRunner runner, ProviderContractDto body) =>
+        // Reads the bills history of the new contracts in an e-bills sync (hub events), notifies the tenant of the bills it
+        // brought and answers when it ends.
+        api.MapPost("/ebills/create-contracts-bills-history", async (ClaimsPrincipal user, DataStore store, SyncRunner runner, TenantEvents events, ProviderContractDto body) =>
         {
             var taxpayerId = user.Claims.GetTaxpayerGuidId();
             var numbers = body.ContractListInfo.Select(i => i.SupplyNumber).ToHashSet();
@@ -125,6 +128,19 @@ public static class EBillsEndpoints
                     var count = context.Store.Read(d => d.SupplierBills.Count(b => b.SupplyId == supplyId));
                     await context.Report($"{body.Company} {number}: {count} bills read.");
                 }
+                var supplyIds = contracts.Select(c => c.SupplyId).ToHashSet();
+                var bills = context.Store.Read(d => d.SupplierBills.Where(b => supplyIds.Contains(b.SupplyId)).ToList());
+                if (bills.Count == 0)
+                    return;
+                var notification = new Notification
+                {
+                    Id = Guid.NewGuid(), TaxpayerId = taxpayerId, Kind = NotificationKind.Activity, Type = NotificationType.InvoiceCreated,
+                    Severity = NotificationSeverity.NewFunction, Title = $"{bills.Count} new {body.Company} bills", URL = "/ebills/overview",
+                    Descr = string.Create(CultureInfo.InvariantCulture, $"{bills.Count} {body.Company} bills of {bills.Sum(b => b.Amount):0.00} EUR in all were read, the last issued on {bills.Max(b => b.IssueDate):dd/MM/yyyy}."),
+                    CreatedDate = DateTimeOffset.Now,
+                };
+                context.Store.Write(d => d.Notifications.Add(notification));
+                await events.SendNotification(context.TenantId, AccountEndpoints.ToDto(notification));
             }));
             var log = store.Read(d => d.SyncLog(taxpayerId, SyncType.Ebills));
             return log.IsCompletedSuccesfully ? Results.Ok() : Results.Problem("The bills history could not be read.");

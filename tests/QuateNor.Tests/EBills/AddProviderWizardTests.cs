@@ -1,4 +1,5 @@
 using Bunit;
+using Common.Shared.AccServices.Enums.Notification;
 using Common.Shared.AccServices.Enums.Supplier;
 using Common.Shared.AccServices.Enums.TaxPayer;
 using QuateNor.Client;
@@ -17,7 +18,7 @@ public class AddProviderWizardTests : EBillsTest
     }
 
     private static void Next(IRenderedComponent<App> app, string text = "") =>
-        Click(app, ".modal-footer button", text.Length > 0 ? text : LocalResources.sNextButton);
+        Click(app, ".modal.show .modal-footer button", text.Length > 0 ? text : LocalResources.sNextButton);
 
     [Fact]
     public void A_supplier_is_added_with_its_new_supplies_and_their_bills_history()
@@ -53,6 +54,31 @@ public class AddProviderWizardTests : EBillsTest
         Assert.True(sync.IsCompletedSuccesfully);
         Assert.Contains(sync.ActionLogger!.Values, a => a.Message.Contains("1 00000031-01"));
         Assert.True(TenantState.HasEbills.Result);
+
+        // The import notifies the tenant: the bell's Activity tab shows it at its top, and the store keeps it.
+        var bills = Store.Read(d => d.SupplierBills.Count(b => d.SupplierContracts.Any(c => c.TaxpayerId == Newcomer && c.SupplyId == b.SupplyId)));
+        app.WaitForAssertion(() => Assert.StartsWith($"{bills} new DEI bills", app.Find("#kt_topbar_notifications_activity a").TextContent), Wait);
+        Assert.Contains(Store.Read(d => d.Notifications.Where(n => n.TaxpayerId == Newcomer && n.Kind == NotificationKind.Activity).Select(n => n.Title).ToList()), t => t == $"{bills} new DEI bills");
+    }
+
+    [Fact]
+    public void Closed_on_a_supplier_whose_supplies_are_all_added_it_opens_again_on_its_first_step()
+    {
+        var app = Open(Main, "/ebills/overview");
+        void Add() => Click(app, "#kt_app_toolbar button", LocalResources.sAdd);
+        Add();
+        app.WaitForAssertion(() => app.Find("input[name=categories][value=Electricity]").Change("Electricity"), Wait);
+        Next(app);
+        app.WaitForAssertion(() => app.Find("input[value=DEI]").Change("DEI"), Wait);
+        Next(app);
+        Type(app, "input[name=Username]", "emarinou.dei");
+        Type(app, "input[name=Password]", "dei-pass-01");
+        Next(app);
+
+        Next(app, LocalResources.sClose);
+        app.WaitForAssertion(() => Assert.Empty(app.FindAll(".modal.show")), Wait);
+        Add();
+        app.WaitForAssertion(() => Assert.Equal("1", app.Find(".modal.show .stepper-item[aria-current=step] .stepper-number").TextContent), Wait);
     }
 
     [Fact]

@@ -1,5 +1,4 @@
 using Bunit;
-using Bunit.TestDoubles;
 using Common.Shared.AccServices.DataTransferObjects.Notification;
 using Common.Shared.AccServices.Enums.Notification;
 using Metronic.Services.Interfaces;
@@ -43,7 +42,7 @@ public class FrameTests : AppTest
         Click(app, ".menu-link", "Language");
         Click(app, ".menu-link", "English");
         app.WaitForAssertion(() => Assert.Equal(["ApplicationCulture", "en-US"], JSInterop.VerifyInvoke("localStorage.setItem").Arguments), Wait);
-        Assert.True(((BunitNavigationManager)Navigation).History.First().Options.ForceLoad);
+        JSInterop.VerifyInvoke("location.reload");
 
         app.Find("[title='Theme mode']").Click();
         Click(app, ".menu-link", "Dark");

@@ -45,6 +45,14 @@ public class SendTests : TflTest
 
         Click(app, $"{Wizard} .modal-footer button", LocalResources.sClose);
         app.WaitForAssertion(() => Assert.DoesNotContain("show", app.Find(Wizard).ClassName), Wait);
+
+        // The toolbar's button opens it again on its first step.
+        OpenWizard(app);
+        app.WaitForAssertion(() =>
+        {
+            Assert.Equal("1", Step(app));
+            Assert.DoesNotContain(Footer(app), b => b.TextContent == LocalResources.sPreviousButton);
+        }, Wait);
     }
 
     [Fact]

@@ -13,7 +13,15 @@ namespace Common.Shared.AccServices.Enums.Debt
 
 namespace Common.Shared.AccServices.Enums.Supplier
 {
-    public enum SupplierCompany { DEI, Heron, Protergia, WattVolt, Nova, Zenith, Cosmote, Vodafone, Eyath }
+    /// <summary>The description is the stem of the supplier's logo file (media/providers/{theme}/{stem}_logo.png).</summary>
+    public enum SupplierCompany
+    {
+        [System.ComponentModel.Description("deh")] DEI, [System.ComponentModel.Description("heron")] Heron,
+        [System.ComponentModel.Description("protergia")] Protergia, [System.ComponentModel.Description("wattvolt")] WattVolt,
+        [System.ComponentModel.Description("nova")] Nova, [System.ComponentModel.Description("zenith")] Zenith,
+        [System.ComponentModel.Description("cosmote")] Cosmote, [System.ComponentModel.Description("vodafone")] Vodafone,
+        [System.ComponentModel.Description("eyath")] Eyath
+    }
 }
 
 namespace Common.Shared.AccServices.Enums.Document
