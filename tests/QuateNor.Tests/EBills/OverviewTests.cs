@@ -42,7 +42,7 @@ public class OverviewTests : EBillsTest
         var synced = Store.Read(d => d.SyncLog(Main, SyncType.Ebills).EndDate!.Value.LocalDateTime.HumanizeDateTime());
 
         Assert.Equal(LocalResources.sEBills, app.Find("#kt_app_toolbar h1").TextContent);
-        Assert.Equal([LocalResources.sLastSyncDate, synced], app.FindAll("#kt_app_toolbar .breadcrumb-item").Select(i => i.TextContent.Trim()));
+        app.WaitForAssertion(() => Assert.Equal([LocalResources.sLastSyncDate, synced], app.FindAll("#kt_app_toolbar .breadcrumb-item").Select(i => i.TextContent.Trim())), Wait);
     }
 
     [Fact]
