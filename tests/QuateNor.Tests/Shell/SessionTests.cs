@@ -103,11 +103,15 @@ public class SessionTests : AppTest
         app.WaitForAssertion(() => app.Find("#kt_header_user_menu_toggle .cursor-pointer").Click(), Wait);
         var timer = (TimerService)Services.GetRequiredService<ITimerService>();
 
+        app.Find("#kt_header_user_menu_toggle .cursor-pointer").Click();
+        app.Find("#kt_header_user_menu_toggle .cursor-pointer").Click();
         timer.Length = TimeSpan.FromSeconds(2);
         app.Find("#menu-session-timer + a").Click();
         app.WaitForAssertion(() => Assert.Contains("00:02", app.Find("#menu-session-timer").TextContent), Wait);
 
         app.WaitForAssertion(() => Assert.Contains(LocalResources.sSessionExpiredTitle, app.Find(".swal2-popup").TextContent), Wait);
+        // Opened, closed and opened again, the menu still holds one timer: one alert.
+        Assert.Single(Services.GetRequiredService<ISweetAlertService>().Alerts);
         app.Find(".swal2-confirm").Click();
         app.WaitForAssertion(() => Assert.Contains(((BunitNavigationManager)Navigation).History, h => h.Uri.EndsWith("/login")), Wait);
     }
