@@ -14,6 +14,7 @@ using Common.Shared.AccServices.Enums.TaxPayer;
 using Common.Shared.Scrapers.Enums;
 using Metronic.Components.Models;
 using Metronic.Enums;
+using Metronic.Extensions;
 using QuateNor.Server.Hubs;
 using QuateNor.Server.Services;
 using QuateNor.Server.Store;
@@ -246,7 +247,7 @@ public static class EBillsEndpoints
                 var open = bills.Where(b => !Settled(b) && Open(b) > 0).ToList();
                 var supplier = d.Suppliers.FirstOrDefault(s => s.Company == c.Company && s.Category == c.Category) ?? d.Suppliers.FirstOrDefault(s => s.Company == c.Company);
                 var firstDue = open.Min(b => (DateTimeOffset?)b.DueDate);
-                var stem = Logo(c.Company);
+                var stem = c.Company.GetDescription();
                 return new ProvidersDto
                 {
                     Id = c.Id, Provider = c.Company.GetDisplayName(), Title = Title(c), SupplierCompany = c.Company, Category = c.Category,
@@ -377,8 +378,6 @@ public static class EBillsEndpoints
     private static string Title(SupplierContract c) => c.FriendlyName ?? $"{c.Company.GetDisplayName()} - {c.Category.GetDisplayName()}";
 
     private static string Description(SupplierContract c, SupplierBill b) => $"{c.Company.GetDisplayName()} bill {b.IssueDate:MM/yyyy}";
-
-    private static string Logo(SupplierCompany company) => company == SupplierCompany.DEI ? "deh" : company.ToString().ToLowerInvariant();
 
     /// <summary>The supplier that asks for an OTP before it gives bills.</summary>
     private static SupplierCompany OtpCompany(StoreData d) => d.Suppliers.First(s => s.NeedsOtp).Company;
