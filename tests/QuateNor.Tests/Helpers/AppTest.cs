@@ -78,12 +78,13 @@ public abstract class AppTest : BunitContext
         return Render<App>();
     }
 
-    /// <summary>The client's services hold the hub connection, which only disposes asynchronously.</summary>
+    /// <summary>The client's services hold the hub connection, which only disposes asynchronously; the test ends even if
+    /// its last poll never returns.</summary>
     protected override void Dispose(bool disposing)
     {
         if (disposing)
         {
-            DisposeAsync().AsTask().GetAwaiter().GetResult();
+            DisposeAsync().AsTask().Wait(TimeSpan.FromSeconds(30));
             Server.Dispose();
         }
         else
