@@ -23,7 +23,7 @@ public class UserSyncTests : AccountTest
         tab.WaitForAssertion(() =>
         {
             Assert.Equal(13, tab.FindAll("tbody tr[data-id]").Count);
-            var logs = TenantState.DataSyncLogs.Result;
+            var logs = SyncLogs;
             Assert.All(new[] { SyncType.UserData, SyncType.SonicLedgers }, t => Assert.True(logs.Single(l => l.SyncType == t) is { IsCompleted: true } log && log.EndDate >= started));
             Assert.DoesNotContain(LocalResources.sPendingSync, tab.Find("tbody").TextContent);
             Assert.False(SyncAll(tab).HasAttribute("disabled"));

@@ -36,7 +36,7 @@ public class RefreshTests : DashboardTest
     private IRenderedComponent<App> OpenJoined()
     {
         var app = OpenDashboard(CardLoaded, ListLoaded, TimelineLoaded, ChartLoaded);
-        app.WaitForAssertion(() => Assert.True(TenantState.DataSyncLogs.Result.Single(l => l.SyncType == SyncType.SonicLedgers).EndDate > DateTimeOffset.Now.AddMinutes(-1)), Wait);
+        app.WaitForAssertion(() => Assert.True(SyncLogs.Single(l => l.SyncType == SyncType.SonicLedgers).EndDate > DateTimeOffset.Now.AddMinutes(-1)), Wait);
         return app;
     }
 
@@ -79,10 +79,10 @@ public class RefreshTests : DashboardTest
         var before = Money(CurrentTotal);
         var release = new TaskCompletionSource();
         _ = Runner.Start(ActiveTaxpayer, new SyncStep(SyncType.Ebills, _ => release.Task));
-        app.WaitForAssertion(() => Assert.False(TenantState.DataSyncLogs.Result.Single(l => l.SyncType == SyncType.Ebills).IsCompleted), Wait);
+        app.WaitForAssertion(() => Assert.False(SyncLogs.Single(l => l.SyncType == SyncType.Ebills).IsCompleted), Wait);
 
         await Runner.Start(ActiveTaxpayer, AddInstallment(NewInstallment()));
-        app.WaitForAssertion(() => Assert.True(TenantState.DataSyncLogs.Result.Single(l => l.SyncType == SyncType.Debts).EndDate > DateTimeOffset.Now.AddMinutes(-1)), Wait);
+        app.WaitForAssertion(() => Assert.True(SyncLogs.Single(l => l.SyncType == SyncType.Debts).EndDate > DateTimeOffset.Now.AddMinutes(-1)), Wait);
         await Task.Delay(500);
         Assert.Contains(before, Header(app).TextContent);
 

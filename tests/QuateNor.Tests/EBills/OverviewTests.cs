@@ -26,7 +26,7 @@ public class OverviewTests : EBillsTest
 
     /// <summary>The session's auto sync reports over the hub only after the app has joined its tenant's group.</summary>
     private void WaitForTheHub(IRenderedComponent<App> app) =>
-        app.WaitForAssertion(() => Assert.Contains(TenantState.DataSyncLogs.Result, l => l.IsCompleted && l.EndDate > DateTimeOffset.Now.AddMinutes(-1)), Wait);
+        app.WaitForAssertion(() => Assert.Contains(SyncLogs, l => l.IsCompleted && l.EndDate > DateTimeOffset.Now.AddMinutes(-1)), Wait);
 
     private static void Action(IRenderedComponent<App> app, string contractId, string action) =>
         Click(app, $"tr[data-id='{contractId}'] a[data-action={action}]");

@@ -10,6 +10,7 @@ using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.DependencyInjection;
 using QuateNor.Client;
 using QuateNor.Client.Services;
+using QuateNor.Shared.Models.Account;
 using QuateNor.Server.Services;
 using QuateNor.Server.Store;
 
@@ -62,6 +63,10 @@ public abstract class AppTest : BunitContext
     protected TenantStateService TenantState => Services.GetRequiredService<TenantStateService>();
 
     protected NavigationManager Navigation => Services.GetRequiredService<NavigationManager>();
+
+    /// <summary>The client's sync logs once their request has answered, else none. A wait's check runs on the renderer's
+    /// dispatcher: blocked there on a request that resumes on that dispatcher, it would never end.</summary>
+    protected List<DataSyncLogDto> SyncLogs => TenantState.DataSyncLogs is { IsCompletedSuccessfully: true } logs ? logs.Result : [];
 
     /// <summary>Opens a session for a taxpayer of the data file, through the server stand-in's test entry.</summary>
     protected void SignIn(Guid taxpayerId)

@@ -106,8 +106,7 @@ public class EmployeeListTests : PayrollTest
         app.WaitForAssertion(() =>
         {
             Assert.Equal(25, Column(app, 0).Count);
-            var logs = TenantState.DataSyncLogs;
-            Assert.True(logs.IsCompletedSuccessfully && logs.Result.Single(l => l.SyncType == SyncType.SonicLedgers).EndDate > DateTimeOffset.Now.AddMinutes(-1));
+            Assert.True(SyncLogs.Single(l => l.SyncType == SyncType.SonicLedgers).EndDate > DateTimeOffset.Now.AddMinutes(-1));
         }, Wait);
         var release = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
 

@@ -64,7 +64,7 @@ public class FrameTests : AppTest
         }, Wait);
 
         // The session's auto sync reports over the hub only after the app has joined its tenant's group.
-        app.WaitForAssertion(() => Assert.Contains(TenantState.DataSyncLogs.Result, l => l.IsCompleted && l.EndDate > DateTimeOffset.Now.AddMinutes(-1)), Wait);
+        app.WaitForAssertion(() => Assert.Contains(SyncLogs, l => l.IsCompleted && l.EndDate > DateTimeOffset.Now.AddMinutes(-1)), Wait);
         await Server.Services.GetRequiredService<TenantEvents>().SendNotification(TenantState.TenantId,
             new NotificationDto { Kind = NotificationKind.Activity, Type = NotificationType.Reminder, Title = "Pushed reminder", URL = "/debts/overview", CreatedDate = DateTimeOffset.Now });
         app.WaitForAssertion(() =>

@@ -36,7 +36,7 @@ public class SessionTests : AppTest
         // sync-auto runs the due syncs; their hub events update the cached sync log.
         app.WaitForAssertion(() =>
         {
-            var log = TenantState.DataSyncLogs.Result.Single(l => l.SyncType == Common.Shared.AccServices.Enums.TaxPayer.SyncType.SonicLedgers);
+            var log = SyncLogs.Single(l => l.SyncType == Common.Shared.AccServices.Enums.TaxPayer.SyncType.SonicLedgers);
             Assert.True(log.IsCompletedSuccesfully);
             Assert.True(log.EndDate > DateTimeOffset.Now.AddMinutes(-1));
         }, Wait);

@@ -38,8 +38,7 @@ public abstract class TflTest : AppTest
         app.WaitForAssertion(() =>
         {
             Assert.NotEmpty(app.FindAll("#tax-form-docs-table-card tr[data-id]"));
-            var logs = TenantState.DataSyncLogs;
-            Assert.True(logs.IsCompletedSuccessfully && logs.Result.Single(l => l.SyncType == SyncType.SonicLedgers).EndDate >= started);
+            Assert.True(SyncLogs.Single(l => l.SyncType == SyncType.SonicLedgers).EndDate >= started);
         }, Wait);
         return app;
     }
