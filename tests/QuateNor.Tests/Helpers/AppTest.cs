@@ -83,13 +83,12 @@ public abstract class AppTest : BunitContext
         return Render<App>();
     }
 
-    /// <summary>The client's services hold the hub connection, which only disposes asynchronously; the test ends even if
-    /// its last poll never returns.</summary>
+    /// <summary>The client's services hold the hub connection, which only disposes asynchronously.</summary>
     protected override void Dispose(bool disposing)
     {
         if (disposing)
         {
-            DisposeAsync().AsTask().Wait(TimeSpan.FromSeconds(30));
+            DisposeAsync().AsTask().GetAwaiter().GetResult();
             Server.Dispose();
         }
         else
