@@ -60,11 +60,13 @@ public class ViewTests : DebtsTest
     }
 
     [Fact]
-    public void A_payment_the_user_marked_is_discarded_and_one_paid_at_the_office_is_not()
+    public void A_payment_the_user_marked_is_discarded_and_one_paid_at_the_office_or_by_EpsilonPay_is_not()
     {
         var first = MyDebts().First(d => d.Status == RegulatedStatus.Open);
         var installment = MyInstallments().First(i => i.DebtId == first.Id && OpenStatuses.Contains(Shown(i)) && !i.MarkedPaidByUser);
         var office = MyInstallments().First(i => i.DebtId == first.Id && Shown(i) == DebtInstallmentStatus.Paid);
+        var ePay = MyInstallments().First(i => i.DebtId == first.Id && Shown(i) == DebtInstallmentStatus.PaidByEpsilonPay);
+        var alerts = Services.GetRequiredService<ISweetAlertService>().Alerts;
         var app = Open("/debts/view");
         app.WaitForAssertion(() => Assert.Contains(installment.Id.ToString(), RowIds(app, Details)), Wait);
 
@@ -86,7 +88,11 @@ public class ViewTests : DebtsTest
         }, Wait);
 
         Action(app, office.Id, "markAsUnPaid");
-        app.WaitForAssertion(() => Assert.Contains(Services.GetRequiredService<ISweetAlertService>().Alerts,
-            a => a.Kind == AlertKind.Info && a.Message == LocalResources.sDiscardPaymentActionNotAllowed), Wait);
+        app.WaitForAssertion(() => Assert.Single(alerts, a => a.Kind == AlertKind.Info && a.Message == LocalResources.sDiscardPaymentActionNotAllowed), Wait);
+
+        Assert.Empty(Row(app, ePay.Id).QuerySelectorAll("a[data-action='markAsPaid'], a[data-action='EpsilonPay']"));
+        Action(app, ePay.Id, "markAsUnPaid");
+        app.WaitForAssertion(() => Assert.Equal(2, alerts.Count(a => a.Kind == AlertKind.Info && a.Message == LocalResources.sDiscardPaymentActionNotAllowed)), Wait);
+        Assert.Equivalent(ePay, MyInstallments().Single(i => i.Id == ePay.Id));
     }
 }

@@ -434,9 +434,9 @@ namespace QuateNor.Client.Pages.Debts
                     }
                     else if (arg.MenuItem.Action == "markAsUnPaid")
                     {
-                        // The undo item is shown for Zero, Paid and PaidByUser rows. However,
-                        // ItemEnabled is true only for PaidByUser, so on the other two the click
-                        // shows an info alert instead of calling the server.
+                        // The undo item is shown for Zero, Paid, PaidByUser and PaidByEpsilonPay
+                        // rows. However, ItemEnabled is true only for PaidByUser, so on the other
+                        // three the click shows an info alert instead of calling the server.
                         if (!arg.Enabled)
                         {
                             await Alert.ShowAlertInfo(LocalResources.sDiscardPaymentActionNotAllowed);
@@ -451,15 +451,16 @@ namespace QuateNor.Client.Pages.Debts
                 {
                     new ActionMenuDataColumn.ActionMenu
                     {
-                        // Online payment is offered only for rows not yet Settled, Paid or
-                        // MarkAsPaid and with a positive balance. This is one status stricter than
-                        // the balance-column link, which does not check MarkAsPaid.
+                        // Online payment is offered only for rows not yet Zero, Paid, PaidByUser or
+                        // PaidByEpsilonPay and with a positive balance. This is stricter than the
+                        // balance-column link, which checks only Zero and Paid.
                         Action = "EpsilonPay",
                         Text = LocalResources.sPaymentWithEpsilonPay,
                         ShouldRender = arg => arg.Row is not null
                             && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.Zero
                             && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.Paid
                             && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.PaidByUser
+                            && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.PaidByEpsilonPay
                             && (arg.Row as DebtInstallmentDto).TotalBalance > 0
                     },
                     new ActionMenuDataColumn.ActionMenu
@@ -470,6 +471,7 @@ namespace QuateNor.Client.Pages.Debts
                             && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.Zero
                             && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.Paid
                             && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.PaidByUser
+                            && (arg.Row as DebtInstallmentDto).Status != DebtInstallmentStatus.PaidByEpsilonPay
                     },
                     new ActionMenuDataColumn.ActionMenu
                     {
@@ -478,7 +480,8 @@ namespace QuateNor.Client.Pages.Debts
                         ShouldRender = arg => arg.Row is not null
                             && ((arg.Row as DebtInstallmentDto).Status == DebtInstallmentStatus.Zero
                                 || (arg.Row as DebtInstallmentDto).Status == DebtInstallmentStatus.Paid
-                                || (arg.Row as DebtInstallmentDto).Status == DebtInstallmentStatus.PaidByUser),
+                                || (arg.Row as DebtInstallmentDto).Status == DebtInstallmentStatus.PaidByUser
+                                || (arg.Row as DebtInstallmentDto).Status == DebtInstallmentStatus.PaidByEpsilonPay),
                         ItemEnabled = arg => arg.Row is not null
                             && (arg.Row as DebtInstallmentDto).Status == DebtInstallmentStatus.PaidByUser
                     }
@@ -616,7 +619,7 @@ namespace QuateNor.Client.Pages.Debts
             // Applies a successful online payment to the local row before the server refresh. Data
             // is (installment Id, amount paid). Amounts add up across payments. Example:
             // TotalBalance 100, paid 60 then 40, gives EPayAmount 100 ≥ 100, so the row shows
-            // MarkAsPaid. If the Id is not among the currently filtered rows, only the refresh
+            // PaidByEpsilonPay. If the Id is not among the currently filtered rows, only the refresh
             // below runs.
             DebtInstallmentDto item = DebtInstallments?.FirstOrDefault(x => x.Id.Equals(data.Item1));
             if (item is not null)
@@ -624,7 +627,7 @@ namespace QuateNor.Client.Pages.Debts
                 item.EPayAmount += data.Item2;
                 if (item.TotalBalance <= item.EPayAmount)
                 {
-                    item.Status = DebtInstallmentStatus.PaidByUser;
+                    item.Status = DebtInstallmentStatus.PaidByEpsilonPay;
                 }
             }
             // The table is reloaded right away so the local change shows. After the 2 second wait,
