@@ -96,11 +96,18 @@ public class ServiceCredentialsTests : AccountTest
     }
 
     [Fact]
-    public void Editing_keeps_the_service_and_saves_the_new_password()
+    public void Editing_keeps_the_service_and_saves_the_new_password_and_a_discarded_edit_changes_nothing()
     {
         // The user changed the payroll service's password at the office.
         Store.Write(d => d.OfficeLogins.Single(l => l.TIN == "800000017" && l.Source == EServiceType.Ika).Password = "payroll-2027");
         var tab = OpenCredentials();
+
+        // An edit cancelled and discarded leaves the row as it was.
+        RowAction(tab, "marinou.payroll", "edit");
+        Type(tab, "Username", "marinou.typo");
+        Click(tab, ".modal.show .modal-footer button", GlobalResources.sCancel);
+        Answer(LocalResources.sSaveQuestion, "swal2-confirm");
+        tab.WaitForAssertion(() => Assert.Empty(tab.FindAll(".modal.show")), Wait);
 
         RowAction(tab, "marinou.payroll", "edit");
         tab.WaitForAssertion(() =>

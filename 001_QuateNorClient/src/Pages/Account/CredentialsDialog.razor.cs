@@ -349,11 +349,11 @@ namespace QuateNor.Client.Pages.Account
 
             if (credentials is not null)
             {
-                // The snapshot is taken before _modelToSubmit is pointed at the same instance, so
-                // later edits through Username and Password change that object but not this
+                // The snapshot is taken first and _modelToSubmit is a copy made from it, so later
+                // edits through Username and Password change neither the passed object nor this
                 // string; FormIsDirty compares against this text.
                 _initialModel = JsonSerializer.Serialize(credentials);
-                _modelToSubmit = credentials;
+                _modelToSubmit = JsonSerializer.Deserialize<ServiceCredentialsDto>(_initialModel);
                 IsUpdate = true;
                 DropdownIsDisabled = true;
                 // This render pushes IsUpdate and the disabled state to the dropdown before items
