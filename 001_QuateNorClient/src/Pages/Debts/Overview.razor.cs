@@ -240,6 +240,7 @@ namespace QuateNor.Client.Pages.Debts
                 /* Επιλεγμένο Μήνας */
                 if (filterPeriodOption?.Key != (int)FilterPeriod.OverdueOnly)
                 {
+                    FilterPeriodValue = filterPeriodOption != null ? (FilterPeriod)filterPeriodOption.Key : default;
                     // The month filter compares year and month only, so the time of day and the
                     // offset of DueDate do not matter. For example, with NextMonth chosen in the
                     // twelfth month, filterDate rolls into the first month of the next year, and
