@@ -187,8 +187,9 @@ namespace QuateNor.Client.Pages
 			// page.
 			if ((await TenantState.TaxpayerInfo).IsInitialSyncCompleted)
 			{
-				// Navigation does not stop this method, so the lines below still run after it.
+				// Navigation does not stop this method, so it returns here explicitly.
 				TenantState.NavigateTo("/", true, false);
+				return;
 			}
 			var _taxPayer = await TenantState.TaxpayerInfo;
 			_Tin = _taxPayer.TIN;
