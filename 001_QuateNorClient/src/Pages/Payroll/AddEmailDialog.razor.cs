@@ -133,11 +133,15 @@ namespace QuateNor.Client.Pages.Payroll
             // question on cancel.
             InitialValue = email;
 
-            // The input is only set when there is an email; for an empty one it keeps whatever it
-            // showed, and CancelForm clears it when the dialog is cancelled.
+            // The input is set to the email, or cleared when there is none, so it never keeps
+            // what it showed for a previous person.
             if (!string.IsNullOrEmpty(email))
             {
                 _email!.SetValue(email);
+            }
+            else
+            {
+                _email!.SetValue(string.Empty);
             }
 
             await _emailDialogComponent!.Show();
