@@ -320,6 +320,8 @@ public class TenantStateService : BaseStateService, IAsyncDisposable
         _hubConnection.Remove("SendTaxDocumentsEmailCompleted");
         _hubConnection.Remove("SendPayrollDocumentEmailCompleted");
         _hubConnection.Remove("SendNotification");
+
+        await _hubConnection.StopAsync();
     }
 
     /// <summary>
