@@ -280,7 +280,7 @@ namespace QuateNor.Client.Widgets.Cards
                         info.OpenComponent<Div>(62);
                         info.AddComponentParameter(63, "Classes", new Enum[] { TextColor.Muted, FontWeight.Semibold, FontSize.Fs7 });
                         info.AddComponentParameter(64, "ChildContent", (RenderFragment)(due =>
-                            due.AddContent(65, LocalResources.sDueDate + ": " + item.DueDate.Value.ToString("dd/MM/yyyy"))));
+                            due.AddContent(65, LocalResources.sDueDate + ": " + item.DueDate?.ToString("dd/MM/yyyy"))));
                         info.CloseComponent();
                     }));
                     details.CloseComponent();
