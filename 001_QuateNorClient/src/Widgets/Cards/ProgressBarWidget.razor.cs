@@ -22,9 +22,8 @@ namespace QuateNor.Client.Widgets.Cards
         {
             __builder.OpenComponent<global::Metronic.Components.Containers.Card>(0);
             __builder.AddComponentParameter(1, "Id", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.String>(Id));
-            // The card's background color is fixed here, so the BackgroundColor parameter does not
-            // change it.
-            __builder.AddComponentParameter(2, "Classes", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.Enum[]>(new Enum[] { BackgroundColor.Danger, CardStretch.Flush, Margin.Bottom10, CardStretch.Flush, Margin.Bottom10 }));
+            // The card's background color comes from the BackgroundColor parameter.
+            __builder.AddComponentParameter(2, "Classes", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.Enum[]>(new Enum[] { BackgroundColor, CardStretch.Flush, Margin.Bottom10, CardStretch.Flush, Margin.Bottom10 }));
             __builder.AddAttribute(3, "ChildContent", (RenderFragment)((__builder2) => {
                 __builder2.OpenComponent<global::Metronic.Components.Containers.CardBody>(4);
                 __builder2.AddAttribute(5, "ChildContent", (RenderFragment)((__builder3) => {
