@@ -29,7 +29,7 @@ namespace QuateNor.Client.Widgets.Charts
         protected override void OnParametersSet()
         {
             base.OnParametersSet();
-            if (Data.InitialAmount > 0 && Data.InitialAmount <= Data.Balance) { Percentage = 100; return; }
+            if (Data.InitialAmount > 0 && Data.InitialAmount <= Data.Balance) { Percentage = 0; return; }
             if(Data.InitialAmount > 0 && Data.InitialAmount > Data.Balance) 
             {
                 // Share repaid as a percentage, e.g. initial 200 and balance 50 give (200 - 50) /
