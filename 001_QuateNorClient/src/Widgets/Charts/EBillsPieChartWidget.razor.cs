@@ -273,32 +273,36 @@ namespace QuateNor.Client.Widgets.Charts
 		{
 			await BlockUI.Block("e-bills-pieChart");
 
-			// The list is cleared before the request. If the server returns null or an empty list,
-			// the chart is left with no slices and the previous data is not kept.
-			_pieFilling.Clear();
-
-			// The filter value is passed as the filterOptions query parameter of ebills/pie-chart.
-			var response = await Http.GetModel<List<EbillsPieChartDto>>($"ebills/pie-chart?filterOptions={selectedFilterOption}");
-
-			if (response?.Any() == true)
+			try
 			{
-				foreach (var item in response)
+				// The list is cleared before the request. If the server returns null or an empty list,
+				// the chart is left with no slices and the previous data is not kept.
+				_pieFilling.Clear();
+
+				// The filter value is passed as the filterOptions query parameter of ebills/pie-chart.
+				var response = await Http.GetModel<List<EbillsPieChartDto>>($"ebills/pie-chart?filterOptions={selectedFilterOption}");
+
+				if (response?.Any() == true)
 				{
-					// Each entry from the server becomes one slice. TotalAmount is converted to
-					// double for the chart, which can lose precision if the source type is
-					// decimal. The label comes from the display name of the category.
-					_pieFilling.Add(new PieData()
+					foreach (var item in response)
 					{
-						Name = item.Category.GetDisplayName(),
-						Data = (double)item.TotalAmount,
-						Color = GetColorFromCategory(item.Category)
-					});
+						// Each entry from the server becomes one slice. TotalAmount is converted to
+						// double for the chart, which can lose precision if the source type is
+						// decimal. The label comes from the display name of the category.
+						_pieFilling.Add(new PieData()
+						{
+							Name = item.Category.GetDisplayName(),
+							Data = (double)item.TotalAmount,
+							Color = GetColorFromCategory(item.Category)
+						});
+					}
 				}
 			}
-
-			// Release is only reached when the request and the mapping do not throw. If either
-			// throws, the card stays blocked.
-			await BlockUI.Release("e-bills-pieChart");
+			finally
+			{
+				// Release runs whether or not the request and the mapping throw.
+				await BlockUI.Release("e-bills-pieChart");
+			}
 		}
 
 		/// <summary>
@@ -307,9 +311,9 @@ namespace QuateNor.Client.Widgets.Charts
 		/// </summary>
 		public async Task RefreshPie()
 		{
-			// This blocks synchronously on the selected-item task through .Result, and it throws
+			// This awaits the selected-item task, and it throws
 			// if the Select2 reference or its selected item is still null.
-			await GetPieFilling(_select2Filter!.GetSelectedItem()!.Result.Key);
+			await GetPieFilling((await _select2Filter!.GetSelectedItem()!).Key);
 			StateHasChanged();
 		}
 
