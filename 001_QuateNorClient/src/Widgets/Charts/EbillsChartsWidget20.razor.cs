@@ -22,6 +22,7 @@ namespace QuateNor.Client.Widgets.Charts;
 /// </summary>
 public class EbillsChartsWidget20 : ApplicationComponent {
   private List<LineChartData> _data = new List<LineChartData>();
+  private int _updateVersion;
   /// <summary>
   /// Replaced once when loading starts. The Select2 receives this dictionary as its Data parameter.
   /// </summary>
@@ -117,10 +118,14 @@ public class EbillsChartsWidget20 : ApplicationComponent {
   
   private async Task UpdateData(int? filterOptions) {
     // The list is cleared and refilled in place, so the chart keeps the same list instance. A
-    // failed or null response leaves the chart empty.
+    // failed or null response leaves the chart empty. Only the latest call refills it, so the
+    // answer of an earlier filter that arrives late is dropped.
+    var version = Interlocked.Increment(ref _updateVersion);
     _data.Clear();
     // A null filter becomes an empty query value, which stands for all categories.
-    _data.AddRange(await Http.GetModel<List<LineChartData>>($"ebills/ChartWidget20?filterOptions={filterOptions}")??new List<LineChartData>());
+    var result = await Http.GetModel<List<LineChartData>>($"ebills/ChartWidget20?filterOptions={filterOptions}")??new List<LineChartData>();
+    if (version != Volatile.Read(ref _updateVersion)) return;
+    _data.AddRange(result);
   }
 
   private async Task GetChartFilterData() {
