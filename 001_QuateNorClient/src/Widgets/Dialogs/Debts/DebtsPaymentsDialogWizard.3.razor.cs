@@ -174,12 +174,13 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
 
         #region Next and previous button actions
         /// <summary>
-        /// Moves the step forward first, then runs that step's work. The step counter is never
-        /// rolled back when a step throws, and the finally block still re-enables the buttons and
+        /// Moves the step forward first, then runs that step's work. The step counter is restored
+        /// to its previous value when a step throws, and the finally block still re-enables the buttons and
         /// re-renders.
         /// </summary>
         private async Task NextWizard()
         {
+            var previousStep = _currentStep;
             try
             {
                 _currentStep += 1;
@@ -218,12 +219,14 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
             }
             catch (WrongOtpException ex)
             {
+                _currentStep = previousStep;
                 await SW.ShowConfirmation(ex.Message, GlobalResources.sError, cancelButtonPressed: false, iconColored: false, modal: false, confirmButtonText: GlobalResources.sOk);
             }
             catch(Exception ex)
             {
                 // Any other failure is marked as unexpected. The dialog closes unless the
                 // confirmation is dismissed.
+                _currentStep = previousStep;
                 _hasUnexpectedException = true;
                 var confirmation = await SW.ShowConfirmation(ex.Message, GlobalResources.sError, true, true, false, GlobalResources.sOk);
                 if (!confirmation.IsDismissed)
