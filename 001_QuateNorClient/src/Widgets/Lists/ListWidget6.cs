@@ -423,7 +423,7 @@ public class ListWidget6 : ApplicationComponent
 	protected override async Task OnAfterRenderAsync(bool firstRender)
 	{
 		await base.OnAfterRenderAsync(firstRender);
-		if (firstRender)
+		if (firstRender && Data == null)
 			await BlockUI.Block("ListWidget6");
 	}
 	private async Task GetWidgetData(string filterValue)
