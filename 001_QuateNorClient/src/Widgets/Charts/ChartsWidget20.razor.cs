@@ -14,6 +14,7 @@ public partial class ChartsWidget20
 	/// </summary>
 	private string _selectedFilter;
 	private List<LineChartData> _data = [];
+	private int _updateVersion;
 	private List<string> _columnNames { get; set; } = [];
 
 	private Dictionary<int,string> FilterData = new();
@@ -39,9 +40,13 @@ public partial class ChartsWidget20
 	{
 		_selectedFilter = categoryFilter;
 		// The list is cleared and refilled in place rather than replaced; a null response leaves
-		// the chart empty.
+		// the chart empty. Only the latest call refills it, so the answer of an earlier category
+		// that arrives late is dropped.
+		var version = Interlocked.Increment(ref _updateVersion);
 		_data.Clear();
-		_data.AddRange(await Http.GetModel<List<LineChartData>>($"dashboard/ChartWidget20?category={categoryFilter}") ?? []);
+		var result = await Http.GetModel<List<LineChartData>>($"dashboard/ChartWidget20?category={categoryFilter}") ?? [];
+		if (version != Volatile.Read(ref _updateVersion)) return;
+		_data.AddRange(result);
 	}
 
 	private async Task GetChartFilterData()

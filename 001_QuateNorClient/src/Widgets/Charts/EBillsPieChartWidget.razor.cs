@@ -271,6 +271,7 @@ namespace QuateNor.Client.Widgets.Charts
 		/// </summary>
 		private async Task GetPieFilling(int selectedFilterOption)
 		{
+			var version = Interlocked.Increment(ref _fillingVersion);
 			await BlockUI.Block("e-bills-pieChart");
 
 			try
@@ -281,6 +282,9 @@ namespace QuateNor.Client.Widgets.Charts
 
 				// The filter value is passed as the filterOptions query parameter of ebills/pie-chart.
 				var response = await Http.GetModel<List<EbillsPieChartDto>>($"ebills/pie-chart?filterOptions={selectedFilterOption}");
+				// Only the latest call fills the chart, so the answer of an earlier filter that
+				// arrives late is dropped.
+				if (version != Volatile.Read(ref _fillingVersion)) return;
 
 				if (response?.Any() == true)
 				{
@@ -322,6 +326,7 @@ namespace QuateNor.Client.Widgets.Charts
 		/// parameter reference never changes between renders.
 		/// </summary>
 		private List<PieData> _pieFilling = new List<PieData>();
+		private int _fillingVersion;
 
 		/// <summary>
 		/// Maps a contract type to a theme color. Several types share one color, for example
