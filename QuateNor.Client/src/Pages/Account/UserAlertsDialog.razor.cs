@@ -364,7 +364,7 @@ namespace QuateNor.Client.Pages.Account
                     return false;
                 }
 
-                var response = await Http.PutResponse("account/TaxpayerAlerts/update", _modelToSubmit);
+                await Http.PutResponse("account/TaxpayerAlerts/update", _modelToSubmit);
                 // The baseline is reset to the saved values so that a later cancel or submit sees
                 // no pending changes.
                 _initialModel = JsonSerializer.Serialize(_modelToSubmit);

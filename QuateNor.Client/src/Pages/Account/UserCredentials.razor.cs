@@ -65,13 +65,13 @@ namespace QuateNor.Client.Pages.Account
                     // Every fetch replaces the list instance rather than changing it in place. The
                     // table picks up the new reference on the next render, with AutoReload
                     // enabled.
-                    body.AddComponentParameter(21, "Data", (IEnumerable<ServiceCredentialsDto>)CredentialsData);
+                    body.AddComponentParameter(21, "Data", CredentialsData);
                     body.AddComponentParameter(22, "ServerSide", false);
                     body.AddComponentParameter(23, "AutoReload", true);
                     // Column index 1 is the hidden Source column (index 0 is Id). Rows start out
                     // sorted by service even though that column isn't shown. Adding or reordering
                     // columns shifts this index.
-                    body.AddComponentParameter(24, "Order", (IEnumerable<OrderOptions>)new[]
+                    body.AddComponentParameter(24, "Order", new[]
                     {
                         new OrderOptions { ColumnIndex = 1, Direction = default(OrderKind) }
                     });
@@ -118,7 +118,7 @@ namespace QuateNor.Client.Pages.Account
                         columns.CloseComponent();
                         columns.AddMarkupContent(54, "\r\n            ");
                         columns.OpenComponent<ActionMenuDataColumn>(55);
-                        columns.AddComponentParameter(56, "Width", (int?)3);
+                        columns.AddComponentParameter(56, "Width", 3);
                         columns.AddComponentParameter(57, "ClassName", "dt-right");
                         columns.AddComponentParameter(58, "OnClick",
                             EventCallback.Factory.Create<ActionMenuDataColumn.ActionMenuRenderArgs>(this, OnActionClick));

@@ -72,9 +72,9 @@ namespace QuateNor.Client.Pages.Account
                 cardBuilder.AddAttribute(23, "ChildContent", (RenderFragment)(bodyBuilder =>
                 {
                     bodyBuilder.OpenComponent<Datatable<DataSyncLogDto>>(24);
-                    bodyBuilder.AddComponentParameter(25, "Data", (IEnumerable<DataSyncLogDto>)TableData);
-                    bodyBuilder.AddComponentParameter(26, "HeaderTextColor", (TextColor?)TextColor.Gray400);
-                    bodyBuilder.AddComponentParameter(27, "HeaderFontWeight", (FontWeight?)FontWeight.Bold);
+                    bodyBuilder.AddComponentParameter(25, "Data", TableData);
+                    bodyBuilder.AddComponentParameter(26, "HeaderTextColor", TextColor.Gray400);
+                    bodyBuilder.AddComponentParameter(27, "HeaderFontWeight", FontWeight.Bold);
                     // Rows are keyed by SyncType, so the table expects at most one row per sync
                     // type; the single-sync handler relies on the same rule when it looks a row up
                     // by type.
@@ -88,14 +88,14 @@ namespace QuateNor.Client.Pages.Account
                     {
                         columnBuilder.OpenComponent<EnumDataColumn<SyncType>>(35);
                         columnBuilder.AddComponentParameter(36, "Title", LocalResources.sService);
-                        columnBuilder.AddComponentParameter(37, "Width", (int?)15);
+                        columnBuilder.AddComponentParameter(37, "Width", 15);
                         columnBuilder.AddComponentParameter(38, "Data", "SyncType");
                         columnBuilder.AddComponentParameter(39, "Significance", DataColumn.ColumnSignificance.High);
                         columnBuilder.CloseComponent();
 
                         columnBuilder.OpenComponent<DateDataColumn>(41);
                         columnBuilder.AddComponentParameter(42, "Title", LocalResources.sLastSyncDate);
-                        columnBuilder.AddComponentParameter(43, "Width", (int?)7);
+                        columnBuilder.AddComponentParameter(43, "Width", 7);
                         columnBuilder.AddComponentParameter(44, "Data", "EndDate");
                         columnBuilder.AddComponentParameter(45, "HumanizeDateTime", true);
                         columnBuilder.AddComponentParameter(46, "Significance", DataColumn.ColumnSignificance.High);
@@ -103,13 +103,13 @@ namespace QuateNor.Client.Pages.Account
 
                         columnBuilder.OpenComponent<DataColumn>(48);
                         columnBuilder.AddComponentParameter(49, "Title", LocalResources.sUser);
-                        columnBuilder.AddComponentParameter(50, "Width", (int?)15);
+                        columnBuilder.AddComponentParameter(50, "Width", 15);
                         columnBuilder.AddComponentParameter(51, "Data", "Username");
                         columnBuilder.CloseComponent();
 
                         columnBuilder.OpenComponent<DataColumn>(53);
                         columnBuilder.AddComponentParameter(54, "Title", LocalResources.sResult);
-                        columnBuilder.AddComponentParameter(55, "Width", (int?)7);
+                        columnBuilder.AddComponentParameter(55, "Width", 7);
                         columnBuilder.AddComponentParameter(56, "OnRender", new Func<DataColumn.RenderArgs, string>(args =>
                         {
                             var row = args.Row as DataSyncLogDto;
@@ -131,7 +131,7 @@ namespace QuateNor.Client.Pages.Account
                         columnBuilder.CloseComponent();
 
                         columnBuilder.OpenComponent<ActionMenuDataColumn>(58);
-                        columnBuilder.AddComponentParameter(59, "Width", (int?)3);
+                        columnBuilder.AddComponentParameter(59, "Width", 3);
                         columnBuilder.AddComponentParameter(60, "ClassName", "dt-right");
                         columnBuilder.AddComponentParameter(61, "OnClick", EventCallback.Factory.Create<ActionMenuDataColumn.ActionMenuRenderArgs>(this, async arg =>
                         {

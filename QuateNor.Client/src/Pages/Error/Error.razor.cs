@@ -43,7 +43,7 @@ public class Error : ComponentBase
         __builder.OpenComponent<H1>(7);
         // Classes takes an enum array that the Metronic component maps to CSS classes; the order
         // here has no effect shown in this code.
-        __builder.AddComponentParameter(8, "Classes", (object)RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
+        __builder.AddComponentParameter(8, "Classes", RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
         {
             Metronic.Enums.FontWeight.Bold,
             TextColor.Gray800,
@@ -57,7 +57,7 @@ public class Error : ComponentBase
         __builder.CloseComponent();
         __builder.AddMarkupContent(11, "\r\n \r\n\r\n\r\n");
         __builder.OpenComponent<Div>(12);
-        __builder.AddComponentParameter(13, "Classes", (object)RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
+        __builder.AddComponentParameter(13, "Classes", RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
         {
             Metronic.Enums.FontWeight.SemiBold,
             FontSize.Size11,
@@ -71,7 +71,7 @@ public class Error : ComponentBase
         __builder.CloseComponent();
         __builder.AddMarkupContent(16, "\r\n \r\n\r\n\r\n");
         __builder.OpenComponent<Div>(17);
-        __builder.AddComponentParameter(18, "Classes", (object)RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
+        __builder.AddComponentParameter(18, "Classes", RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
         {
             Margin.B16
         }));
@@ -80,8 +80,8 @@ public class Error : ComponentBase
             // Both illustrations are always rendered; the theme-light-show and theme-dark-show
             // classes leave it to the stylesheet to hide the one not matching the active theme.
             __builder2.OpenComponent<Img>(20);
-            __builder2.AddComponentParameter(21, "Src", (object)RuntimeHelpers.TypeCheck<string>(KTTheme.GetAssetPath("media/auth/500-error.png")));
-            __builder2.AddComponentParameter(22, "Classes", (object)RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
+            __builder2.AddComponentParameter(21, "Src", RuntimeHelpers.TypeCheck<string>(KTTheme.GetAssetPath("media/auth/500-error.png")));
+            __builder2.AddComponentParameter(22, "Classes", RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
             {
                 WidthMax.MH75px,
                 WidthMax.MW100px
@@ -92,8 +92,8 @@ public class Error : ComponentBase
             __builder2.CloseComponent();
             __builder2.AddMarkupContent(25, "\r\n    ");
             __builder2.OpenComponent<Img>(26);
-            __builder2.AddComponentParameter(27, "Src", (object)RuntimeHelpers.TypeCheck<string>(KTTheme.GetAssetPath("media/auth/500-error-dark.png")));
-            __builder2.AddComponentParameter(28, "Classes", (object)RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
+            __builder2.AddComponentParameter(27, "Src", RuntimeHelpers.TypeCheck<string>(KTTheme.GetAssetPath("media/auth/500-error-dark.png")));
+            __builder2.AddComponentParameter(28, "Classes", RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
             {
                 WidthMax.MH75px,
                 WidthMax.MW100px
@@ -105,7 +105,7 @@ public class Error : ComponentBase
         __builder.CloseComponent();
         __builder.AddMarkupContent(31, "\r\n\r\n\r\n\r\n");
         __builder.OpenComponent<Div>(32);
-        __builder.AddComponentParameter(33, "Classes", (object)RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
+        __builder.AddComponentParameter(33, "Classes", RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
         {
             Margin.B8
         }));
@@ -114,8 +114,8 @@ public class Error : ComponentBase
             __builder2.OpenComponent<UrlLink>(35);
             // Links to the site root instead of going back in history, so the button works even
             // when the error page was opened directly.
-            __builder2.AddComponentParameter(36, "HRef", (object)"/");
-            __builder2.AddComponentParameter(37, "Classes", (object)RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
+            __builder2.AddComponentParameter(36, "HRef", "/");
+            __builder2.AddComponentParameter(37, "Classes", RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
             {
                 ButtonProperties.Solid,
                 ButtonSize.Normal,

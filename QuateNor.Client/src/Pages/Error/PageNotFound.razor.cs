@@ -33,7 +33,7 @@ public class PageNotFound : ComponentBase
         __builder.AddMarkupContent(0, "<style>\r\n    body {\r\n        background-image: url(/media/logos/app-loader-bg.png);\r\n    }\r\n\r\n    [data-bs-theme=\"dark\"] body {\r\n        background-image: url(/media/logos/app-loader-bg.png);\r\n    }\r\n</style>\r\n\r\n\r\n\r\n");
 
         __builder.OpenComponent<H1>(1);
-        __builder.AddComponentParameter(2, "Classes", (object)RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
+        __builder.AddComponentParameter(2, "Classes", RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
         {
             Metronic.Enums.FontWeight.Bold,
             TextColor.Gray800,
@@ -51,7 +51,7 @@ public class PageNotFound : ComponentBase
         __builder.AddMarkupContent(5, "\r\n \r\n\r\n\r\n");
 
         __builder.OpenComponent<Div>(6);
-        __builder.AddComponentParameter(7, "Classes", (object)RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
+        __builder.AddComponentParameter(7, "Classes", RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
         {
             Metronic.Enums.FontWeight.SemiBold,
             FontSize.Size11,
@@ -67,7 +67,7 @@ public class PageNotFound : ComponentBase
         __builder.AddMarkupContent(10, "\r\n \r\n\r\n\r\n");
 
         __builder.OpenComponent<Div>(11);
-        __builder.AddComponentParameter(12, "Classes", (object)RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
+        __builder.AddComponentParameter(12, "Classes", RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
         {
             Margin.B20
         }));
@@ -77,8 +77,8 @@ public class PageNotFound : ComponentBase
             __builder2.OpenComponent<Img>(14);
             // Absolute path from the app root, independent of the current route, so it resolves
             // the same on any URL.
-            __builder2.AddComponentParameter(15, "Src", (object)"/media/misc/pageNotFound/light-theme/404-pageNotFound.png");
-            __builder2.AddComponentParameter(16, "Classes", (object)RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
+            __builder2.AddComponentParameter(15, "Src", "/media/misc/pageNotFound/light-theme/404-pageNotFound.png");
+            __builder2.AddComponentParameter(16, "Classes", RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
             {
             WidthMax.MH75px,
             HeightMax.MH100px
@@ -92,8 +92,8 @@ public class PageNotFound : ComponentBase
             __builder2.AddMarkupContent(19, "\r\n    ");
 
             __builder2.OpenComponent<Img>(20);
-            __builder2.AddComponentParameter(21, "Src", (object)"/media/misc/pageNotFound/dark-theme/404-pageNotFound.png");
-            __builder2.AddComponentParameter(22, "Classes", (object)RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
+            __builder2.AddComponentParameter(21, "Src", "/media/misc/pageNotFound/dark-theme/404-pageNotFound.png");
+            __builder2.AddComponentParameter(22, "Classes", RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
             {
             WidthMax.MH75px,
             HeightMax.MH100px
@@ -108,7 +108,7 @@ public class PageNotFound : ComponentBase
         __builder.AddMarkupContent(25, "\r\n\r\n\r\n\r\n");
 
         __builder.OpenComponent<Div>(26);
-        __builder.AddComponentParameter(27, "Classes", (object)RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
+        __builder.AddComponentParameter(27, "Classes", RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
         {
         Margin.B8
         }));
@@ -117,8 +117,8 @@ public class PageNotFound : ComponentBase
         __builder.AddAttribute(28, "ChildContent", (RenderFragment)(__builder2 =>
             {
                 __builder2.OpenComponent<UrlLink>(29);
-                __builder2.AddComponentParameter(30, "HRef", (object)"/");
-                __builder2.AddComponentParameter(31, "Classes", (object)RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
+                __builder2.AddComponentParameter(30, "HRef", "/");
+                __builder2.AddComponentParameter(31, "Classes", RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[]
                 {
                 ButtonProperties.Solid,
                 ButtonSize.Normal,

@@ -134,7 +134,7 @@ namespace QuateNor.Client.Pages.Session
 					{
 						actions.OpenComponent<Button>(57);
 						actions.AddComponentParameter(58, "Classes", new Enum[] { Margin.Me4, FlexShrink.Zero });
-						actions.AddComponentParameter(59, "Color", (ButtonColor?)ButtonColor.Primary);
+						actions.AddComponentParameter(59, "Color", ButtonColor.Primary);
 						actions.AddComponentParameter(60, "Text", GlobalResources.sSubmit);
 						// Submit makes this button trigger the form's OnSubmit, which calls
 						// DoSubmit, instead of acting as a plain click.
