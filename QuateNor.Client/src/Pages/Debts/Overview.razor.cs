@@ -364,9 +364,9 @@ namespace QuateNor.Client.Pages.Debts
         {
             builder.OpenComponent<Button>(5);
             builder.AddComponentParameter(6, "Classes", new Enum[] { ButtonSize.sm });
-            builder.AddComponentParameter(7, "Color", (ButtonColor?)ButtonColor.light);
+            builder.AddComponentParameter(7, "Color", ButtonColor.light);
             builder.AddComponentParameter(8, "Text", GlobalResources.sFilter);
-            builder.AddComponentParameter(9, "MenuTrigger", (MenuTriggerKind?)MenuTriggerKind.click);
+            builder.AddComponentParameter(9, "MenuTrigger", MenuTriggerKind.click);
             builder.AddComponentParameter(10, "MenuPlacement", MenuPlacementKind.bottom_end);
             builder.AddComponentParameter(11, "MenuStatic", true);
             // The filter button stays light only while the single default period filter is
@@ -411,8 +411,8 @@ namespace QuateNor.Client.Pages.Debts
                 // The filter name "dueDate" is the key that reset and the button colour test
                 // against.
                 content.AddComponentParameter(32, "FilterName", "dueDate");
-                content.AddComponentParameter(33, "Datasource", (IEnumerable<PeriodFilter>)PeriodFilters);
-                content.AddComponentParameter(34, "DefaultValue", (object)0);
+                content.AddComponentParameter(33, "Datasource", PeriodFilters);
+                content.AddComponentParameter(34, "DefaultValue", 0);
                 content.AddComponentParameter(35, "HideSearch", true);
                 content.AddComponentParameter(36, "DropDownWidth", WidthMin.min_w_200px);
                 content.AddComponentReferenceCapture(37, value => periodFilterSelect = (Select2<PeriodFilter>)value);
@@ -534,7 +534,7 @@ namespace QuateNor.Client.Pages.Debts
             // filters.
             builder.AddComponentParameter(101, "DataUrl", "/debts/DebtsPlan");
             builder.AddComponentParameter(102, "ServerSide", true);
-            builder.AddComponentParameter(103, "Order", (IEnumerable<OrderOptions>)new OrderOptions[] { new OrderOptions { ColumnIndex = 7, Direction = OrderKind.asc } });
+            builder.AddComponentParameter(103, "Order", new OrderOptions[] { new OrderOptions { ColumnIndex = 7, Direction = OrderKind.asc } });
             builder.AddComponentParameter(104, "KeyFieldname", "Id");
             builder.AddComponentParameter(105, "PageLength", 25);
             builder.AddComponentParameter(106, "ProcessingContainerId", "debts-plan-table-card");
@@ -556,11 +556,11 @@ namespace QuateNor.Client.Pages.Debts
             builder.AddComponentParameter(114, "Title", LocalResources.sDescription);
             builder.AddComponentParameter(115, "Data", "Description");
             builder.AddComponentParameter(116, "Significance", DataColumn.ColumnSignificance.high);
-            builder.AddComponentParameter(117, "Width", (int?)27);
+            builder.AddComponentParameter(117, "Width", 27);
             builder.CloseComponent();
 
             builder.OpenComponent<EnumDataColumn<DebtType>>(119);
-            builder.AddComponentParameter(120, "Width", (int?)15);
+            builder.AddComponentParameter(120, "Width", 15);
             builder.AddComponentParameter(121, "Title", LocalResources.sService);
             builder.AddComponentParameter(122, "Data", "Source");
             builder.CloseComponent();
@@ -568,7 +568,7 @@ namespace QuateNor.Client.Pages.Debts
             builder.OpenComponent<DataColumn>(124);
             builder.AddComponentParameter(125, "Title", LocalResources.sRegulation);
             builder.AddComponentParameter(126, "Data", "OnRegulation");
-            builder.AddComponentParameter(127, "Width", (int?)6);
+            builder.AddComponentParameter(127, "Width", 6);
             builder.AddComponentParameter(128, "ClassName", "dt-center");
             builder.AddComponentParameter(129, "OnRender", new Func<DataColumn.RenderArgs, string>(arg =>
             {
@@ -596,7 +596,7 @@ namespace QuateNor.Client.Pages.Debts
             builder.AddComponentParameter(138, "Title", LocalResources.sAmount);
             builder.AddComponentParameter(139, "Data", "Balance");
             builder.AddComponentParameter(140, "CurrencySymbol", "€");
-            builder.AddComponentParameter(141, "Precision", (int?)2);
+            builder.AddComponentParameter(141, "Precision", 2);
             builder.AddComponentParameter(142, "Tooltip", LocalResources.sSubsidyTooltip);
             builder.AddComponentParameter(143, "TooltipKind", TooltipKind.icon);
             builder.AddComponentParameter(144, "Significance", DataColumn.ColumnSignificance.high);
@@ -630,8 +630,8 @@ namespace QuateNor.Client.Pages.Debts
             builder.AddComponentParameter(152, "Title", "EpsilonPay");
             builder.AddComponentParameter(153, "Data", "EPayAmount");
             builder.AddComponentParameter(154, "CurrencySymbol", "€");
-            builder.AddComponentParameter(155, "Precision", (int?)2);
-            builder.AddComponentParameter(156, "Width", (int?)10);
+            builder.AddComponentParameter(155, "Precision", 2);
+            builder.AddComponentParameter(156, "Width", 10);
             builder.AddComponentParameter(157, "Significance", DataColumn.ColumnSignificance.high);
             builder.AddComponentParameter(158, "ClassName", "dt-right");
             // This column is hidden when the tenant has no EpsilonPay. The flag is read once
@@ -650,17 +650,17 @@ namespace QuateNor.Client.Pages.Debts
             builder.OpenComponent<DateDataColumn>(166);
             builder.AddComponentParameter(167, "Title", LocalResources.sDueDate);
             builder.AddComponentParameter(168, "Data", "DueDate");
-            builder.AddComponentParameter(169, "Width", (int?)10);
+            builder.AddComponentParameter(169, "Width", 10);
             builder.AddComponentParameter(170, "DateTimeFormat", "dd/MM/yyyy");
             builder.AddComponentParameter(171, "Significance", DataColumn.ColumnSignificance.high);
             builder.CloseComponent();
 
             builder.OpenComponent<EnumDataColumn<DebtInstallmentStatus>>(173);
             builder.AddComponentParameter(174, "Title", LocalResources.sStatus);
-            builder.AddComponentParameter(175, "Width", (int?)10);
+            builder.AddComponentParameter(175, "Width", 10);
             builder.AddComponentParameter(176, "Data", "Status");
             builder.AddComponentParameter(177, "Orderable", true);
-            builder.AddComponentParameter(178, "BadgeColor", (BadgeColor?)BadgeColor.light);
+            builder.AddComponentParameter(178, "BadgeColor", BadgeColor.light);
             builder.AddComponentParameter(179, "OnDynamicBadgeColor", new Func<BadgeColor, string, object, BadgeColor>((bcolor, data, row) =>
             {
                 // Three paid states share the success colour, and any status not listed stays
@@ -686,7 +686,7 @@ namespace QuateNor.Client.Pages.Debts
             builder.CloseComponent();
 
             builder.OpenComponent<ActionMenuDataColumn>(181);
-            builder.AddComponentParameter(182, "Width", (int?)3);
+            builder.AddComponentParameter(182, "Width", 3);
             builder.AddComponentParameter(183, "ClassName", "dt-right");
             builder.AddComponentParameter(184, "OnClick", EventCallback.Factory.Create<ActionMenuDataColumn.ActionMenuRenderArgs>(this, async (ActionMenuDataColumn.ActionMenuRenderArgs arg) =>
             {

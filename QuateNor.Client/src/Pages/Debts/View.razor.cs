@@ -54,14 +54,14 @@ namespace QuateNor.Client.Pages.Debts
                     container.OpenComponent<Select2<KeyValuePair<int, string>>>(7);
                     // Preselects Open when the page is opened without a debt or with status=2,
                     // otherwise All. This matches the filter OnInitListEvent applies to the list.
-                    container.AddComponentParameter(8, "DefaultValue", (object)(string.IsNullOrEmpty(DebtId) || Status == "2" ? "2" : "0"));
+                    container.AddComponentParameter(8, "DefaultValue", string.IsNullOrEmpty(DebtId) || Status == "2" ? "2" : "0");
                     container.AddComponentParameter(9, "SelectWidth", Width.W175px);
                     container.AddComponentParameter(10, "DropDownWidth", WidthMin.MinW175px);
                     container.AddComponentParameter(11, "HideSearch", true);
                     // Stays disabled until OnInitListEvent has applied the initial filter and
                     // selection, so the user cannot change the filter first.
                     container.AddComponentParameter(12, "DisableControl", (Func<bool>)(() => !_firstInited));
-                    container.AddComponentParameter(13, "Datasource", (IEnumerable<KeyValuePair<int, string>>)new Dictionary<int, string>
+                    container.AddComponentParameter(13, "Datasource", new Dictionary<int, string>
                     {
                         { 0, LocalResources.sRegulatedStatusAll },
                         { 2, LocalResources.sRegulatedStatusOpen }
@@ -263,11 +263,11 @@ namespace QuateNor.Client.Pages.Debts
                             filter.OpenComponent<Select2<KeyValuePair<int, string>>>(119);
                             // Open installments are the default filter. OnSelectEvent resets the
                             // filter to this value for every newly selected debt.
-                            filter.AddComponentParameter(120, "DefaultValue", (object)1);
+                            filter.AddComponentParameter(120, "DefaultValue", 1);
                             filter.AddComponentParameter(121, "SelectWidth", Width.W175px);
                             filter.AddComponentParameter(122, "DropDownWidth", WidthMin.MinW175px);
                             filter.AddComponentParameter(123, "HideSearch", true);
-                            filter.AddComponentParameter(124, "Datasource", (IEnumerable<KeyValuePair<int, string>>)new Dictionary<int, string>
+                            filter.AddComponentParameter(124, "Datasource", new Dictionary<int, string>
                             {
                                 { 0, LocalResources.sDebtInstallmentsAll },
                                 { 1, LocalResources.sDebtInstallmentsOpen }
@@ -296,16 +296,16 @@ namespace QuateNor.Client.Pages.Debts
         private void RenderInstallmentsTable(RenderTreeBuilder builder)
         {
             builder.OpenComponent<Metronic.Components.Forms.Datatable<DebtInstallmentDto>>(128);
-            builder.AddComponentParameter(129, "Data", (IEnumerable<DebtInstallmentDto>)DebtInstallments);
+            builder.AddComponentParameter(129, "Data", DebtInstallments);
             // Rows are initially sorted by the first column, the installment number, ascending.
-            builder.AddComponentParameter(130, "Order", (IEnumerable<OrderOptions>)new[] { new OrderOptions { ColumnIndex = 0, Direction = OrderKind.Asc } });
+            builder.AddComponentParameter(130, "Order", new[] { new OrderOptions { ColumnIndex = 0, Direction = OrderKind.Asc } });
             builder.AddComponentParameter(131, "KeyFieldname", "Id");
             builder.AddComponentParameter(132, "Height", "278px");
             builder.AddAttribute(133, "ChildContent", (RenderFragment)(columns =>
             {
                 columns.OpenComponent<DataColumn>(134);
                 columns.AddComponentParameter(135, "Title", LocalResources.sAA);
-                columns.AddComponentParameter(136, "Width", (int?)7);
+                columns.AddComponentParameter(136, "Width", 7);
                 columns.AddComponentParameter(137, "Data", "InstallmentNum");
                 columns.CloseComponent();
 
@@ -321,7 +321,7 @@ namespace QuateNor.Client.Pages.Debts
                 columns.AddComponentParameter(144, "Title", DetailPageDto.Type == DebtType.KeaoCurrent ? LocalResources.sCertificationDate : LocalResources.sDueDate);
                 columns.AddComponentParameter(145, "Data", "DueDate");
                 columns.AddComponentParameter(146, "DateTimeFormat", "dd/MM/yyyy");
-                columns.AddComponentParameter(147, "Width", (int?)7);
+                columns.AddComponentParameter(147, "Width", 7);
                 columns.AddComponentParameter(148, "Significance", DataColumn.ColumnSignificance.Low);
                 // Sorts by the hidden raw column at index 1, not by the formatted text.
                 columns.AddComponentParameter(149, "OrderData", new string[] { "1" });
@@ -331,12 +331,12 @@ namespace QuateNor.Client.Pages.Debts
                 columns.AddComponentParameter(152, "Title", LocalResources.sTotalDebt);
                 columns.AddComponentParameter(153, "Data", "TotalDebt");
                 columns.AddComponentParameter(154, "CurrencySymbol", "€");
-                columns.AddComponentParameter(155, "Precision", (int?)2);
+                columns.AddComponentParameter(155, "Precision", 2);
                 columns.AddComponentParameter(156, "Tooltip", LocalResources.sSubsidyTooltip);
                 columns.AddComponentParameter(157, "TooltipKind", TooltipKind.Info);
                 columns.AddComponentParameter(158, "Significance", DataColumn.ColumnSignificance.Low);
                 columns.AddComponentParameter(159, "ClassName", "dt-right");
-                columns.AddComponentParameter(160, "Width", (int?)7);
+                columns.AddComponentParameter(160, "Width", 7);
                 // The subsidy tooltip shows only on rows flagged HasSubsidy.
                 columns.AddComponentParameter(161, "TooltipVisible", (Func<DataColumn.RenderArgs, bool>)(arg =>
                     arg.Row is not null && (arg.Row as DebtInstallmentDto).HasSubsidy));
@@ -346,10 +346,10 @@ namespace QuateNor.Client.Pages.Debts
                 columns.AddComponentParameter(164, "Title", LocalResources.sTotalBalance);
                 columns.AddComponentParameter(165, "Data", "TotalBalance");
                 columns.AddComponentParameter(166, "CurrencySymbol", "€");
-                columns.AddComponentParameter(167, "Precision", (int?)2);
+                columns.AddComponentParameter(167, "Precision", 2);
                 columns.AddComponentParameter(168, "Significance", DataColumn.ColumnSignificance.Low);
                 columns.AddComponentParameter(169, "ClassName", "dt-right");
-                columns.AddComponentParameter(170, "Width", (int?)20);
+                columns.AddComponentParameter(170, "Width", 20);
                 columns.AddComponentParameter(171, "CurrencyUrlTooltip", LocalResources.sEpsilonPayCurrencyColumnTooltip);
                 // The balance amount is a clickable link only for rows that are not Settled or
                 // Paid and have a positive balance.
@@ -376,8 +376,8 @@ namespace QuateNor.Client.Pages.Debts
                 columns.AddComponentParameter(176, "Title", "EpsilonPay");
                 columns.AddComponentParameter(177, "Data", "EPayAmount");
                 columns.AddComponentParameter(178, "CurrencySymbol", "€");
-                columns.AddComponentParameter(179, "Precision", (int?)2);
-                columns.AddComponentParameter(180, "Width", (int?)10);
+                columns.AddComponentParameter(179, "Precision", 2);
+                columns.AddComponentParameter(180, "Width", 10);
                 columns.AddComponentParameter(181, "Significance", DataColumn.ColumnSignificance.Low);
                 columns.AddComponentParameter(182, "ClassName", "dt-right");
                 // Shown only when the tenant has EpsilonPay. The flag is set in
@@ -388,8 +388,8 @@ namespace QuateNor.Client.Pages.Debts
                 columns.OpenComponent<EnumDataColumn<DebtInstallmentStatus>>(185);
                 columns.AddComponentParameter(186, "Title", LocalResources.sStatus);
                 columns.AddComponentParameter(187, "Data", "Status");
-                columns.AddComponentParameter(188, "BadgeColor", (BadgeColor?)BadgeColor.Light);
-                columns.AddComponentParameter(189, "Width", (int?)20);
+                columns.AddComponentParameter(188, "BadgeColor", BadgeColor.Light);
+                columns.AddComponentParameter(189, "Width", 20);
                 // Settled, Paid, MarkAsPaid and Offset show as success. Open shows as warning,
                 // Partial as info, Delayed as danger, and Cancelled and Suspended as secondary.
                 // Any other status keeps the light badge.
@@ -419,7 +419,7 @@ namespace QuateNor.Client.Pages.Debts
                 columns.CloseComponent();
 
                 columns.OpenComponent<ActionMenuDataColumn>(192);
-                columns.AddComponentParameter(193, "Width", (int?)3);
+                columns.AddComponentParameter(193, "Width", 3);
                 columns.AddComponentParameter(194, "ClassName", "dt-right");
                 columns.AddComponentParameter(195, "OnClick", EventCallback.Factory.Create<ActionMenuDataColumn.ActionMenuRenderArgs>(this, async arg =>
                 {
@@ -540,7 +540,7 @@ namespace QuateNor.Client.Pages.Debts
             await _installmentsStatus.SetSelectedItems(["1"]);
         }
 
-        public async Task FilterDebtInstallments(int sf)
+        public async Task FilterDebtInstallments(int statusFilter)
         {
             // Nothing is loaded until a debt has been selected in the contact list.
             if (SelectedDebtsViewPage is not null)
@@ -591,9 +591,10 @@ namespace QuateNor.Client.Pages.Debts
                         List<DebtInstallmentDto> items = detailPageDto.Installments?.ToList() ?? new List<DebtInstallmentDto>();
                         foreach (var item in items)
                         {
-                            // sf 0 keeps every installment. sf 1 keeps only Open, Partial and
-                            // Delayed ones. Any other value leaves the table empty.
-                            if (sf == 0 || (sf == 1 && (item.Status == DebtInstallmentStatus.Pending || item.Status == DebtInstallmentStatus.PendingExpiring || item.Status == DebtInstallmentStatus.Overdue)))
+                            // statusFilter 0 keeps every installment. statusFilter 1 keeps only
+                            // Open, Partial and Delayed ones. Any other value leaves the table
+                            // empty.
+                            if (statusFilter == 0 || (statusFilter == 1 && (item.Status == DebtInstallmentStatus.Pending || item.Status == DebtInstallmentStatus.PendingExpiring || item.Status == DebtInstallmentStatus.Overdue)))
                             {
                                 DebtInstallments.Add(item);
                             }

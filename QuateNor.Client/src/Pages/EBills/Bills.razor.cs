@@ -47,7 +47,7 @@ public class Bills : ActiveTaxpayerPage
     private BillPaymentsDialogWizard _billPaymentsDialogWizard { get; set; } = null!;
     private Dictionary<int, string>? _supplierCompanyFilterValues { get; set; }
     private Dictionary<int, string>? _supplierCategoryFilterValues { get; set; }
-    private bool _hasEvreRel { get; set; }
+    private bool _hasEpsilonPay { get; set; }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
@@ -94,9 +94,9 @@ public class Bills : ActiveTaxpayerPage
                     header.AddAttribute(22, "ChildContent", (RenderFragment)(toolbar =>
                     {
                         toolbar.OpenComponent<Button>(23);
-                        toolbar.AddComponentParameter(24, "Color", (ButtonColor?)ButtonColor.LightPrimary);
+                        toolbar.AddComponentParameter(24, "Color", ButtonColor.LightPrimary);
                         toolbar.AddComponentParameter(25, "Text", GlobalResources.sFilter);
-                        toolbar.AddComponentParameter(26, "MenuTrigger", (MenuTriggerKind?)MenuTriggerKind.Click);
+                        toolbar.AddComponentParameter(26, "MenuTrigger", MenuTriggerKind.Click);
                         toolbar.AddComponentParameter(27, "MenuPlacement", MenuPlacementKind.BottomEnd);
                         toolbar.AddComponentParameter(28, "MenuStatic", true);
                         // The button stays light only in the default state, where the single
@@ -188,7 +188,7 @@ public class Bills : ActiveTaxpayerPage
                                 field.OpenComponent<Select2<PeriodFilter>>(84);
                                 field.AddComponentParameter(85, "Placeholder", LocalResources.sAll);
                                 field.AddComponentParameter(86, "FilterName", "issueDate");
-                                field.AddComponentParameter(87, "Datasource", (IEnumerable<PeriodFilter>)PeriodFilters);
+                                field.AddComponentParameter(87, "Datasource", PeriodFilters);
                                 field.AddComponentParameter(88, "HideSearch", true);
                                 field.AddComponentParameter(89, "AllowClear", true);
                                 field.AddComponentParameter(90, "DropDownWidth", WidthMin.MinW200px);
@@ -213,11 +213,11 @@ public class Bills : ActiveTaxpayerPage
                                 field.OpenComponent<Select2<PeriodFilter>>(102);
                                 field.AddComponentParameter(103, "Placeholder", LocalResources.sAll);
                                 field.AddComponentParameter(104, "FilterName", "dueDate");
-                                field.AddComponentParameter(105, "Datasource", (IEnumerable<PeriodFilter>)PeriodFilters);
+                                field.AddComponentParameter(105, "Datasource", PeriodFilters);
                                 // Key 0 of PeriodFilters is preselected. This must stay the same
                                 // as the column's initial Search value and the "0" written by
                                 // OnResetFilter.
-                                field.AddComponentParameter(106, "DefaultValue", (object)0);
+                                field.AddComponentParameter(106, "DefaultValue", 0);
                                 field.AddComponentParameter(107, "HideSearch", true);
                                 field.AddComponentParameter(108, "AllowClear", true);
                                 field.AddComponentParameter(109, "DropDownWidth", WidthMin.MinW200px);
@@ -245,7 +245,7 @@ public class Bills : ActiveTaxpayerPage
                     // Provider, 1 Description, 2 Category, 3 IssueDate, 4 Type, 5 TotalAmount, 6
                     // EPayAmount, 7 DueDate. So the table first sorts by due date, newest first.
                     // Adding, removing or reordering a column shifts this index.
-                    cardBody.AddComponentParameter(118, "Order", (IEnumerable<OrderOptions>)new[] { new OrderOptions { ColumnIndex = 7, Direction = OrderKind.Desc } });
+                    cardBody.AddComponentParameter(118, "Order", new[] { new OrderOptions { ColumnIndex = 7, Direction = OrderKind.Desc } });
                     cardBody.AddComponentParameter(119, "KeyFieldname", "Id");
                     cardBody.AddComponentParameter(120, "PageLength", 10);
                     // This points at the Card Id above, so the processing overlay covers the whole
@@ -259,7 +259,7 @@ public class Bills : ActiveTaxpayerPage
                         columns.AddComponentParameter(126, "Data", "Provider");
                         columns.AddComponentParameter(127, "ClassName", "dt-center");
                         columns.AddComponentParameter(128, "Searchable", true);
-                        columns.AddComponentParameter(129, "Width", (int?)6);
+                        columns.AddComponentParameter(129, "Width", 6);
                         columns.AddComponentParameter(130, "OnRender", new Func<DataColumn.RenderArgs, string>(args =>
                             IconFromEnumExtension.GetProviderIconFromEnum((args.Row as EbillsListDto)!.Provider, "w-40px")));
                         columns.CloseComponent();
@@ -267,7 +267,7 @@ public class Bills : ActiveTaxpayerPage
                         columns.OpenComponent<DataColumn>(132);
                         columns.AddComponentParameter(133, "Title", LocalResources.sDescription);
                         columns.AddComponentParameter(134, "Data", "Description");
-                        columns.AddComponentParameter(135, "Width", (int?)15);
+                        columns.AddComponentParameter(135, "Width", 15);
                         columns.CloseComponent();
 
                         // This column is hidden but still takes part in requests and still counts
@@ -284,23 +284,23 @@ public class Bills : ActiveTaxpayerPage
                         columns.AddComponentParameter(145, "Searchable", false);
                         columns.AddComponentParameter(146, "DateTimeFormat", "dd/MM/yyyy");
                         columns.AddComponentParameter(147, "Significance", DataColumn.ColumnSignificance.High);
-                        columns.AddComponentParameter(148, "Width", (int?)15);
+                        columns.AddComponentParameter(148, "Width", 15);
                         columns.CloseComponent();
 
                         columns.OpenComponent<EnumDataColumn<BillType>>(150);
                         columns.AddComponentParameter(151, "Title", LocalResources.sType);
                         columns.AddComponentParameter(152, "Data", "Type");
-                        columns.AddComponentParameter(153, "Width", (int?)15);
+                        columns.AddComponentParameter(153, "Width", 15);
                         columns.CloseComponent();
 
                         columns.OpenComponent<CurrencyDataColumn>(155);
                         columns.AddComponentParameter(156, "Title", LocalResources.sAmount);
                         columns.AddComponentParameter(157, "Data", "TotalAmount");
                         columns.AddComponentParameter(158, "CurrencySymbol", "€");
-                        columns.AddComponentParameter(159, "Precision", (int?)2);
+                        columns.AddComponentParameter(159, "Precision", 2);
                         columns.AddComponentParameter(160, "Significance", DataColumn.ColumnSignificance.High);
                         columns.AddComponentParameter(161, "ClassName", "dt-right");
-                        columns.AddComponentParameter(162, "Width", (int?)15);
+                        columns.AddComponentParameter(162, "Width", 15);
                         columns.AddComponentParameter(163, "CurrencyUrlTooltip", LocalResources.sEpsilonPayCurrencyColumnTooltip);
                         // A bill can be paid only when it is neither Pending nor Paid and its
                         // amount is above zero. The same three conditions appear in the OnClick
@@ -330,11 +330,11 @@ public class Bills : ActiveTaxpayerPage
                         columns.AddComponentParameter(168, "Title", "EvreRel");
                         columns.AddComponentParameter(169, "Data", "EPayAmount");
                         columns.AddComponentParameter(170, "CurrencySymbol", "€");
-                        columns.AddComponentParameter(171, "Precision", (int?)2);
-                        columns.AddComponentParameter(172, "Width", (int?)10);
+                        columns.AddComponentParameter(171, "Precision", 2);
+                        columns.AddComponentParameter(172, "Width", 10);
                         columns.AddComponentParameter(173, "Significance", DataColumn.ColumnSignificance.High);
                         columns.AddComponentParameter(174, "ClassName", "dt-right");
-                        columns.AddComponentParameter(175, "Visible", _hasEvreRel);
+                        columns.AddComponentParameter(175, "Visible", _hasEpsilonPay);
                         columns.CloseComponent();
 
                         columns.OpenComponent<DateDataColumn>(177);
@@ -348,14 +348,14 @@ public class Bills : ActiveTaxpayerPage
                         // the filter set by OnResetFilter, so the grid and the filter menu start
                         // out agreeing.
                         columns.AddComponentParameter(183, "Search", new SearchOptions { Search = "0" });
-                        columns.AddComponentParameter(184, "Width", (int?)15);
+                        columns.AddComponentParameter(184, "Width", 15);
                         columns.CloseComponent();
 
                         columns.OpenComponent<EnumDataColumn<BillStatus>>(186);
                         columns.AddComponentParameter(187, "Title", LocalResources.sStatus);
                         columns.AddComponentParameter(188, "Data", "Status");
-                        columns.AddComponentParameter(189, "BadgeColor", (BadgeColor?)BadgeColor.Light);
-                        columns.AddComponentParameter(190, "Width", (int?)15);
+                        columns.AddComponentParameter(189, "BadgeColor", BadgeColor.Light);
+                        columns.AddComponentParameter(190, "Width", 15);
                         columns.AddComponentParameter(191, "Searchable", false);
                         columns.AddComponentParameter(192, "OnDynamicBadgeColor", new Func<BadgeColor, string, object, BadgeColor>((bcolor, data, row) =>
                             (row as EbillsListDto)!.Status switch
@@ -370,7 +370,7 @@ public class Bills : ActiveTaxpayerPage
                         columns.CloseComponent();
 
                         columns.OpenComponent<ActionMenuDataColumn>(194);
-                        columns.AddComponentParameter(195, "Width", (int?)3);
+                        columns.AddComponentParameter(195, "Width", 3);
                         columns.AddComponentParameter(196, "ClassName", "dt-right");
                         columns.AddComponentParameter(197, "OnClick", EventCallback.Factory.Create<ActionMenuDataColumn.ActionMenuRenderArgs>(this, OnActionMenuClick));
                         columns.AddComponentParameter(198, "Actions", new[]
@@ -445,7 +445,7 @@ public class Bills : ActiveTaxpayerPage
 
         var hasEbills = await TenantState.HasEbills;
         // This flag controls whether the EvreRel amount column is visible.
-        _hasEvreRel = await TenantState.HasEpsilonPay;
+        _hasEpsilonPay = await TenantState.HasEpsilonPay;
         
         // Tenants without e-bills are sent to the start page. The flags are read before the filter
         // menu is blocked.

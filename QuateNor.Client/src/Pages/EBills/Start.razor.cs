@@ -62,7 +62,7 @@ namespace QuateNor.Client.Pages.EBills
                                 // A new Guid on every render gives the button a different id each
                                 // time, so nothing may find it by id.
                                 intro.AddComponentParameter(32, "Id", Guid.NewGuid().ToString());
-                                intro.AddComponentParameter(33, "Color", (ButtonColor?)ButtonColor.Primary);
+                                intro.AddComponentParameter(33, "Color", ButtonColor.Primary);
                                 intro.AddComponentParameter(34, "Text", LocalResources.sAddProvider);
                                 // The wizard reference comes from the capture near the bottom of
                                 // the tree, which is set during render, before any click can

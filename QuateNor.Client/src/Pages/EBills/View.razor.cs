@@ -325,7 +325,7 @@ public class View : ActiveTaxpayerPage {
             // A bill amount is clickable only when the bill is not Archive, its total is above
             // zero and it is not Paid. The same rule is repeated in the OnClick handler below and
             // in the EpsilonPay menu item's ShouldRender, so all three must change together.
-            columns.AddComponentParameter(33, "OnEnableClick", new Func<DataColumn.RenderArgs, bool>(bill => bill.Row is SupplierContractBillDto && !(bill.Row as SupplierContractBillDto).Status.Equals(BillStatus.Archive) && (bill.Row as SupplierContractBillDto).TotalAmount > 0 && !(bill.Row as SupplierContractBillDto).Status.Equals(BillStatus.Paid)));
+            columns.AddComponentParameter(33, "OnEnableClick", new Func<DataColumn.RenderArgs, bool>(arg => arg.Row is SupplierContractBillDto && !(arg.Row as SupplierContractBillDto).Status.Equals(BillStatus.Archive) && (arg.Row as SupplierContractBillDto).TotalAmount > 0 && !(arg.Row as SupplierContractBillDto).Status.Equals(BillStatus.Paid)));
             columns.AddComponentParameter(34, "OnClick", EventCallback.Factory.Create<CurrencyDataColumn.LinkRenderArgs>(this, async (CurrencyDataColumn.LinkRenderArgs arg) => {
                 var current = arg.Row is SupplierContractBillDto ? (arg.Row as SupplierContractBillDto) : null;
                 if (current != null) {
@@ -391,8 +391,8 @@ public class View : ActiveTaxpayerPage {
             columns.AddComponentParameter(60, "ClassName", "dt-right");
             columns.AddComponentParameter(61, "OnClick", EventCallback.Factory.Create<ActionMenuDataColumn.ActionMenuRenderArgs>(this, async (ActionMenuDataColumn.ActionMenuRenderArgs arg) => {
                 if(arg.MenuItem.Action == "copyRFCode") {
-                    var nag = arg.Row as SupplierContractBillDto;
-                    var value = nag?.PaymentCode;
+                    var bill = arg.Row as SupplierContractBillDto;
+                    var value = bill?.PaymentCode;
                     if (!string.IsNullOrEmpty(value))
                     {
                         // Copies the payment code through the browser clipboard API.
@@ -410,21 +410,21 @@ public class View : ActiveTaxpayerPage {
                         await _billPaymentsDialogWizard.Show(SelectedProvider.SupplierCompany, SelectedProvider.ClientName, current.TotalAmount, current.PaymentCode, current.Id);
                     }
                 } else if (arg.MenuItem.Action == "view") {
-                    var current1 = arg.Row is SupplierContractBillDto ? (arg.Row as SupplierContractBillDto) : null;
+                    var current = arg.Row is SupplierContractBillDto ? (arg.Row as SupplierContractBillDto) : null;
                     // A Vodafone bill without a stored FileId needs an OTP session before it can
                     // be downloaded. When the server reports no OTP authentication, the OTP dialog
                     // opens with the bill id. Its submit handler then performs the download and
                     // reloads the list. Any other bill, or a Vodafone bill that already has a
                     // file, downloads directly.
-                    if (current1 != null && current1.FileId == null && context.Provider == SupplierCompany.Vodafone.GetDisplayName()) {
+                    if (current != null && current.FileId == null && context.Provider == SupplierCompany.Vodafone.GetDisplayName()) {
                         //Validate OTP
                         if (!await Http.GetModel<bool>("eBills/VodafoneAuthWithOtp")) {
-                            await _otpDialog.Show(current1.Id);
+                            await _otpDialog.Show(current.Id);
                         } else {
-                            await DownloadHandler.DownloadFile($"/ebills/GetDownloadUrl?documentId={current1.Id}", UploadWaitDialog, true);
+                            await DownloadHandler.DownloadFile($"/ebills/GetDownloadUrl?documentId={current.Id}", UploadWaitDialog, true);
                         }
                     } else {
-                        await DownloadHandler.DownloadFile($"/ebills/GetDownloadUrl?documentId={current1.Id}", UploadWaitDialog, true);
+                        await DownloadHandler.DownloadFile($"/ebills/GetDownloadUrl?documentId={current.Id}", UploadWaitDialog, true);
                     }
                 }
             }));
@@ -432,7 +432,7 @@ public class View : ActiveTaxpayerPage {
                 new ActionMenuDataColumn.ActionMenu() {
                     Action = "EpsilonPay",
                     Text = LocalResources.sPaymentWithEpsilonPay,
-                    ShouldRender = bill => bill.Row is SupplierContractBillDto && (bill.Row as SupplierContractBillDto).Status != BillStatus.Archive && (bill.Row as SupplierContractBillDto).TotalAmount > 0 && (bill.Row as SupplierContractBillDto).Status != BillStatus.Paid
+                    ShouldRender = arg => arg.Row is SupplierContractBillDto && (arg.Row as SupplierContractBillDto).Status != BillStatus.Archive && (arg.Row as SupplierContractBillDto).TotalAmount > 0 && (arg.Row as SupplierContractBillDto).Status != BillStatus.Paid
                 },
                 new ActionMenuDataColumn.ActionMenu() {
                     Action = "copyRFCode",
