@@ -770,8 +770,7 @@ public class Activate : ApplicationComponent
 		{
 			try
 			{
-				var x = await Http.GetModel<OfficialContactInfo>("activation/contactinfo");
-				_contactInfo = x;
+				_contactInfo = await Http.GetModel<OfficialContactInfo>("activation/contactinfo");
 			}
 			catch (Exception e)
 			{
@@ -1009,8 +1008,7 @@ public class Activate : ApplicationComponent
 			await Http.Post("activation/UpdateTaxpayerTIN", _selectedTin);
 			TenantState.UpdateTenantInfo();
 
-			var x = await Http.GetModel<OfficialContactInfo>("activation/contactinfo");
-			_contactInfo = x;
+			_contactInfo = await Http.GetModel<OfficialContactInfo>("activation/contactinfo");
 
 			if (string.IsNullOrEmpty(_contactInfo.Phone))
 				SelectedActivationKind = ActivationKind.Email;
@@ -1073,11 +1071,11 @@ public class Activate : ApplicationComponent
 	/// Focus moves to the next box only when the current box holds one character and the key is a
 	/// digit, so keys like Backspace or Tab do not jump forward.
 	/// </summary>
-	private async Task DoKeyUp(InputEdit a1, InputEdit a2, string key)
+	private async Task DoKeyUp(InputEdit current, InputEdit next, string key)
 	{
-		if (a1.GetValue()?.Length == 1 && int.TryParse(key, out _))
+		if (current.GetValue()?.Length == 1 && int.TryParse(key, out _))
 		{
-			await a2.Focus();
+			await next.Focus();
 		}
 
 		CheckActivationButton();

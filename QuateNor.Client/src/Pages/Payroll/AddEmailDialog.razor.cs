@@ -70,7 +70,7 @@ namespace QuateNor.Client.Pages.Payroll
         protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
         {
             __builder.OpenComponent<Metronic.Components.Modals.Dialog>(0);
-            __builder.AddComponentParameter(1, "Classes", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[] {(Metronic.Enums.ModalSize)Metronic.Enums.ModalSize.Large }));
+            __builder.AddComponentParameter(1, "Classes", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[] {Metronic.Enums.ModalSize.Large }));
             __builder.AddComponentParameter(2, "HeaderText", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(QuateNor.Shared.Resources.LocalResources.sInsertEmail));
             __builder.AddComponentParameter(3, "SaveButtonText", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Common.Localization.GlobalResources.sSave));
             __builder.AddComponentParameter(4, "CloseButtonText", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Common.Localization.GlobalResources.sCancel));
@@ -78,14 +78,14 @@ namespace QuateNor.Client.Pages.Payroll
             __builder.AddComponentParameter(6, "OnCancel", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Func<Task<bool>>>(this.CancelForm));
             __builder.AddAttribute(7, "Body", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
                 __builder2.OpenComponent<Metronic.Components.Containers.Div>(8);
-                __builder2.AddComponentParameter(9, "Classes", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[] {(Metronic.Enums.Height)Metronic.Enums.Height.Row }));
+                __builder2.AddComponentParameter(9, "Classes", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[] {Metronic.Enums.Height.Row }));
                 __builder2.AddAttribute(10, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                     __builder3.OpenComponent<Metronic.Components.Forms.InputEdit>(11);
                     __builder3.AddComponentParameter(12, "BindValueOnInput", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                    __builder3.AddComponentParameter(13, "Label", (string)("Email"));
-                    __builder3.AddComponentParameter(14, "Classes", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[] {(Metronic.Enums.Margin)Metronic.Enums.Margin.Bottom10 }));
+                    __builder3.AddComponentParameter(13, "Label", "Email");
+                    __builder3.AddComponentParameter(14, "Classes", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new System.Enum[] {Metronic.Enums.Margin.Bottom10 }));
                     __builder3.AddComponentParameter(15, "Autocomplete", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
-                    __builder3.AddComponentParameter(16, "Name", (string)("Email"));
+                    __builder3.AddComponentParameter(16, "Name", "Email");
                     __builder3.AddComponentParameter(17, "Required", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
                     __builder3.AddComponentParameter(18, "Placeholder", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(QuateNor.Shared.Resources.LocalResources.sInsertEmail));
                     __builder3.AddComponentParameter(19, "Value", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this.EMAIL));
@@ -99,7 +99,7 @@ namespace QuateNor.Client.Pages.Payroll
                     __builder3.CloseComponent();
                     __builder3.AddMarkupContent(22, "\r\n            ");
                     __builder3.OpenComponent<Metronic.Components.Forms.Validations.CustomValidationMessage>(23);
-                    __builder3.AddComponentParameter(24, "For", (string)("Email"));
+                    __builder3.AddComponentParameter(24, "For", "Email");
                     __builder3.AddComponentParameter(25, "ValidationErrors", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Collections.Generic.Dictionary<string, string[]>>(this.FormValidationErrors));
                     __builder3.CloseComponent();
                 }

@@ -326,7 +326,7 @@ namespace QuateNor.Client.Pages.TaxFormsLibrary
 
                                     div.OpenComponent<Select2<PeriodFilter>>(56);
                                     div.AddComponentParameter(57, "FilterName", "period");
-                                    div.AddComponentParameter(58, "Datasource", (IEnumerable<PeriodFilter>)PeriodFilters);
+                                    div.AddComponentParameter(58, "Datasource", PeriodFilters);
                                     div.AddComponentParameter(59, "GroupDisplayFieldName", "GroupDisplayName");
                                     div.AddComponentParameter(60, "GroupFieldName", "Group");
                                     div.AddComponentParameter(61, "AllowClear", true);
