@@ -871,16 +871,16 @@ namespace QuateNor.Client.Widgets.Dialogs.Ebills
                                 // extra fields are rendered. The nullable flag guards Any()
                                 // against null.
                                 List<ExtraInputFieldsResponseDto> extraInputs = _extraInputs;
-                                bool? flag;
+                                bool? hasExtraInputs;
                                 if (extraInputs == null)
                                 {
-                                    flag = null;
+                                    hasExtraInputs = null;
                                 }
                                 else
                                 {
-                                    flag = extraInputs.Any();
+                                    hasExtraInputs = extraInputs.Any();
                                 }
-                                if (flag.HasValue && flag.GetValueOrDefault())
+                                if (hasExtraInputs.HasValue && hasExtraInputs.GetValueOrDefault())
                                 {
                                     // PAYMENT_CODE and CUSTOMER_NAME are left out,
                                     // case-insensitively, because they already have their own
@@ -1235,16 +1235,16 @@ namespace QuateNor.Client.Widgets.Dialogs.Ebills
                                 // lists extra fields in the same order and leaves out the same two
                                 // names.
                                 List<ExtraInputFieldsResponseDto> extraInputs = _extraInputs;
-                                bool? flag;
+                                bool? hasExtraInputs;
                                 if (extraInputs == null)
                                 {
-                                    flag = null;
+                                    hasExtraInputs = null;
                                 }
                                 else
                                 {
-                                    flag = extraInputs.Any();
+                                    hasExtraInputs = extraInputs.Any();
                                 }
-                                if (flag.HasValue && flag.GetValueOrDefault())
+                                if (hasExtraInputs.HasValue && hasExtraInputs.GetValueOrDefault())
                                 {
                                     using (IEnumerator<ExtraInputFieldsResponseDto> enumerator = (from x in _extraInputs
                                                                                                   where !string.IsNullOrEmpty(x.Name) && !x.Name.Equals("PAYMENT_CODE", StringComparison.OrdinalIgnoreCase) && !x.Name.Equals("CUSTOMER_NAME", StringComparison.OrdinalIgnoreCase)

@@ -123,12 +123,12 @@ public partial class BillPaymentsDialogWizard: IDisposable
                 {
                     // Assumes each IBAN has at least 4 characters; a shorter one makes Substring
                     // throw.
-                    string aliasGuid = iban.Iban.Substring(iban.Iban.Length - 4);
+                    string ibanLastFour = iban.Iban.Substring(iban.Iban.Length - 4);
                     _customIbanDisplay.Add(new CustomIbanDisplay()
                     {
                         Key = iban.Iban,
                         Value = iban.Alias ?? "",
-                        SubValue = $"**{aliasGuid} - {iban.AvailableBalance.ToString($"N{2}")} €"
+                        SubValue = $"**{ibanLastFour} - {iban.AvailableBalance.ToString($"N{2}")} €"
                     });
                 }
             }

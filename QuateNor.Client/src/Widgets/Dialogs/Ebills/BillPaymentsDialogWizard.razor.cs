@@ -79,7 +79,7 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
 
     private bool _closeButtonEnabled;
     private Guid _supplierContractBillId;
-    private SupplierCompany _supplierCompanyId;
+    private SupplierCompany _supplierCompany;
 
     private bool _needActionForModule;
     private bool _needActionForEpsilonPay;
@@ -220,7 +220,7 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
     /// </summary>
     public async Task Show(SupplierCompany company, string clientName, decimal amount, string? rfCode, Guid contractBillId)
     {
-        _supplierCompanyId = company;
+        _supplierCompany = company;
         _title = LocalResources.sEpsilonPay;
         _subTitle = company.GetDisplayName();
         // Amount is set before ClientName and both are then stored as the initial values that
@@ -572,7 +572,7 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
             // payment.
             var otpUserInput = GetOtpCodeFromUserInput();
 
-            ExecutePaymentResponseDto result = await PaymentService.ExecutePayment(new()
+            _executePaymentResponse = await PaymentService.ExecutePayment(new()
             {
                 OrganizationId = _organizationId!,
                 Amount = decimal.Parse(Amount),
@@ -583,8 +583,6 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
                 TanNumber = otpUserInput,
                 InstrId = _otpResponse!.InstrId
             });
-
-            _executePaymentResponse = result;
 
             // The payment is recorded and marked successful only when a response came back; the
             // record is written before the flag is set.
@@ -738,7 +736,7 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
             // delayed.
             _ = Task.Run(async () => { await _in1!.Focus(); });
 
-            PaymentForOtpResponseDto response = await PaymentService.ExecutePaymentForOtp(new()
+            _otpResponse = await PaymentService.ExecutePaymentForOtp(new()
             {
                 OrganizationId = _organizationId!,
                 Amount = decimal.Parse(Amount),
@@ -747,8 +745,6 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
                 Name = ClientName,
                 InputFields = _userInputList
             });
-
-            _otpResponse = response;
         }
         catch (LockedOtpAccountException x)
         {
@@ -787,7 +783,7 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
 
         _receipt = new()
         {
-            Description = _supplierCompanyId!.ConvertToPaymentTypeEnum().GetDisplayName(),
+            Description = _supplierCompany!.ConvertToPaymentTypeEnum().GetDisplayName(),
             Recipient = $"{LocalResources.sRecipients} {ClientName}",
             Iban = $"{LocalResources.sIBANAccount} {_selectedIban}",
             RfCode = $"{LocalResources.sPaymentCode} {RfCode}",
@@ -812,7 +808,7 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
 
         paymentRequestDto = new()
         {
-            Type = _supplierCompanyId!.ConvertToPaymentTypeEnum(),
+            Type = _supplierCompany!.ConvertToPaymentTypeEnum(),
             Status = EPaymentApiStatus.Completed,
             RequestValue = string.Empty,
             ResponseValue = _executePaymentResponse?.AllDetails!,

@@ -551,7 +551,7 @@ public class EbillsDialogWizard : KTComponent, IDisposable
     private async Task CreateContractsBillsHistory()
     {
         // This records the outcome so the finally block can choose which status message to show.
-        var _isSyncFailed = false;
+        var isSyncFailed = false;
 
         try
         {
@@ -570,14 +570,14 @@ public class EbillsDialogWizard : KTComponent, IDisposable
         }
         catch (Exception)
         {
-            _isSyncFailed = true;
+            isSyncFailed = true;
         }
         finally
         {
             _nextBtn.StopIndicator();
             await EnableButtons();
 
-            if (_isSyncFailed)
+            if (isSyncFailed)
             {
                 _status = Shared.Resources.LocalResources.sSyncContractsHistoryFailled;
             }
@@ -704,37 +704,37 @@ public class EbillsDialogWizard : KTComponent, IDisposable
 
     private void BuildNavSteps(RenderTreeBuilder builder)
     {
-        BuildNavStep(builder, 1, Shared.Resources.LocalResources.sCategory, Shared.Resources.LocalResources.sSupplierCategory);
-        BuildNavStep(builder, 2, Shared.Resources.LocalResources.sSupplier, Shared.Resources.LocalResources.sSupplierChoice);
-        BuildNavStep(builder, 3, Shared.Resources.LocalResources.sAuthentication, Shared.Resources.LocalResources.sSupplierCredentials);
-        BuildNavStep(builder, 4, Shared.Resources.LocalResources.sSupply, Shared.Resources.LocalResources.sSupplyOfChoice);
-        BuildNavStep(builder, 5, Shared.Resources.LocalResources.sCompleted, Shared.Resources.LocalResources.sSyncContracts, true);
+        BuildNavStep(builder, (int)SupplierStep.Category, Shared.Resources.LocalResources.sCategory, Shared.Resources.LocalResources.sSupplierCategory);
+        BuildNavStep(builder, (int)SupplierStep.Supplier, Shared.Resources.LocalResources.sSupplier, Shared.Resources.LocalResources.sSupplierChoice);
+        BuildNavStep(builder, (int)SupplierStep.Authentication, Shared.Resources.LocalResources.sAuthentication, Shared.Resources.LocalResources.sSupplierCredentials);
+        BuildNavStep(builder, (int)SupplierStep.Supply, Shared.Resources.LocalResources.sSupply, Shared.Resources.LocalResources.sSupplyOfChoice);
+        BuildNavStep(builder, (int)SupplierStep.Completed, Shared.Resources.LocalResources.sCompleted, Shared.Resources.LocalResources.sSyncContracts, true);
     }
 
     private void BuildContentSteps(RenderTreeBuilder builder)
     {
         builder.OpenComponent<ContentStep>(0);
-        builder.AddComponentParameter(1, "StepNumber", 1);
+        builder.AddComponentParameter(1, "StepNumber", (int)SupplierStep.Category);
         builder.AddComponentParameter(2, "ChildContent", (RenderFragment)BuildCategoryStep);
         builder.CloseComponent();
 
         builder.OpenComponent<ContentStep>(3);
-        builder.AddComponentParameter(4, "StepNumber", 2);
+        builder.AddComponentParameter(4, "StepNumber", (int)SupplierStep.Supplier);
         builder.AddComponentParameter(5, "ChildContent", (RenderFragment)BuildSupplierStep);
         builder.CloseComponent();
 
         builder.OpenComponent<ContentStep>(6);
-        builder.AddComponentParameter(7, "StepNumber", 3);
+        builder.AddComponentParameter(7, "StepNumber", (int)SupplierStep.Authentication);
         builder.AddComponentParameter(8, "ChildContent", (RenderFragment)BuildAuthenticationStep);
         builder.CloseComponent();
 
         builder.OpenComponent<ContentStep>(9);
-        builder.AddComponentParameter(10, "StepNumber", 4);
+        builder.AddComponentParameter(10, "StepNumber", (int)SupplierStep.Supply);
         builder.AddComponentParameter(11, "ChildContent", (RenderFragment)BuildSupplyStep);
         builder.CloseComponent();
 
         builder.OpenComponent<ContentStep>(12);
-        builder.AddComponentParameter(13, "StepNumber", 5);
+        builder.AddComponentParameter(13, "StepNumber", (int)SupplierStep.Completed);
         builder.AddComponentParameter(14, "ChildContent", (RenderFragment)BuildCompletedStep);
         builder.CloseComponent();
     }

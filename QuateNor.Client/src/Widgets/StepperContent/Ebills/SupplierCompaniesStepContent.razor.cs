@@ -44,7 +44,7 @@ namespace QuateNor.Client.Widgets.StepperContent.Ebills
                             __builder5.OpenComponent<global::Metronic.Components.Containers.Img>(17);
                             // The alt text comes from the fixed label chosen in OnParametersSet,
                             // not from Title.
-                            __builder5.AddComponentParameter(18, "Alt", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.String>(_logo));
+                            __builder5.AddComponentParameter(18, "Alt", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.String>(_logoAlt));
                             __builder5.AddComponentParameter(19, "Src", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.String>(_icon));
                             __builder5.AddComponentParameter(20, "Classes", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.Enum[]>(new Enum[] { Width._75 }));
                             __builder5.CloseComponent();
@@ -133,7 +133,7 @@ namespace QuateNor.Client.Widgets.StepperContent.Ebills
         public string GroupName { get; set; } = null!;
         private string _tooltipInfo = string.Empty;
         private string _icon = string.Empty;
-        private string _logo = string.Empty;
+        private string _logoAlt = string.Empty;
 
         /// <summary>
         /// This guard sits behind the disabled input as a second check: a change on an inactive
@@ -156,7 +156,7 @@ namespace QuateNor.Client.Widgets.StepperContent.Ebills
             // The logo folder follows the theme mode that is current when the parameters are set.
             // If the theme is switched later, the image only changes after the next parameter
             // update.
-            var folderColor = KTTheme.GetMode() == ThemeMode.Light ? "light-theme" : "dark-theme";
+            var themeFolder = KTTheme.GetMode() == ThemeMode.Light ? "light-theme" : "dark-theme";
             // Title fills the localized format's first placeholder. The tooltip text is rebuilt
             // every time the parameters are set.
             _tooltipInfo = string.Format(LocalResources.sSupplierInactiveTooltip, Title);
@@ -168,42 +168,42 @@ namespace QuateNor.Client.Widgets.StepperContent.Ebills
                 case SupplierCompany.DEI:
                     // Each path is relative to the app's base URI and picks the light or dark
                     // variant, for example "media/providers/dark-theme/deh_logo.png".
-                    _icon = $"media/providers/{folderColor}/deh_logo.png";
-                    _logo = "Dei-logo";
+                    _icon = $"media/providers/{themeFolder}/deh_logo.png";
+                    _logoAlt = "Dei-logo";
                     break;
                 case SupplierCompany.Zenith:
-                    _icon = $"media/providers/{folderColor}/zenith_logo.png";
-                    _logo = "Zenith-logo";
+                    _icon = $"media/providers/{themeFolder}/zenith_logo.png";
+                    _logoAlt = "Zenith-logo";
                     break;
                 case SupplierCompany.Protergia:
-                    _icon = $"media/providers/{folderColor}/protergia_logo.png";
-                    _logo = "Protergia-logo";
+                    _icon = $"media/providers/{themeFolder}/protergia_logo.png";
+                    _logoAlt = "Protergia-logo";
                     break;
                 case SupplierCompany.Cosmote:
-                    _icon = $"media/providers/{folderColor}/cosmote_logo.png";
-                    _logo = "Cosmote-logo";
+                    _icon = $"media/providers/{themeFolder}/cosmote_logo.png";
+                    _logoAlt = "Cosmote-logo";
                     break;
                 case SupplierCompany.Nova:
-                    _icon = $"media/providers/{folderColor}/nova_logo.png";
-                    _logo = "Nova-logo";
+                    _icon = $"media/providers/{themeFolder}/nova_logo.png";
+                    _logoAlt = "Nova-logo";
                     break;
                 case SupplierCompany.Vodafone:
-                    _icon = $"media/providers/{folderColor}/vodafone_logo.png";
-                    _logo = "Vodafone-logo";
+                    _icon = $"media/providers/{themeFolder}/vodafone_logo.png";
+                    _logoAlt = "Vodafone-logo";
                     break;
                 case SupplierCompany.Eyath:
-                    _icon = $"media/providers/{folderColor}/eyath_logo.png";
-                    _logo = "Eyath-logo";
+                    _icon = $"media/providers/{themeFolder}/eyath_logo.png";
+                    _logoAlt = "Eyath-logo";
                     break;
                 case SupplierCompany.WattVolt:
-                    _icon = $"media/providers/{folderColor}/wattvolt_logo.png";
+                    _icon = $"media/providers/{themeFolder}/wattvolt_logo.png";
                     // The image file name and the alt text are spelled differently for this
                     // supplier.
-                    _logo = "Watt+Volt-logo";
+                    _logoAlt = "Watt+Volt-logo";
                     break;
                 case SupplierCompany.Heron:
-                    _icon = $"media/providers/{folderColor}/heron_logo.png";
-                    _logo = "Heron-logo";
+                    _icon = $"media/providers/{themeFolder}/heron_logo.png";
+                    _logoAlt = "Heron-logo";
                     break;
             }
         }
