@@ -53,13 +53,13 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
 
 
         // === METHODS PAGE 3 ===
-        private async Task DoKeyUp(InputEdit a1, InputEdit a2, string key)
+        private async Task DoKeyUp(InputEdit current, InputEdit next, string key)
         {
             // Focus moves on only when a digit key fills this box; keys such as Backspace or Tab
             // leave focus where it is, but the button state is still refreshed.
-            if (a1.GetValue()?.Length == 1 && int.TryParse(key, out _))
+            if (current.GetValue()?.Length == 1 && int.TryParse(key, out _))
             {
-                await a2.Focus();
+                await next.Focus();
             }
 
             EnableExecutePaymentButton();
@@ -96,7 +96,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
             // instead.
             if (_in6.GetValue()?.Length == 1 && int.TryParse(args.Key, out _))
             {
-                await ((KTComponent)_in6).Blur();
+                await _in6.Blur();
                 // The focus call is started without being awaited, so this handler finishes and
                 // refreshes the button state without waiting on it.
                 _ = Task.Run(async () =>
@@ -160,10 +160,9 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
 
         private void EnableExecutePaymentButton()
         {
-            var c = GetOtpCodeFromUserInput();
             // The payment step stays disabled until all six boxes hold something, because any
             // empty box leaves a space in the joined code.
-            _nextBtnStep4.Enabled = !c.Contains(" ");
+            _nextBtnStep4.Enabled = !GetOtpCodeFromUserInput().Contains(" ");
         }
 
         private async Task EnableButtonsAndInputs()

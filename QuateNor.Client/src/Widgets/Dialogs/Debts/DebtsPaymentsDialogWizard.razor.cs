@@ -517,8 +517,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
                 case 3:
                     // Step 3 may send the user back to step 2 on validation or balance failure, so
                     // the step only advances when it reports success.
-                    var x = await Step3WizardFunctionality();
-                    if (x)
+                    if (await Step3WizardFunctionality())
                     {
                         _currentStep++;
                     }
@@ -573,8 +572,8 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
                 {
                     foreach (var entry in _inputEditComponents)
                     {
-                        string warningAmount = entry.Value.Value;
-                        await OnExtraInputFieldChanged(entry.Key, warningAmount);
+                        string value = entry.Value.Value;
+                        await OnExtraInputFieldChanged(entry.Key, value);
                     }
                 }
 
@@ -817,8 +816,8 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
             _epsilonPayUserException = String.Empty;
             // The shown total uses the amount the service returned plus the locally calculated
             // commission. The receipt uses the amount that was entered.
-            _paymentDtlsAmount = ((decimal?)_executePaymentResponse?.Amount) ?? 0;
-            _totalAmountValue = ((decimal)(_paymentDtlsAmount + _commission)).ToString("N2") + " €";
+            _paymentDtlsAmount = _executePaymentResponse?.Amount ?? 0;
+            _totalAmountValue = (_paymentDtlsAmount + _commission).ToString("N2") + " €";
             _paymentDtlsTransactionDate = _executePaymentResponse?.TransactionTimeStamp ?? String.Empty;
             _receipt = new EPaymentReceiptDto
             {

@@ -28,7 +28,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Payroll
         private Button _nextBtn;
         private string _nextButtonText = LocalResources.sNextButton;
         private string _status = LocalResources.sPlsWaitSendingDocsToRecipients;
-        private Metronic.Components.Modals.Dialog _taxDocsWizardDialog;
+        private Metronic.Components.Modals.Dialog _payrollDocumentWizardDialog;
         private Dictionary<string, string[]> _formValidationErrors = new();
         private PayrollDocsWizardValidationDto _modelToSubmit = new();
         private PayrollEmailReceiptDto _selectedRcptDto = new();
@@ -125,7 +125,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Payroll
             // text shows up and also serves as the baseline CancelForm compares against.
             _emailSubject.SetValue(_defaultSubject);
             Subject = _defaultSubject;
-            await _taxDocsWizardDialog.Show();
+            await _payrollDocumentWizardDialog.Show();
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Payroll
 
             if (_currentStep == 2 && !_sendingEmailsInProgress)
             {
-                await _taxDocsWizardDialog.Hide();
+                await _payrollDocumentWizardDialog.Hide();
             }
 
             if (_currentStep == 2 && _sendingEmailsInProgress)
@@ -362,7 +362,7 @@ namespace QuateNor.Client.Widgets.Dialogs.Payroll
             builder.AddComponentParameter(8, "OnHidden", EventCallback.Factory.Create(this, ClearDataOnClose));
             builder.AddAttribute(9, "Body", new RenderFragment(RenderBody));
             builder.AddAttribute(99, "Footer", new RenderFragment(RenderFooter));
-            builder.AddComponentReferenceCapture(123, value => _taxDocsWizardDialog = (Metronic.Components.Modals.Dialog)value);
+            builder.AddComponentReferenceCapture(123, value => _payrollDocumentWizardDialog = (Metronic.Components.Modals.Dialog)value);
             builder.CloseComponent();
         }
 

@@ -825,7 +825,7 @@ public partial class TaxDocumentsWizard : ApplicationComponent, IDisposable
             RenderFieldLabel(years, 0, LocalResources.sYears);
 
             years.OpenComponent<Select2<KeyValuePair<int, string>>>(1);
-            years.AddComponentParameter(2, "Datasource", (IEnumerable<KeyValuePair<int, string>>)_rangeOfYears);
+            years.AddComponentParameter(2, "Datasource", _rangeOfYears);
             years.AddComponentParameter(3, "OnChangeMultiple", EventCallback.Factory.Create<KeyValuePair<int, string>[]>(this, OnYearsChange));
             years.AddComponentParameter(4, "Placeholder", LocalResources.sSelectYearPlaceholder);
             years.AddComponentParameter(5, "AllowClear", true);
@@ -847,7 +847,7 @@ public partial class TaxDocumentsWizard : ApplicationComponent, IDisposable
             RenderFieldLabel(documents, 0, LocalResources.sDocuments);
 
             documents.OpenComponent<Select2<KeyValuePair<int, string>>>(1);
-            documents.AddComponentParameter(2, "Datasource", (IEnumerable<KeyValuePair<int, string>>)_documents);
+            documents.AddComponentParameter(2, "Datasource", _documents);
             documents.AddComponentParameter(3, "OnChangeMultiple", EventCallback.Factory.Create<KeyValuePair<int, string>[]>(this, OnDocumentsChange));
             documents.AddComponentParameter(4, "Placeholder", LocalResources.sSelectDocumentsPlaceholder);
             documents.AddComponentParameter(5, "AllowClear", true);
@@ -989,7 +989,7 @@ public partial class TaxDocumentsWizard : ApplicationComponent, IDisposable
             {
                 back.OpenComponent<Button>(0);
                 back.AddComponentParameter(1, "Classes", new Enum[] { WidthMin.Min100px, FontSize.Fs5 });
-                back.AddComponentParameter(2, "Color", (ButtonColor?)ButtonColor.Light);
+                back.AddComponentParameter(2, "Color", ButtonColor.Light);
                 back.AddComponentParameter(3, "Visible", IsBackButtonvisible);
                 back.AddComponentParameter(4, "Text", LocalResources.sPreviousButton);
                 back.AddComponentParameter(5, "OnClick", EventCallback.Factory.Create<Button>(this, DecreaseStep));
@@ -1003,7 +1003,7 @@ public partial class TaxDocumentsWizard : ApplicationComponent, IDisposable
             {
                 next.OpenComponent<Button>(0);
                 next.AddComponentParameter(1, "Classes", new Enum[] { WidthMin.Min100px, FontSize.Fs5 });
-                next.AddComponentParameter(2, "Color", (ButtonColor?)ButtonColor.Primary);
+                next.AddComponentParameter(2, "Color", ButtonColor.Primary);
                 next.AddComponentParameter(3, "Text", _nextButtonText);
                 next.AddComponentParameter(4, "IndicatorText", NextButtonIndicatorText);
                 next.AddComponentParameter(5, "OnClick", EventCallback.Factory.Create<Button>(this, OnButtonClickFunctionality));
