@@ -53,7 +53,7 @@ namespace QuateNor.Client.Widgets.Analytics
         {
             if (!string.IsNullOrEmpty(_trackId))
             {
-                var title = new Uri(url).AbsolutePath;
+                var path = new Uri(url).AbsolutePath;
                 // This call is fire-and-forget, so a failure inside the JavaScript call is not
                 // observed here.
                 this.JS.InvokeVoidAsync("gtag", new object[]
@@ -62,7 +62,7 @@ namespace QuateNor.Client.Widgets.Analytics
                     "page_view",
                     new
                     {
-                        page_path = title
+                        page_path = path
                     }
                 });
             }

@@ -26,25 +26,25 @@ namespace QuateNor.Client.Widgets.Cards
         protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
         {
             __builder.OpenComponent<Metronic.Components.Containers.Card>(0);
-            __builder.AddComponentParameter(1, "FlushBorders", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-            __builder.AddComponentParameter(2, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1] { (Enum)Height.H100 }));
-            __builder.AddComponentParameter(3, "Id", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(base.Id));
+            __builder.AddComponentParameter(1, "FlushBorders", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+            __builder.AddComponentParameter(2, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1] { Height.H100 }));
+            __builder.AddComponentParameter(3, "Id", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(base.Id));
             // Everything inside the card goes through ChildContent. Card and CardBody only wrap
             // it; they add no logic of their own.
-            __builder.AddAttribute(4, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2)
+            __builder.AddAttribute(4, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2)
             {
                 __builder2.OpenComponent<Metronic.Components.Containers.CardBody>(5);
-                __builder2.AddComponentParameter(6, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[2]
+                __builder2.AddComponentParameter(6, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[2]
                 {
-                    (Enum)Display.Flex,
-                    (Enum)FlexDirection.Column
+                    Display.Flex,
+                    FlexDirection.Column
                 }));
-                __builder2.AddAttribute(7, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder3)
+                __builder2.AddAttribute(7, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder3)
                 {
                     // Shows the rows only when at least one amount differs from zero. The
                     // comparison is against 0M, so 0.00 and 0 are treated the same, because
                     // decimal equality ignores scale.
-                    if ((object)Data != null && !(Data.AadeCurrent == 0M && Data.AadeOnRegulation == 0M && Data.KeaoDebts == 0M && Data.KeaoOnRegulation == 0M && Data.Efka == 0M))
+                    if (Data != null && !(Data.AadeCurrent == 0M && Data.AadeOnRegulation == 0M && Data.KeaoDebts == 0M && Data.KeaoOnRegulation == 0M && Data.Efka == 0M))
                     {
                         // The rows run in a fixed order: AadeCurrent, AadeOnRegulation, KeaoDebts,
                         // KeaoOnRegulation, Efka. Each row is skipped on its own when HasAmount is
@@ -52,21 +52,21 @@ namespace QuateNor.Client.Widgets.Cards
                         if (HasAmount(Data.AadeCurrent))
                         {
                             __builder3.OpenComponent<Metronic.Components.Containers.Div>(8);
-                            __builder3.AddComponentParameter(9, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[4]
+                            __builder3.AddComponentParameter(9, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[4]
                             {
-                                (Enum)Display.Flex,
-                                (Enum)FlexAlign.Center,
-                                (Enum)TextColor.Muted,
-                                (Enum)FontSize.FS13
+                                Display.Flex,
+                                FlexAlign.Center,
+                                TextColor.Muted,
+                                FontSize.FS13
                             }));
-                            __builder3.AddAttribute(10, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4)
+                            __builder3.AddAttribute(10, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4)
                             {
                                 __builder4.OpenComponent<Metronic.Components.Typography.Span>(11);
-                                __builder4.AddComponentParameter(12, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
+                                __builder4.AddComponentParameter(12, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
                                 {
-                                    (Enum)FontWeight.Medium
+                                    FontWeight.Medium
                                 }));
-                                __builder4.AddAttribute(13, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
+                                __builder4.AddAttribute(13, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
                                 {
                                     // The label comes from LocalResources, so its text follows the
                                     // resource culture.
@@ -75,12 +75,12 @@ namespace QuateNor.Client.Widgets.Cards
                                 __builder4.CloseComponent();
                                 __builder4.AddMarkupContent(15, "\r\n                    ");
                                 __builder4.OpenComponent<Metronic.Components.Containers.Div>(16);
-                                __builder4.AddComponentParameter(17, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[2]
+                                __builder4.AddComponentParameter(17, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[2]
                                 {
-                                    (Enum)FontWeight.Bold,
-                                    (Enum)TextWrap.Wrap
+                                    FontWeight.Bold,
+                                    TextWrap.Wrap
                                 }));
-                                __builder4.AddAttribute(18, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
+                                __builder4.AddAttribute(18, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
                                 {
                                     Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder builder = __builder5;
                                     int sequence = 19;
@@ -95,15 +95,15 @@ namespace QuateNor.Client.Widgets.Cards
                                     // group separators for the current culture: 1234.5 shows as
                                     // "1,234.50" under en-US and "1.234,50" under el-GR. A
                                     // negative amount passes HasAmount and is shown with its sign.
-                                    object obj = (object)Math.Round(valueOrDefault1, 2).ToString("N2");
+                                    object obj = Math.Round(valueOrDefault1, 2).ToString("N2");
                                     builder.AddContent(sequence, obj);
                                     __builder5.AddMarkupContent(20, "\r\n                        ");
                                     __builder5.OpenComponent<Metronic.Components.Typography.Span>(21);
-                                    __builder5.AddComponentParameter(22, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
+                                    __builder5.AddComponentParameter(22, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
                                     {
-                                        (Enum)FontSize.FS14
+                                        FontSize.FS14
                                     }));
-                                    __builder5.AddAttribute(23, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder6)
+                                    __builder5.AddAttribute(23, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder6)
                                     {
                                         // The euro sign is a fixed literal placed after the
                                         // number, whatever the culture's currency symbol is.
@@ -123,11 +123,11 @@ namespace QuateNor.Client.Widgets.Cards
                             if (HasAmount(Data.AadeOnRegulation) || HasAmount(Data.KeaoDebts) || HasAmount(Data.KeaoOnRegulation) || HasAmount(Data.Efka))
                             {
                                 __builder3.OpenComponent<Metronic.Components.Containers.Separator>(25);
-                                __builder3.AddComponentParameter(26, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
+                                __builder3.AddComponentParameter(26, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
                                 {
-                                    (Enum)Margin.My4
+                                    Margin.My4
                                 }));
-                                __builder3.AddComponentParameter(27, "LineStyle", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Metronic.Enums.SeparatorLineStyle>(Metronic.Enums.SeparatorLineStyle.Dashed));
+                                __builder3.AddComponentParameter(27, "LineStyle", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Metronic.Enums.SeparatorLineStyle>(Metronic.Enums.SeparatorLineStyle.Dashed));
                                 __builder3.CloseComponent();
                             }
                         }
@@ -136,33 +136,33 @@ namespace QuateNor.Client.Widgets.Cards
                         if (HasAmount(Data.AadeOnRegulation))
                         {
                             __builder3.OpenComponent<Metronic.Components.Containers.Div>(28);
-                            __builder3.AddComponentParameter(29, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[4]
+                            __builder3.AddComponentParameter(29, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[4]
                             {
-                                (Enum)Display.Flex,
-                                (Enum)FlexAlign.Center,
-                                (Enum)TextColor.Muted,
-                                (Enum)FontSize.FS13
+                                Display.Flex,
+                                FlexAlign.Center,
+                                TextColor.Muted,
+                                FontSize.FS13
                             }));
-                            __builder3.AddAttribute(30, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4)
+                            __builder3.AddAttribute(30, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4)
                             {
                                 __builder4.OpenComponent<Metronic.Components.Typography.Span>(31);
-                                __builder4.AddComponentParameter(32, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
+                                __builder4.AddComponentParameter(32, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
                                 {
-                                    (Enum)FontWeight.Medium
+                                    FontWeight.Medium
                                 }));
-                                __builder4.AddAttribute(33, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
+                                __builder4.AddAttribute(33, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
                                 {
                                     __builder5.AddContent(34, LocalResources.sAadeOnRegulation);
                                 }));
                                 __builder4.CloseComponent();
                                 __builder4.AddMarkupContent(35, "\r\n                    ");
                                 __builder4.OpenComponent<Metronic.Components.Containers.Div>(36);
-                                __builder4.AddComponentParameter(37, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[2]
+                                __builder4.AddComponentParameter(37, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[2]
                                 {
-                                    (Enum)FontWeight.Bold,
-                                    (Enum)TextWrap.Wrap
+                                    FontWeight.Bold,
+                                    TextWrap.Wrap
                                 }));
-                                __builder4.AddAttribute(38, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
+                                __builder4.AddAttribute(38, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
                                 {
                                     Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder builder = __builder5;
                                     int sequence = 39;
@@ -171,15 +171,15 @@ namespace QuateNor.Client.Widgets.Cards
                                     // inconsistent.
                                     decimal? aadeOnRegulation = Data?.AadeOnRegulation;
                                     decimal valueOrDefault2 = aadeOnRegulation.GetValueOrDefault();
-                                    object obj = (object)Math.Round(valueOrDefault2, 2).ToString("N2");
+                                    object obj = Math.Round(valueOrDefault2, 2).ToString("N2");
                                     builder.AddContent(sequence, obj);
                                     __builder5.AddMarkupContent(40, " \r\n                        ");
                                     __builder5.OpenComponent<Metronic.Components.Typography.Span>(41);
-                                    __builder5.AddComponentParameter(42, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
+                                    __builder5.AddComponentParameter(42, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
                                     {
-                                        (Enum)FontSize.FS14
+                                        FontSize.FS14
                                     }));
-                                    __builder5.AddAttribute(43, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder6)
+                                    __builder5.AddAttribute(43, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder6)
                                     {
                                         __builder6.AddMarkupContent(44, "€");
                                     }));
@@ -193,11 +193,11 @@ namespace QuateNor.Client.Widgets.Cards
                             if (HasAmount(Data.KeaoDebts) || HasAmount(Data.KeaoOnRegulation) || HasAmount(Data.Efka))
                             {
                                 __builder3.OpenComponent<Metronic.Components.Containers.Separator>(45);
-                                __builder3.AddComponentParameter(46, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
+                                __builder3.AddComponentParameter(46, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
                                 {
-                                    (Enum)Margin.My4
+                                    Margin.My4
                                 }));
-                                __builder3.AddComponentParameter(47, "LineStyle", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Metronic.Enums.SeparatorLineStyle>(Metronic.Enums.SeparatorLineStyle.Dashed));
+                                __builder3.AddComponentParameter(47, "LineStyle", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Metronic.Enums.SeparatorLineStyle>(Metronic.Enums.SeparatorLineStyle.Dashed));
                                 __builder3.CloseComponent();
                             }
                         }
@@ -206,33 +206,33 @@ namespace QuateNor.Client.Widgets.Cards
                         if (HasAmount(Data.KeaoDebts))
                         {
                             __builder3.OpenComponent<Metronic.Components.Containers.Div>(48);
-                            __builder3.AddComponentParameter(49, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[4]
+                            __builder3.AddComponentParameter(49, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[4]
                             {
-                                (Enum)Display.Flex,
-                                (Enum)FlexAlign.Center,
-                                (Enum)TextColor.Muted,
-                                (Enum)FontSize.FS13
+                                Display.Flex,
+                                FlexAlign.Center,
+                                TextColor.Muted,
+                                FontSize.FS13
                             }));
-                            __builder3.AddAttribute(50, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4)
+                            __builder3.AddAttribute(50, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4)
                             {
                                 __builder4.OpenComponent<Metronic.Components.Typography.Span>(51);
-                                __builder4.AddComponentParameter(52, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
+                                __builder4.AddComponentParameter(52, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
                                 {
-                                    (Enum)FontWeight.Medium
+                                    FontWeight.Medium
                                 }));
-                                __builder4.AddAttribute(53, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
+                                __builder4.AddAttribute(53, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
                                 {
                                     __builder5.AddContent(54, LocalResources.sKeaoDebts);
                                 }));
                                 __builder4.CloseComponent();
                                 __builder4.AddMarkupContent(55, "\r\n                    ");
                                 __builder4.OpenComponent<Metronic.Components.Containers.Div>(56);
-                                __builder4.AddComponentParameter(57, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[2]
+                                __builder4.AddComponentParameter(57, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[2]
                                 {
-                                    (Enum)FontWeight.Bold,
-                                    (Enum)TextWrap.Wrap
+                                    FontWeight.Bold,
+                                    TextWrap.Wrap
                                 }));
-                                __builder4.AddAttribute(58, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
+                                __builder4.AddAttribute(58, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
                                 {
                                     Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder builder = __builder5;
                                     int sequence = 59;
@@ -240,15 +240,15 @@ namespace QuateNor.Client.Widgets.Cards
                                     // already kept such a row from rendering.
                                     decimal? keaoDebts = Data?.KeaoDebts;
                                     decimal valueOrDefault3 = keaoDebts.GetValueOrDefault();
-                                    object obj = (object)Math.Round(valueOrDefault3, 2).ToString("N2");
+                                    object obj = Math.Round(valueOrDefault3, 2).ToString("N2");
                                     builder.AddContent(sequence, obj);
                                     __builder5.AddMarkupContent(60, " \r\n                        ");
                                     __builder5.OpenComponent<Metronic.Components.Typography.Span>(61);
-                                    __builder5.AddComponentParameter(62, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
+                                    __builder5.AddComponentParameter(62, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
                                     {
-                                        (Enum)FontSize.FS14
+                                        FontSize.FS14
                                     }));
-                                    __builder5.AddAttribute(63, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder6)
+                                    __builder5.AddAttribute(63, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder6)
                                     {
                                         __builder6.AddMarkupContent(64, "€");
                                     }));
@@ -261,11 +261,11 @@ namespace QuateNor.Client.Widgets.Cards
                             if (HasAmount(Data.KeaoOnRegulation) || HasAmount(Data.Efka))
                             {
                                 __builder3.OpenComponent<Metronic.Components.Containers.Separator>(65);
-                                __builder3.AddComponentParameter(66, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
+                                __builder3.AddComponentParameter(66, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
                                 {
-                                    (Enum)Margin.My4
+                                    Margin.My4
                                 }));
-                                __builder3.AddComponentParameter(67, "LineStyle", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Metronic.Enums.SeparatorLineStyle>(Metronic.Enums.SeparatorLineStyle.Dashed));
+                                __builder3.AddComponentParameter(67, "LineStyle", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Metronic.Enums.SeparatorLineStyle>(Metronic.Enums.SeparatorLineStyle.Dashed));
                                 __builder3.CloseComponent();
                             }
                         }
@@ -273,47 +273,47 @@ namespace QuateNor.Client.Widgets.Cards
                         if (HasAmount(Data.KeaoOnRegulation))
                         {
                             __builder3.OpenComponent<Metronic.Components.Containers.Div>(68);
-                            __builder3.AddComponentParameter(69, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[4]
+                            __builder3.AddComponentParameter(69, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[4]
                             {
-                                (Enum)Display.Flex,
-                                (Enum)FlexAlign.Center,
-                                (Enum)TextColor.Muted,
-                                (Enum)FontSize.FS13
+                                Display.Flex,
+                                FlexAlign.Center,
+                                TextColor.Muted,
+                                FontSize.FS13
                             }));
-                            __builder3.AddAttribute(70, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4)
+                            __builder3.AddAttribute(70, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4)
                             {
                                 __builder4.OpenComponent<Metronic.Components.Typography.Span>(71);
-                                __builder4.AddComponentParameter(72, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
+                                __builder4.AddComponentParameter(72, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
                                 {
-                                    (Enum)FontWeight.Medium
+                                    FontWeight.Medium
                                 }));
-                                __builder4.AddAttribute(73, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
+                                __builder4.AddAttribute(73, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
                                 {
                                     __builder5.AddContent(74, LocalResources.sKeaoOnRegulation);
                                 }));
                                 __builder4.CloseComponent();
                                 __builder4.AddMarkupContent(75, "\r\n                    ");
                                 __builder4.OpenComponent<Metronic.Components.Containers.Div>(76);
-                                __builder4.AddComponentParameter(77, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[2]
+                                __builder4.AddComponentParameter(77, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[2]
                                 {
-                                    (Enum)FontWeight.Bold,
-                                    (Enum)TextWrap.Wrap
+                                    FontWeight.Bold,
+                                    TextWrap.Wrap
                                 }));
-                                __builder4.AddAttribute(78, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
+                                __builder4.AddAttribute(78, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
                                 {
                                     Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder builder = __builder5;
                                     int sequence = 79;
                                     decimal? keaoOnRegulation = Data?.KeaoOnRegulation;
                                     decimal valueOrDefault4 = keaoOnRegulation.GetValueOrDefault();
-                                    object obj = (object)Math.Round(valueOrDefault4, 2).ToString("N2");
+                                    object obj = Math.Round(valueOrDefault4, 2).ToString("N2");
                                     builder.AddContent(sequence, obj);
                                     __builder5.AddMarkupContent(80, " \r\n                        ");
                                     __builder5.OpenComponent<Metronic.Components.Typography.Span>(81);
-                                    __builder5.AddComponentParameter(82, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
+                                    __builder5.AddComponentParameter(82, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
                                     {
-                                        (Enum)FontSize.FS14
+                                        FontSize.FS14
                                     }));
-                                    __builder5.AddAttribute(83, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder6)
+                                    __builder5.AddAttribute(83, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder6)
                                     {
                                         __builder6.AddMarkupContent(84, "€");
                                     }));
@@ -327,11 +327,11 @@ namespace QuateNor.Client.Widgets.Cards
                             if (HasAmount(Data.Efka))
                             {
                                 __builder3.OpenComponent<Metronic.Components.Containers.Separator>(85);
-                                __builder3.AddComponentParameter(86, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
+                                __builder3.AddComponentParameter(86, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
                                 {
-                                    (Enum)Margin.My4
+                                    Margin.My4
                                 }));
-                                __builder3.AddComponentParameter(87, "LineStyle", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Metronic.Enums.SeparatorLineStyle>(Metronic.Enums.SeparatorLineStyle.Dashed));
+                                __builder3.AddComponentParameter(87, "LineStyle", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Metronic.Enums.SeparatorLineStyle>(Metronic.Enums.SeparatorLineStyle.Dashed));
                                 __builder3.CloseComponent();
                             }
                         }
@@ -339,48 +339,48 @@ namespace QuateNor.Client.Widgets.Cards
                         if (HasAmount(Data.Efka))
                         {
                             __builder3.OpenComponent<Metronic.Components.Containers.Div>(88);
-                            __builder3.AddComponentParameter(89, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[4]
+                            __builder3.AddComponentParameter(89, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[4]
                             {
-                                (Enum)Display.Flex,
-                                (Enum)FlexAlign.Center,
-                                (Enum)TextColor.Muted,
-                                (Enum)FontSize.FS13
+                                Display.Flex,
+                                FlexAlign.Center,
+                                TextColor.Muted,
+                                FontSize.FS13
                             }));
-                            __builder3.AddAttribute(90, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4)
+                            __builder3.AddAttribute(90, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4)
                             {
                                 __builder4.OpenComponent<Metronic.Components.Typography.Span>(91);
-                                __builder4.AddComponentParameter(92, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
+                                __builder4.AddComponentParameter(92, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
                                 {
-                                    (Enum)FontWeight.Medium
+                                    FontWeight.Medium
                                 }));
-                                __builder4.AddAttribute(93, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
+                                __builder4.AddAttribute(93, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
                                 {
                                     __builder5.AddContent(94, LocalResources.sEFKA);
                                 }));
                                 __builder4.CloseComponent();
                                 __builder4.AddMarkupContent(95, "\r\n                    ");
                                 __builder4.OpenComponent<Metronic.Components.Containers.Div>(96);
-                                __builder4.AddComponentParameter(97, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[2]
+                                __builder4.AddComponentParameter(97, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[2]
                                 {
-                                    (Enum)FontWeight.Bold,
-                                    (Enum)TextWrap.Wrap
+                                    FontWeight.Bold,
+                                    TextWrap.Wrap
                                 }));
-                                __builder4.AddAttribute(98, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
+                                __builder4.AddAttribute(98, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
                                 {
                                     Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder builder = __builder5;
                                     int sequence = 99;
                                     // Same null-to-zero and rounding rule as the rows above.
                                     decimal? efka = Data?.Efka;
                                     decimal valueOrDefault5 = efka.GetValueOrDefault();
-                                    object obj = (object)Math.Round(valueOrDefault5, 2).ToString("N2");
+                                    object obj = Math.Round(valueOrDefault5, 2).ToString("N2");
                                     builder.AddContent(sequence, obj);
                                     __builder5.AddMarkupContent(100, " \r\n                        ");
                                     __builder5.OpenComponent<Metronic.Components.Typography.Span>(101);
-                                    __builder5.AddComponentParameter(102, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
+                                    __builder5.AddComponentParameter(102, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
                                     {
-                                        (Enum)FontSize.FS14
+                                        FontSize.FS14
                                     }));
-                                    __builder5.AddAttribute(103, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder6)
+                                    __builder5.AddAttribute(103, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder6)
                                     {
                                         __builder6.AddMarkupContent(104, "€");
                                     }));
@@ -397,32 +397,32 @@ namespace QuateNor.Client.Widgets.Cards
                         // zero. It fills the card height and centers the image and message both
                         // ways.
                         __builder3.OpenComponent<Metronic.Components.Containers.Div>(105);
-                        __builder3.AddComponentParameter(106, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[5]
+                        __builder3.AddComponentParameter(106, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[5]
                         {
-                            (Enum)Display.Flex,
-                            (Enum)FlexDirection.Column,
-                            (Enum)AlignItems.Center,
-                            (Enum)Height.H100,
-                            (Enum)JustifyContent.Center
+                            Display.Flex,
+                            FlexDirection.Column,
+                            AlignItems.Center,
+                            Height.H100,
+                            JustifyContent.Center
                         }));
-                        __builder3.AddAttribute(107, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4)
+                        __builder3.AddAttribute(107, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4)
                         {
                             __builder4.OpenComponent<Metronic.Components.Containers.Div>(108);
-                            __builder4.AddComponentParameter(109, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[2]
+                            __builder4.AddComponentParameter(109, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[2]
                             {
-                                (Enum)TextPosition.Center,
-                                (Enum)Padding.P2
+                                TextPosition.Center,
+                                Padding.P2
                             }));
-                            __builder4.AddAttribute(110, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
+                            __builder4.AddAttribute(110, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
                             {
                                 __builder5.OpenComponent<Metronic.Components.Containers.Img>(111);
-                                __builder5.AddComponentParameter(112, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
+                                __builder5.AddComponentParameter(112, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[1]
                                 {
-                                    (Enum)Width.W100
+                                    Width.W100
                                 }));
                                 // Relative path, so it resolves against the app's base href.
-                                __builder5.AddComponentParameter(113, "Src", (object)"media/logos/no-debts-check.png");
-                                __builder5.AddComponentParameter(114, "Alt", (object)"debts");
+                                __builder5.AddComponentParameter(113, "Src", "media/logos/no-debts-check.png");
+                                __builder5.AddComponentParameter(114, "Alt", "debts");
                                 __builder5.CloseComponent();
                             }));
                             __builder4.CloseComponent();
@@ -430,15 +430,15 @@ namespace QuateNor.Client.Widgets.Cards
                             __builder4.OpenComponent<Metronic.Components.Containers.Div>(116);
                             // The success color marks "no debts" as the positive outcome. The
                             // negative margin pulls the message up toward the image.
-                            __builder4.AddComponentParameter(117, "Classes", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[5]
+                            __builder4.AddComponentParameter(117, "Classes", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Enum[]>(new Enum[5]
                             {
-                                (Enum)TextPosition.Center,
-                                (Enum)FontSize.FS13,
-                                (Enum)FontWeight.Bold,
-                                (Enum)TextColor.State_Success,
-                                (Enum)MarginNegative.NegativeMargin2
+                                TextPosition.Center,
+                                FontSize.FS13,
+                                FontWeight.Bold,
+                                TextColor.State_Success,
+                                MarginNegative.NegativeMargin2
                             }));
-                            __builder4.AddAttribute(118, "ChildContent", (MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
+                            __builder4.AddAttribute(118, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(delegate (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5)
                             {
                                 // The message text comes from LocalResources, like the row labels.
                                 __builder5.AddContent(119, LocalResources.sNoCurrentDebts);

@@ -21,27 +21,27 @@ public class CardsWidget1 : ApplicationComponent
         // Blazor uses them to diff renders, so they must stay constant and unique within this
         // method.
         __builder.OpenComponent<global::Metronic.Components.Containers.Card>(0);
-        __builder.AddComponentParameter(1, "Classes", (object)new Enum[] { CardStretch.FULL_HEIGHT });
-        __builder.AddComponentParameter(2, "Id", (object)("CardWidget1"));
+        __builder.AddComponentParameter(1, "Classes", new Enum[] { CardStretch.FULL_HEIGHT });
+        __builder.AddComponentParameter(2, "Id", "CardWidget1");
         __builder.AddAttribute(3, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
         {
             __builder2.OpenComponent<global::Metronic.Components.Containers.CardBody>(4);
-            __builder2.AddComponentParameter(5, "Classes", (object)new Enum[] { Padding.NONE, Padding.BOTTOM_9 });
+            __builder2.AddComponentParameter(5, "Classes", new Enum[] { Padding.NONE, Padding.BOTTOM_9 });
             __builder2.AddAttribute(6, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
             {
                 __builder3.OpenComponent<global::Metronic.Components.Containers.Div>(7);
-                __builder3.AddComponentParameter(8, "Classes", (object)new Enum[] { Padding.X_9, Padding.TOP_7, Width.FULL, Height.FULL, CardRounded.ALL });
+                __builder3.AddComponentParameter(8, "Classes", new Enum[] { Padding.X_9, Padding.TOP_7, Width.FULL, Height.FULL, CardRounded.ALL });
                 // The header colour comes from the description text of the BackgroundColor enum
                 // value, which UpdateData sets from the due dates and total.
-                __builder3.AddComponentParameter(9, "ExtraClasses", (object)(global::Metronic.Extensions.EnumExtensions.GetDescription(BackgroundColor)));
+                __builder3.AddComponentParameter(9, "ExtraClasses", global::Metronic.Extensions.EnumExtensions.GetDescription(BackgroundColor));
                 __builder3.AddAttribute(10, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
                 {
                     __builder4.OpenComponent<global::Metronic.Components.Containers.Div>(11);
-                    __builder4.AddComponentParameter(12, "Classes", (object)new Enum[] { Display.FLEX, FlexAlign.CENTER });
+                    __builder4.AddComponentParameter(12, "Classes", new Enum[] { Display.FLEX, FlexAlign.CENTER });
                     __builder4.AddAttribute(13, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder5) =>
                     {
                         __builder5.OpenComponent<global::Metronic.Components.Typography.H3>(14);
-                        __builder5.AddComponentParameter(15, "Classes", (object)new Enum[] { Margin.REMOVE_MARGIN, TextColor.WHITE, FontWeight.BOLD, FontSize.H_SPAN });
+                        __builder5.AddComponentParameter(15, "Classes", new Enum[] { Margin.REMOVE_MARGIN, TextColor.WHITE, FontWeight.BOLD, FontSize.H_SPAN });
                         __builder5.AddAttribute(16, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder6) =>
                         {
                             __builder6.AddContent(17, QuateNor.Shared.Resources.LocalResources.sObligations);
@@ -50,16 +50,16 @@ public class CardsWidget1 : ApplicationComponent
                         __builder5.CloseComponent();
                         __builder5.AddMarkupContent(18, "\r\n                ");
                         __builder5.OpenComponent<global::Metronic.Components.Containers.Div>(19);
-                        __builder5.AddComponentParameter(20, "Classes", (object)new Enum[] { Margin.START_1 });
+                        __builder5.AddComponentParameter(20, "Classes", new Enum[] { Margin.START_1 });
                         __builder5.AddAttribute(21, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder6) =>
                         {
                             __builder6.OpenComponent<global::Metronic.Components.Forms.Button>(22);
-                            __builder6.AddComponentParameter(23, "Submit", (object)(false));
-                            __builder6.AddComponentParameter(24, "Size", (object)(ButtonSize?)(ButtonSize.DEFAULT));
-                            __builder6.AddComponentParameter(25, "Color", (object)(ButtonColor?)(ButtonColor.WHITE));
-                            __builder6.AddComponentParameter(26, "Classes", (object)new Enum[] { ButtonActiveColor.LIGHT, MarginNegative.END_3, BorderThickness.TWO });
-                            __builder6.AddComponentParameter(27, "MenuTrigger", (object)(Metronic.Enums.MenuTriggerKind?)(Metronic.Enums.MenuTriggerKind.CLICK));
-                            __builder6.AddComponentParameter(28, "MenuPlacement", (object)(Metronic.Enums.MenuPlacementKind.BOTTOM_END));
+                            __builder6.AddComponentParameter(23, "Submit", false);
+                            __builder6.AddComponentParameter(24, "Size", ButtonSize.DEFAULT);
+                            __builder6.AddComponentParameter(25, "Color", ButtonColor.WHITE);
+                            __builder6.AddComponentParameter(26, "Classes", new Enum[] { ButtonActiveColor.LIGHT, MarginNegative.END_3, BorderThickness.TWO });
+                            __builder6.AddComponentParameter(27, "MenuTrigger", Metronic.Enums.MenuTriggerKind.CLICK);
+                            __builder6.AddComponentParameter(28, "MenuPlacement", Metronic.Enums.MenuPlacementKind.BOTTOM_END);
                             __builder6.AddAttribute(29, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder7) =>
                             {
                                 __builder7.AddContent(30, (global::Microsoft.AspNetCore.Components.MarkupString)KTTheme.GetSvgIcon("icons/duotune/general/gen024.svg", "svg-icon svg-icon-2"));
@@ -68,12 +68,12 @@ public class CardsWidget1 : ApplicationComponent
                             __builder6.CloseComponent();
                             __builder6.AddMarkupContent(31, "\r\n                    ");
                             __builder6.OpenComponent<global::Metronic.Components.Menu.SelectModeMenu>(32);
-                            __builder6.AddComponentParameter(33, "Id", (object)("obligations-select-mode"));
+                            __builder6.AddComponentParameter(33, "Id", "obligations-select-mode");
                             // This must be one of the Mode values below, and it must match the
                             // initial _selectedFilter so the menu and the data start in the same
                             // mode.
-                            __builder6.AddComponentParameter(34, "DefaultMode", (object)("current"));
-                            __builder6.AddComponentParameter(35, "Items", (object)(new SelectModeMenuItem[]
+                            __builder6.AddComponentParameter(34, "DefaultMode", "current");
+                            __builder6.AddComponentParameter(35, "Items", new SelectModeMenuItem[]
                             {
                                 new SelectModeMenuItem
                                 {
@@ -95,12 +95,12 @@ public class CardsWidget1 : ApplicationComponent
                                     Mode = "overdue",
                                     Title = QuateNor.Shared.Resources.LocalResources.sAllOverdues
                                 }
-                            }));
-                            __builder6.AddComponentParameter(36, "Classes", (object)new Enum[] { Width.W_250PX });
+                            });
+                            __builder6.AddComponentParameter(36, "Classes", new Enum[] { Width.W_250PX });
                             // The menu gives old and new values; only the new mode matters. The
                             // async lambda is passed as an Action, so the caller cannot await it,
                             // and any exception from DoFilter is not seen by the menu.
-                            __builder6.AddComponentParameter(37, "OnChanged", (object)new Action<string, string>(async (string oldVal, string newVal) =>
+                            __builder6.AddComponentParameter(37, "OnChanged", new Action<string, string>(async (string oldVal, string newVal) =>
                             {
                                 await DoFilter(newVal);
                             }
@@ -114,11 +114,11 @@ public class CardsWidget1 : ApplicationComponent
                     __builder4.CloseComponent();
                     __builder4.AddMarkupContent(38, "\r\n            ");
                     __builder4.OpenComponent<global::Metronic.Components.Containers.Div>(39);
-                    __builder4.AddComponentParameter(40, "Classes", (object)new Enum[] { Display.FLEX, TextPosition.CENTER, FlexDirection.COLUMN, TextColor.WHITE, Padding.TOP_10 });
+                    __builder4.AddComponentParameter(40, "Classes", new Enum[] { Display.FLEX, TextPosition.CENTER, FlexDirection.COLUMN, TextColor.WHITE, Padding.TOP_10 });
                     __builder4.AddAttribute(41, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder5) =>
                     {
                         __builder5.OpenComponent<global::Metronic.Components.Typography.Span>(42);
-                        __builder5.AddComponentParameter(43, "Classes", (object)new Enum[] { FontWeight.LIGHT, FontSize._12 });
+                        __builder5.AddComponentParameter(43, "Classes", new Enum[] { FontWeight.LIGHT, FontSize._12 });
                         __builder5.AddAttribute(44, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder6) =>
                         {
                             __builder6.AddContent(45, DateFilterTitle);
@@ -127,7 +127,7 @@ public class CardsWidget1 : ApplicationComponent
                         __builder5.CloseComponent();
                         __builder5.AddMarkupContent(46, "\r\n                ");
                         __builder5.OpenComponent<global::Metronic.Components.Typography.Span>(47);
-                        __builder5.AddComponentParameter(48, "Classes", (object)new Enum[] { FontWeight.BOLD, IconSize.H_28 });
+                        __builder5.AddComponentParameter(48, "Classes", new Enum[] { FontWeight.BOLD, IconSize.H_28 });
                         __builder5.AddAttribute(49, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder6) =>
                         {
                             // A null Data shows 0.00 before the first load. "N2" uses the current
@@ -136,7 +136,7 @@ public class CardsWidget1 : ApplicationComponent
                             __builder6.AddContent(50, (Data?.Sum(x => x.SumAmount) ?? 0m).ToString("N2"));
                             __builder6.AddContent(51, " ");
                             __builder6.OpenComponent<global::Metronic.Components.Typography.Span>(52);
-                            __builder6.AddComponentParameter(53, "Classes", (object)new Enum[] { FontWeight.BOLD, IconSize.H_27 });
+                            __builder6.AddComponentParameter(53, "Classes", new Enum[] { FontWeight.BOLD, IconSize.H_27 });
                             __builder6.AddAttribute(54, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder7) =>
                             {
                                 __builder7.AddMarkupContent(55, "€");
@@ -154,10 +154,10 @@ public class CardsWidget1 : ApplicationComponent
                 __builder3.CloseComponent();
                 __builder3.AddMarkupContent(56, "\r\n        \r\n        ");
                 __builder3.OpenComponent<global::Metronic.Components.Containers.Div>(57);
-                __builder3.AddComponentParameter(58, "Classes", (object)new Enum[] { BackgroundColor.Body, BoxShadow.EXTRA, CardRounded.ALL, Margin.X_9, Margin.BOTTOM_9, Padding.X_6, Padding.BOTTOM_4, Padding.START_8, Padding.TOP_11, Position.RELATIVE, ZIndex.ONE });
+                __builder3.AddComponentParameter(58, "Classes", new Enum[] { BackgroundColor.Body, BoxShadow.EXTRA, CardRounded.ALL, Margin.X_9, Margin.BOTTOM_9, Padding.X_6, Padding.BOTTOM_4, Padding.START_8, Padding.TOP_11, Position.RELATIVE, ZIndex.ONE });
                 // The negative top margin pulls the white list panel up over the coloured header.
                 // ZIndex.ONE keeps it drawn above that header.
-                __builder3.AddComponentParameter(59, "Style", (object)("margin-top: -100px"));
+                __builder3.AddComponentParameter(59, "Style", "margin-top: -100px");
                 __builder3.AddAttribute(60, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
                 {
                     // Null means nothing has loaded yet, and it falls through to an empty
@@ -165,13 +165,13 @@ public class CardsWidget1 : ApplicationComponent
                     if (Data != null && !Data.Any())
                     {
                         __builder4.OpenComponent<global::Metronic.Components.Containers.Div>(61);
-                        __builder4.AddComponentParameter(62, "Classes", (object)new Enum[] { TextPosition.CENTER, Height.H_37, Padding.END_8, MarginNegative.X_3 });
+                        __builder4.AddComponentParameter(62, "Classes", new Enum[] { TextPosition.CENTER, Height.H_37, Padding.END_8, MarginNegative.X_3 });
                         __builder4.AddAttribute(63, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder5) =>
                         {
                             __builder5.OpenComponent<global::Metronic.Components.Containers.Img>(64);
-                            __builder5.AddComponentParameter(65, "Alt", (object)("Logo"));
-                            __builder5.AddComponentParameter(66, "Src", (object)("media/logos/noDebts.png"));
-                            __builder5.AddComponentParameter(67, "Classes", (object)new Enum[] { Height.H_4 });
+                            __builder5.AddComponentParameter(65, "Alt", "Logo");
+                            __builder5.AddComponentParameter(66, "Src", "media/logos/noDebts.png");
+                            __builder5.AddComponentParameter(67, "Classes", new Enum[] { Height.H_4 });
                             __builder5.CloseComponent();
                         }
                         ));
@@ -180,9 +180,9 @@ public class CardsWidget1 : ApplicationComponent
                     else
                     {
                         __builder4.OpenComponent<global::Metronic.Components.Containers.VerticalScroller>(68);
-                        __builder4.AddComponentParameter(69, "HoverScroll", (object)(true));
-                        __builder4.AddComponentParameter(70, "Height", (object)(Metronic.Enums.Height.H_37));
-                        __builder4.AddComponentParameter(71, "Classes", (object)new Enum[] { Padding.END_8, MarginNegative.X_3 });
+                        __builder4.AddComponentParameter(69, "HoverScroll", true);
+                        __builder4.AddComponentParameter(70, "Height", Metronic.Enums.Height.H_37);
+                        __builder4.AddComponentParameter(71, "Classes", new Enum[] { Padding.END_8, MarginNegative.X_3 });
                         __builder4.AddAttribute(72, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder5) =>
                         {
                             if (Data != null)
@@ -194,11 +194,11 @@ public class CardsWidget1 : ApplicationComponent
                                     // element. If an earlier item is equal to the last one, it
                                     // gets the tighter spacing too. Data.Last() is evaluated again
                                     // for each row.
-                                    __builder5.AddComponentParameter(74, "Classes", (object)new Enum[] { Display.FLEX, AlignItems.CENTER, Padding.Y_10, item.Equals(Data.Last()) ? Margin.BOTTOM_4 : Margin.BOTTOM_9 });
+                                    __builder5.AddComponentParameter(74, "Classes", new Enum[] { Display.FLEX, AlignItems.CENTER, Padding.Y_10, item.Equals(Data.Last()) ? Margin.BOTTOM_4 : Margin.BOTTOM_9 });
                                     __builder5.AddAttribute(75, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder6) =>
                                     {
                                         __builder6.OpenComponent<global::Metronic.Components.Containers.Div>(76);
-                                        __builder6.AddComponentParameter(77, "Classes", (object)new Enum[] { Width.W_40PX });
+                                        __builder6.AddComponentParameter(77, "Classes", new Enum[] { Width.W_40PX });
                                         __builder6.AddAttribute(78, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder7) =>
                                         {
                                             // Categories not listed here render an empty icon
@@ -231,15 +231,15 @@ public class CardsWidget1 : ApplicationComponent
                                         __builder6.CloseComponent();
                                         __builder6.AddMarkupContent(87, "\r\n                                ");
                                         __builder6.OpenComponent<global::Metronic.Components.Containers.Div>(88);
-                                        __builder6.AddComponentParameter(89, "Classes", (object)new Enum[] { Display.FLEX, AlignItems.CENTER, FlexWrap.WRAP, Width.FULL });
+                                        __builder6.AddComponentParameter(89, "Classes", new Enum[] { Display.FLEX, AlignItems.CENTER, FlexWrap.WRAP, Width.FULL });
                                         __builder6.AddAttribute(90, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder7) =>
                                         {
                                             __builder7.OpenComponent<global::Metronic.Components.Containers.Div>(91);
-                                            __builder7.AddComponentParameter(92, "Classes", (object)new Enum[] { FlexGrow.GROW, Padding.END_5, Margin.BOTTOM_5 });
+                                            __builder7.AddComponentParameter(92, "Classes", new Enum[] { FlexGrow.GROW, Padding.END_5, Margin.BOTTOM_5 });
                                             __builder7.AddAttribute(93, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder8) =>
                                             {
                                                 __builder8.OpenComponent<global::Metronic.Components.Forms.UrlLink>(94);
-                                                __builder8.AddComponentParameter(95, "OnClick", (object)global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, () =>
+                                                __builder8.AddComponentParameter(95, "OnClick", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, () =>
                                                 {
                                                     // E-bills have their own overview page; every other
                                                     // category shares the debts overview.
@@ -248,7 +248,7 @@ public class CardsWidget1 : ApplicationComponent
                                                     else
                                                         TenantState.NavigateTo("/debts/overview");
                                                 }));
-                                                __builder8.AddComponentParameter(96, "Classes", (object)new Enum[] { TextColor.GRAY_800, FontSize._11, TextColor.GRAY_700 });
+                                                __builder8.AddComponentParameter(96, "Classes", new Enum[] { TextColor.GRAY_800, FontSize._11, TextColor.GRAY_700 });
                                                 __builder8.AddAttribute(97, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder9) =>
                                                 {
                                                     __builder9.AddContent(98, item.Category?.GetDisplayName());
@@ -260,11 +260,11 @@ public class CardsWidget1 : ApplicationComponent
                                             __builder7.CloseComponent();
                                             __builder7.AddMarkupContent(99, "\r\n                                    ");
                                             __builder7.OpenComponent<global::Metronic.Components.Containers.Div>(100);
-                                            __builder7.AddComponentParameter(101, "Classes", (object)new Enum[] { Display.FLEX, AlignItems.CENTER });
+                                            __builder7.AddComponentParameter(101, "Classes", new Enum[] { Display.FLEX, AlignItems.CENTER });
                                             __builder7.AddAttribute(102, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder8) =>
                                             {
                                                 __builder8.OpenComponent<global::Metronic.Components.Containers.Div>(103);
-                                                __builder8.AddComponentParameter(104, "Classes", (object)new Enum[] { FontWeight.BOLD, FontSize._11, TextColor.GRAY_800, Padding.END_3, TextWrap.NO_WRAP });
+                                                __builder8.AddComponentParameter(104, "Classes", new Enum[] { FontWeight.BOLD, FontSize._11, TextColor.GRAY_800, Padding.END_3, TextWrap.NO_WRAP });
                                                 __builder8.AddAttribute(105, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder9) =>
                                                 {
                                                     // The null-conditional on item gives "0.00" only
@@ -274,7 +274,7 @@ public class CardsWidget1 : ApplicationComponent
                                                     __builder9.AddContent(106, item?.SumAmount.ToString("N2") ?? 0m.ToString("N2"));
                                                     __builder9.AddMarkupContent(107, "\r\n                                        ");
                                                     __builder9.OpenComponent<global::Metronic.Components.Typography.Span>(108);
-                                                    __builder9.AddComponentParameter(109, "Classes", (object)new Enum[] { FontSize._12 });
+                                                    __builder9.AddComponentParameter(109, "Classes", new Enum[] { FontSize._12 });
                                                     __builder9.AddAttribute(110, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder10) =>
                                                     {
                                                         __builder10.AddMarkupContent(111, "€");

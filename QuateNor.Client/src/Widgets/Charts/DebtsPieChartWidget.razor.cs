@@ -76,7 +76,7 @@ public class DebtsPieChartWidget : ApplicationComponent {
             bodyBuilder.AddComponentParameter(32, "ValueFontSize", "20px");
             bodyBuilder.AddComponentParameter(33, "LabelOffsetY", 17);
             bodyBuilder.AddComponentParameter(34, "ValueOffsetY", -17);
-            bodyBuilder.AddComponentParameter(35, "LegendWidth", (int?)200);
+            bodyBuilder.AddComponentParameter(35, "LegendWidth", 200);
             bodyBuilder.AddComponentParameter(36, "TotalText", LocalResources.sTotal);
             bodyBuilder.CloseComponent();
           }));

@@ -213,7 +213,7 @@ namespace QuateNor.Client.Widgets.Charts
 					__builder3.AddComponentParameter(39, "LegendWidth", 
 #nullable restore
 #line 60 "/Source/Clarity.Client.Components/Widgets/Charts/EBillsPieChartWidget.razor"
-                       (int?)250
+                       250
 
 #line default
 #line hidden

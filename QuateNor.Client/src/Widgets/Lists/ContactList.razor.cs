@@ -152,7 +152,7 @@ namespace QuateNor.Client.Widgets.Lists
 			builder.AddComponentParameter(5, "Processing", false);
 			builder.AddComponentParameter(6, "ProcessingContainerId", _scrollStretchItems[0]);
 			builder.AddComponentParameter(7, "HideHeader", true);
-			builder.AddComponentParameter(8, "SelectStyle", (SelectStyleKind?)SelectStyleKind.Single);
+			builder.AddComponentParameter(8, "SelectStyle", SelectStyleKind.Single);
 			// The list is shorter when a header is shown, so header and list together fit the same
 			// height.
 			builder.AddComponentParameter(9, "MaxHeight", ShowDefaultSearchHeader || ListHeader != null ? "62vh" : "69vh");

@@ -33,15 +33,15 @@ public class ListWidget5 : Components.ApplicationComponent
 	protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
 	{
 		__builder.OpenComponent<Card>(0);
-		__builder.AddComponentParameter(1, "Id", (object)"ListWidget5");
+		__builder.AddComponentParameter(1, "Id", "ListWidget5");
 		__builder.AddAttribute(2, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
 			__builder2.OpenComponent<CardHeader>(3);
-			__builder2.AddComponentParameter(4, "Classes", (object)new global::System.Enum[] { global::Metronic.Enums.AlignItems.Center, global::Metronic.Enums.BorderThickness.One });
+			__builder2.AddComponentParameter(4, "Classes", new global::System.Enum[] { global::Metronic.Enums.AlignItems.Center, global::Metronic.Enums.BorderThickness.One });
 			__builder2.AddAttribute(5, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
 				__builder3.OpenComponent<CardTitle>(6);
 				__builder3.AddAttribute(7, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
 					__builder4.OpenComponent<global::Metronic.Components.Containers.CardTitle>(8);
-					__builder4.AddComponentParameter(9, "Classes", (object)new global::System.Enum[] { global::Metronic.Enums.FontWeight.Bold, global::Metronic.Enums.TextColor.DarkerGray });
+					__builder4.AddComponentParameter(9, "Classes", new global::System.Enum[] { global::Metronic.Enums.FontWeight.Bold, global::Metronic.Enums.TextColor.DarkerGray });
 					__builder4.AddAttribute(10, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
 						__builder5.AddContent(11, global::QuateNor.Shared.Resources.LocalResources.sMyAccountant);
 					}
@@ -55,12 +55,12 @@ public class ListWidget5 : Components.ApplicationComponent
 			__builder2.CloseComponent();
 			__builder2.AddMarkupContent(12, "\r\n\t");
 			__builder2.OpenComponent<CardBody>(13);
-			__builder2.AddComponentParameter(14, "Classes", (object)new global::System.Enum[] { global::Metronic.Enums.Padding.px0 });
+			__builder2.AddComponentParameter(14, "Classes", new global::System.Enum[] { global::Metronic.Enums.Padding.px0 });
 			__builder2.AddAttribute(15, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
 				__builder3.OpenComponent<VerticalScroller>(16);
-				__builder3.AddComponentParameter(17, "HoverScroll", (object)false);
-				__builder3.AddComponentParameter(18, "Height", (object)global::Metronic.Enums.Height._H390);
-				__builder3.AddComponentParameter(19, "Classes", (object)new global::System.Enum[] { global::Metronic.Enums.Padding.ps6, global::Metronic.Enums.MarginNegative.MeNegative6 });
+				__builder3.AddComponentParameter(17, "HoverScroll", false);
+				__builder3.AddComponentParameter(18, "Height", global::Metronic.Enums.Height._H390);
+				__builder3.AddComponentParameter(19, "Classes", new global::System.Enum[] { global::Metronic.Enums.Padding.ps6, global::Metronic.Enums.MarginNegative.MeNegative6 });
 				__builder3.AddAttribute(20, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
 					__builder4.OpenComponent<Div>(21);
 					__builder4.AddComponentParameter(22, "ExtraClasses", "timeline-label");
@@ -72,7 +72,7 @@ public class ListWidget5 : Components.ApplicationComponent
 							__builder5.AddComponentParameter(25, "ExtraClasses", "timeline-item");
 							__builder5.AddAttribute(26, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder6) => {
 								__builder6.OpenComponent<Div>(27);
-								__builder6.AddComponentParameter(28, "Classes", (object)new global::System.Enum[] { global::Metronic.Enums.TextColor.DarkerGray, global::Metronic.Enums.FontSize.TextSmall });
+								__builder6.AddComponentParameter(28, "Classes", new global::System.Enum[] { global::Metronic.Enums.TextColor.DarkerGray, global::Metronic.Enums.FontSize.TextSmall });
 								__builder6.AddComponentParameter(29, "ExtraClasses", "timeline-label");
 								__builder6.AddAttribute(30, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder7) => {
 									__builder7.AddContent(31, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(item.Label));
@@ -89,20 +89,20 @@ public class ListWidget5 : Components.ApplicationComponent
 								__builder6.CloseComponent();
 								__builder6.AddMarkupContent(37, "\r\n\t\t\t\t\t\t");
 								__builder6.OpenComponent<Metronic.Components.Containers.Div>(38);
-								__builder6.AddComponentParameter(39, "Classes", (object)new global::System.Enum[] { global::Metronic.Enums.Display.Block, global::Metronic.Enums.FlexDirection.Row });
+								__builder6.AddComponentParameter(39, "Classes", new global::System.Enum[] { global::Metronic.Enums.Display.Block, global::Metronic.Enums.FlexDirection.Row });
 								__builder6.AddAttribute(40, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder7) => {
 									__builder7.OpenComponent<Metronic.Components.Forms.UrlLink>(41);
 									// The lambda closes over the loop's item, so each link acts on
 									// its own entry. Payroll entries navigate away instead of
 									// opening the details dialog, and their Id is not used.
-									__builder7.AddComponentParameter(42, "OnClick", (object)(Microsoft.AspNetCore.Components.EventCallback)Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, async () =>
+									__builder7.AddComponentParameter(42, "OnClick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, async () =>
 								{
 									if (!item.IsPayroll)
 										await _docDetailsDialogRef.Show(item.Id);
 									else
 										TenantState.NavigateTo("/payroll/payrollperiods");
 								}));
-									__builder7.AddComponentParameter(43, "Classes", (object)new global::System.Enum[] { global::Metronic.Enums.TextColor.DarkerGray, global::Metronic.Enums.FontSize.TextNormal, global::Metronic.Enums.TextColor.PrimaryHover, global::Metronic.Enums.Padding.pb4, global::Metronic.Enums.Display.InlineBlock });
+									__builder7.AddComponentParameter(43, "Classes", new global::System.Enum[] { global::Metronic.Enums.TextColor.DarkerGray, global::Metronic.Enums.FontSize.TextNormal, global::Metronic.Enums.TextColor.PrimaryHover, global::Metronic.Enums.Padding.pb4, global::Metronic.Enums.Display.InlineBlock });
 									__builder7.AddAttribute(44, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder8) => {
 										__builder8.AddContent(45, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(item.Title));
 									}
@@ -110,7 +110,7 @@ public class ListWidget5 : Components.ApplicationComponent
 									__builder7.CloseComponent();
 									__builder7.AddMarkupContent(46, "\r\n\t\t\t\t\t\t\t");
 									__builder7.OpenComponent<Metronic.Components.Typography.Span>(47);
-									__builder7.AddComponentParameter(48, "Classes", (object)new global::System.Enum[] { global::Metronic.Enums.TextColor.SuccessHover, global::Metronic.Enums.Padding.pb4 });
+									__builder7.AddComponentParameter(48, "Classes", new global::System.Enum[] { global::Metronic.Enums.TextColor.SuccessHover, global::Metronic.Enums.Padding.pb4 });
 									__builder7.AddAttribute(49, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder8) => {
 										__builder8.AddContent(50, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(item.Subtitle));
 									}
@@ -137,7 +137,7 @@ public class ListWidget5 : Components.ApplicationComponent
 		__builder.CloseComponent();
 		__builder.AddMarkupContent(51, "\r\n\r\n");
 		__builder.OpenComponent<PleaseWaitDialog>(52);
-		__builder.AddComponentParameter(53, "Text", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(global::QuateNor.Shared.Resources.LocalResources.sDownloadDocumentWaitMessage));
+		__builder.AddComponentParameter(53, "Text", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(global::QuateNor.Shared.Resources.LocalResources.sDownloadDocumentWaitMessage));
 		__builder.AddComponentReferenceCapture(54, (__value) => {
  _uploadWaitDialog = (PleaseWaitDialog)__value;
 		}
@@ -155,8 +155,8 @@ public class ListWidget5 : Components.ApplicationComponent
 		// very first render those fields are still default and are only captured afterwards; the
 		// dialog receives the real instances on a later render.
 		__builder.OpenComponent<DocDetailsDialog>(59);
-		__builder.AddComponentParameter(60, "TaxDocumentsWizard", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<TaxDocumentsWizard>(_taxDocumentsWizard));
-		__builder.AddComponentParameter(61, "UploadWaitDialog", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PleaseWaitDialog>(_uploadWaitDialog));
+		__builder.AddComponentParameter(60, "TaxDocumentsWizard", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<TaxDocumentsWizard>(_taxDocumentsWizard));
+		__builder.AddComponentParameter(61, "UploadWaitDialog", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PleaseWaitDialog>(_uploadWaitDialog));
 		__builder.AddComponentReferenceCapture(62, (__value) => {
  _docDetailsDialogRef = (DocDetailsDialog)__value;
 		}
@@ -196,9 +196,8 @@ public class ListWidget5 : Components.ApplicationComponent
 		await BlockUI.Block("ListWidget5");
 		try
 		{
-			var d = await Http.GetModel<List<ListWidget5Dto>>("dashboard/ListWidget5");
 			// Falls back to an empty list so rendering never iterates a null collection.
-			Data = d ?? new List<ListWidget5Dto>();
+			Data = await Http.GetModel<List<ListWidget5Dto>>("dashboard/ListWidget5") ?? new List<ListWidget5Dto>();
 		}
 		finally
 		{

@@ -30,16 +30,16 @@ public class ListWidget6 : ApplicationComponent
 	protected override void BuildRenderTree (RenderTreeBuilder __builder) {
     __builder.OpenComponent<Metronic.Components.Containers.Card>(0);
     // This Id is the target name used by BlockUI.Block and Release in the methods.
-    __builder.AddComponentParameter(1, "Id", (object) "ListWidget6");
+    __builder.AddComponentParameter(1, "Id", "ListWidget6");
     __builder.AddAttribute(2, "ChildContent", (RenderFragment) (__builder2 => {
       __builder2.OpenComponent<Metronic.Components.Containers.CardHeader>(3);
-      __builder2.AddComponentParameter(4, "Classes", (object) new Enum[1]{ (Enum) BorderThickness.Square });
+      __builder2.AddComponentParameter(4, "Classes", new Enum[1]{ BorderThickness.Square });
       __builder2.AddAttribute(5, "ChildContent", (RenderFragment) (__builder3 => {
         __builder3.OpenComponent<Metronic.Components.Containers.CardTitle>(6);
-        __builder3.AddComponentParameter(7, "Classes", (object) new Enum[2]
+        __builder3.AddComponentParameter(7, "Classes", new Enum[2]
         {
-          (Enum) FontWeight.Bold,
-          (Enum) TextColor.Primary
+          FontWeight.Bold,
+          TextColor.Primary
         });
         __builder3.AddAttribute(8, "ChildContent", (RenderFragment) (__builder4 => __builder4.AddContent(9, (object) LocalResources.sExpireSoon)));
         __builder3.CloseComponent();
@@ -47,9 +47,9 @@ public class ListWidget6 : ApplicationComponent
         __builder3.OpenComponent<Metronic.Components.Containers.CardToolbar>(11);
         __builder3.AddAttribute(12, "ChildContent", (RenderFragment) (__builder4 => {
           __builder4.OpenComponent<Metronic.Components.Containers.Div>(13);
-          __builder4.AddComponentParameter(14, "Classes", (object) new Enum[1]
+          __builder4.AddComponentParameter(14, "Classes", new Enum[1]
           {
-            (Enum) Margin.Me3
+            Margin.Me3
           });
           __builder4.AddAttribute(15, "ChildContent", (RenderFragment) (__builder5 => {
             __builder5.OpenElement(16, "button");
@@ -61,11 +61,11 @@ public class ListWidget6 : ApplicationComponent
             __builder5.CloseElement();
             __builder5.AddMarkupContent(22, "\r\n\t\t\t\t");
             __builder5.OpenComponent<Metronic.Components.Menu.SelectModeMenu>(23);
-            __builder5.AddComponentParameter(24, "Id", (object) "obligations-expire-soon-select-mode");
+            __builder5.AddComponentParameter(24, "Id", "obligations-expire-soon-select-mode");
             // Keep this in step with _selectedFilter's initial value and with the Mode values
             // below, which are sent as the filter query value.
-            __builder5.AddComponentParameter(25, "DefaultMode", (object) "current");
-            __builder5.AddComponentParameter(26, "Items", (object) new SelectModeMenuItem[2]
+            __builder5.AddComponentParameter(25, "DefaultMode", "current");
+            __builder5.AddComponentParameter(26, "Items", new SelectModeMenuItem[2]
             {
               new SelectModeMenuItem()
               {
@@ -78,13 +78,13 @@ public class ListWidget6 : ApplicationComponent
                 Title = LocalResources.sAll
               }
             });
-            __builder5.AddComponentParameter(27, "Classes", (object) new Enum[1]
+            __builder5.AddComponentParameter(27, "Classes", new Enum[1]
             {
-              (Enum) Width.Width150Px
+              Width.Width150Px
             });
             // The menu takes a plain Action, so this async lambda is not awaited by the menu. The
             // reload and re-render are driven entirely by DoFilter.
-            __builder5.AddComponentParameter(28, "OnChanged", (object) (Action<string, string>) (async (oldVal, newVal) => await DoFilter(newVal)));
+            __builder5.AddComponentParameter(28, "OnChanged", (Action<string, string>) (async (oldVal, newVal) => await DoFilter(newVal)));
             __builder5.CloseComponent();
           }));
           __builder4.CloseComponent();
@@ -94,9 +94,9 @@ public class ListWidget6 : ApplicationComponent
       __builder2.CloseComponent();
       __builder2.AddMarkupContent(29, "\r\n\t");
       __builder2.OpenComponent<Metronic.Components.Containers.CardBody>(30);
-      __builder2.AddComponentParameter(31, "Classes", (object) new Enum[1]
+      __builder2.AddComponentParameter(31, "Classes", new Enum[1]
       {
-        (Enum) Padding.Py0
+        Padding.Py0
       });
       __builder2.AddAttribute(32, "ChildContent", (RenderFragment) (__builder3 => {
         // The empty-state picture appears only once a load has finished with no rows. While Data
@@ -104,41 +104,41 @@ public class ListWidget6 : ApplicationComponent
         if (this.Data != null && !this.Data.Any<ListWidget6Dto>())
         {
           __builder3.OpenComponent<Metronic.Components.Containers.Div>(33);
-          __builder3.AddComponentParameter(34, "Classes", (object) new Enum[6]
+          __builder3.AddComponentParameter(34, "Classes", new Enum[6]
           {
-            (Enum) Display.Flex,
-            (Enum) FlexDirection.Column,
-            (Enum) AlignItems.Center,
-            (Enum) Height.Dashboard1,
-            (Enum) Height.Dashboard1Responsive,
-            (Enum) JustifyContent.Between
+            Display.Flex,
+            FlexDirection.Column,
+            AlignItems.Center,
+            Height.Dashboard1,
+            Height.Dashboard1Responsive,
+            JustifyContent.Between
           });
           __builder3.AddAttribute(35, "ChildContent", (RenderFragment) (__builder4 => {
             __builder4.OpenComponent<Metronic.Components.Containers.Div>(36);
-            __builder4.AddComponentParameter(37, "Classes", (object) new Enum[2]
+            __builder4.AddComponentParameter(37, "Classes", new Enum[2]
             {
-              (Enum) TextPosition.Center,
-              (Enum) Padding.Pb10
+              TextPosition.Center,
+              Padding.Pb10
             });
             __builder4.AddAttribute(38, "ChildContent", (RenderFragment) (__builder5 => {
               __builder5.OpenComponent<Metronic.Components.Containers.Img>(39);
-              __builder5.AddComponentParameter(40, "Src", (object) "media/logos/no-debts-check.png");
-              __builder5.AddComponentParameter(41, "Classes", (object) new Enum[1]
+              __builder5.AddComponentParameter(40, "Src", "media/logos/no-debts-check.png");
+              __builder5.AddComponentParameter(41, "Classes", new Enum[1]
               {
-                (Enum) Width.Width70Px
+                Width.Width70Px
               });
-              __builder5.AddComponentParameter(42, "Alt", (object) "");
+              __builder5.AddComponentParameter(42, "Alt", "");
               __builder5.CloseComponent();
             }));
             __builder4.CloseComponent();
             __builder4.AddMarkupContent(43, "\r\n\t\t\t\t");
             __builder4.OpenComponent<Metronic.Components.Containers.Div>(44);
-            __builder4.AddComponentParameter(45, "Classes", (object) new Enum[4]
+            __builder4.AddComponentParameter(45, "Classes", new Enum[4]
             {
-              (Enum) TextPosition.Center,
-              (Enum) FontSize.Base,
-              (Enum) FontWeight.Bold,
-              (Enum) TextColor.SuccessInverse
+              TextPosition.Center,
+              FontSize.Base,
+              FontWeight.Bold,
+              TextColor.SuccessInverse
             });
             __builder4.AddAttribute(46, "ChildContent", (RenderFragment) (__builder5 => __builder5.AddContent(47, (object) LocalResources.sNoCurrentDebts)));
             __builder4.CloseComponent();
@@ -148,12 +148,12 @@ public class ListWidget6 : ApplicationComponent
         else
         {
           __builder3.OpenComponent<Metronic.Components.Containers.VerticalScroller>(48);
-          __builder3.AddComponentParameter(49, "HoverScroll", (object) false);
-          __builder3.AddComponentParameter(50, "Height", (object) Height.Dashboard2Cards);
-          __builder3.AddComponentParameter(51, "Classes", (object) new Enum[2]
+          __builder3.AddComponentParameter(49, "HoverScroll", false);
+          __builder3.AddComponentParameter(50, "Height", Height.Dashboard2Cards);
+          __builder3.AddComponentParameter(51, "Classes", new Enum[2]
           {
-            (Enum) Padding.Ps0,
-            (Enum) MarginNegative.Ms2
+            Padding.Ps0,
+            MarginNegative.Ms2
           });
           __builder3.AddAttribute(52, "ChildContent", (RenderFragment) (__builder4 => {
             if (this.Data?.Any<ListWidget6Dto>() ?? false)
@@ -177,45 +177,45 @@ public class ListWidget6 : ApplicationComponent
                 // band gets Warning.
                 var subtitleColor = backgroundColor == BackgroundColor.Light ? TextColor.Danger : (backgroundColor == BackgroundColor.PrimaryLight ? TextColor.PrimaryInverse : TextColor.Warning);
                 __builder4.OpenComponent<Metronic.Components.Containers.Div>(53);
-                __builder4.AddComponentParameter(54, "Classes", (object) new Enum[5]
+                __builder4.AddComponentParameter(54, "Classes", new Enum[5]
                 {
-                  (Enum) Display.Flex,
-                  (Enum) FlexDirection.Row,
-                  (Enum) AlignItems.Center,
-                  (Enum) BorderRadius.Size0,
-                  (Enum) Margin.My4
+                  Display.Flex,
+                  FlexDirection.Row,
+                  AlignItems.Center,
+                  BorderRadius.Size0,
+                  Margin.My4
                 });
                 __builder4.AddAttribute(55, "ChildContent", (RenderFragment) (__builder5 => {
                   __builder5.OpenComponent<Metronic.Components.Containers.Div>(56);
-                  __builder5.AddComponentParameter(57, "Classes", (object) new Enum[7]
+                  __builder5.AddComponentParameter(57, "Classes", new Enum[7]
                   {
-                    (Enum) Display.Flex,
-                    (Enum) FlexDirection.Column,
-                    (Enum) Width.Fixed,
-                    (Enum) BorderStyle.Solid,
-                    (Enum) BorderThickness.Start1,
-                    (Enum) Padding.Ps4,
-                    (Enum) borderColor
+                    Display.Flex,
+                    FlexDirection.Column,
+                    Width.Fixed,
+                    BorderStyle.Solid,
+                    BorderThickness.Start1,
+                    Padding.Ps4,
+                    borderColor
                   });
                   __builder5.AddAttribute(58, "ChildContent", (RenderFragment) (__builder6 => {
                     __builder6.OpenComponent<Metronic.Components.Containers.Div>(59);
-                    __builder6.AddComponentParameter(60, "Classes", (object) new Enum[3]
+                    __builder6.AddComponentParameter(60, "Classes", new Enum[3]
                     {
-                      (Enum) Display.Flex,
-                      (Enum) FlexDirection.Row,
-                      (Enum) AlignItems.Center
+                      Display.Flex,
+                      FlexDirection.Row,
+                      AlignItems.Center
                     });
                     __builder6.AddAttribute(61, "ChildContent", (RenderFragment) (__builder7 => {
                       __builder7.OpenComponent<Metronic.Components.Containers.Div>(62);
-                      __builder7.AddComponentParameter(63, "Classes", (object) new Enum[3]
+                      __builder7.AddComponentParameter(63, "Classes", new Enum[3]
                       {
-                        (Enum) FlexGrow.Grow,
-                        (Enum) Margin.Me2,
-                        (Enum) Padding.Py1
+                        FlexGrow.Grow,
+                        Margin.Me2,
+                        Padding.Py1
                       });
                       __builder7.AddAttribute(64, "ChildContent", (RenderFragment) (__builder8 => {
                         __builder8.OpenComponent<Metronic.Components.Forms.UrlLink>(65);
-                        __builder8.AddComponentParameter(66, "OnClick", (object) EventCallback.Factory.Create(this, (Action) (() =>
+                        __builder8.AddComponentParameter(66, "OnClick", EventCallback.Factory.Create(this, (Action) (() =>
                         {
 	                        // IsDebt picks both the route and which id the item's Id is sent as.
 	                        // Debts go to the debt view with status=2, and everything else goes to
@@ -225,12 +225,12 @@ public class ListWidget6 : ApplicationComponent
 	                        else
 		                        this.TenantState.NavigateTo($"/ebills/providers/view?contractId={item.Id}");
                         })));
-                        __builder8.AddComponentParameter(67, "Classes", (object) new Enum[4]
+                        __builder8.AddComponentParameter(67, "Classes", new Enum[4]
                         {
-                          (Enum) TextColor.Primary,
-                          (Enum) FontSize.Sm,
-                          (Enum) TextColor.DangerInverse,
-                          (Enum) Display.Block
+                          TextColor.Primary,
+                          FontSize.Sm,
+                          TextColor.DangerInverse,
+                          Display.Block
                         });
                         __builder8.AddAttribute(68, "ChildContent", (RenderFragment) (__builder9 => __builder9.AddContent(69, (object) item.Title)));
                         __builder8.CloseComponent();
@@ -239,54 +239,54 @@ public class ListWidget6 : ApplicationComponent
                         if (!string.IsNullOrEmpty(item.SubTitle))
                         {
 	                        __builder8.OpenComponent<Metronic.Components.Badges.Badge>(70);
-	                        __builder8.AddComponentParameter(71, "Classes", (object) new Enum[2]
+	                        __builder8.AddComponentParameter(71, "Classes", new Enum[2]
 	                        {
-		                        (Enum) FontSize.SmLarge,
-		                        (Enum) Padding.Px2
+		                        FontSize.SmLarge,
+		                        Padding.Px2
 	                        });
-	                        __builder8.AddComponentParameter(72, "Text", (object) item.SubTitle);
-	                        __builder8.AddComponentParameter(73, "TextColor", (object) subtitleColor);
-	                        __builder8.AddComponentParameter(74, "Scheme", (object) BadgeScheme.None);
-	                        __builder8.AddComponentParameter(75, "Color", (object) badgeColor);
+	                        __builder8.AddComponentParameter(72, "Text", item.SubTitle);
+	                        __builder8.AddComponentParameter(73, "TextColor", subtitleColor);
+	                        __builder8.AddComponentParameter(74, "Scheme", BadgeScheme.None);
+	                        __builder8.AddComponentParameter(75, "Color", badgeColor);
 	                        __builder8.CloseComponent();
                         }
                       }));
                       __builder7.CloseComponent();
                       __builder7.AddMarkupContent(76, "\r\n\t\t\t\t\t\t\t\t\t");
                       __builder7.OpenComponent<Metronic.Components.Typography.Span>(77);
-                      __builder7.AddComponentParameter(78, "Classes", (object) new Enum[5]
+                      __builder7.AddComponentParameter(78, "Classes", new Enum[5]
                       {
-                        (Enum) FontSize.Sm,
-                        (Enum) FontWeight.Bold,
-                        (Enum) TextColor.Primary,
-                        (Enum) Padding.Py2,
-                        (Enum) TextWrap.NoWrap
+                        FontSize.Sm,
+                        FontWeight.Bold,
+                        TextColor.Primary,
+                        Padding.Py2,
+                        TextWrap.NoWrap
                       });
                       __builder7.AddAttribute(79, "ChildContent", (RenderFragment) (__builder8 => {
                         __builder8.OpenComponent<Metronic.Components.Forms.TooltipInfo>(80);
-                        __builder8.AddComponentParameter(81, "Classes", (object) new Enum[3]
+                        __builder8.AddComponentParameter(81, "Classes", new Enum[3]
                         {
-                          (Enum) Margin.Me2,
-                          (Enum) TextColor.Warning,
-                          (Enum) Cursor.Pointer
+                          Margin.Me2,
+                          TextColor.Warning,
+                          Cursor.Pointer
                         });
-                        __builder8.AddComponentParameter(82, "TooltipKind", (object) TooltipKind.RightTop);
-                        __builder8.AddComponentParameter(83, "TooltipIconFontSize", (object) FontSize.Lg);
+                        __builder8.AddComponentParameter(82, "TooltipKind", TooltipKind.RightTop);
+                        __builder8.AddComponentParameter(83, "TooltipIconFontSize", FontSize.Lg);
                         // The subsidy tooltip icon is always rendered, and its visibility is
                         // toggled by HasSubsidy.
-                        __builder8.AddComponentParameter(84, "Visible", (object) item.HasSubsidy);
-                        __builder8.AddComponentParameter(85, "Tooltip", (object) LocalResources.sSubsidyTooltip);
+                        __builder8.AddComponentParameter(84, "Visible", item.HasSubsidy);
+                        __builder8.AddComponentParameter(85, "Tooltip", LocalResources.sSubsidyTooltip);
                         __builder8.CloseComponent();
                         __builder8.AddMarkupContent(86, "\r\n\t\t\t\t\t\t\t\t\t\t");
                         __builder8.OpenComponent<Metronic.Components.Forms.UrlLink>(87);
-                        __builder8.AddComponentParameter(88, "Classes", (object) new Enum[4]
+                        __builder8.AddComponentParameter(88, "Classes", new Enum[4]
                         {
-                          (Enum) FontSize.Base,
-                          (Enum) FontWeight.Bold,
-                          (Enum) TextColor.Primary,
-                          (Enum) TextColor.DangerInverse
+                          FontSize.Base,
+                          FontWeight.Bold,
+                          TextColor.Primary,
+                          TextColor.DangerInverse
                         });
-                        __builder8.AddComponentParameter(89, "OnClick", (object) EventCallback.Factory.Create(this, async () =>
+                        __builder8.AddComponentParameter(89, "OnClick", EventCallback.Factory.Create(this, async () =>
                         {
 	                        // The two wizards take different arguments. Debts pass DebtType and
 	                        // Title, bills pass Company and ClientName, and both share Amount,
@@ -303,16 +303,16 @@ public class ListWidget6 : ApplicationComponent
 		                        await _billPaymentsDialogWizard.Show(item.Company, item.ClientName, item.Amount, item.PaymentCode, item.BillOrInstallmentId);
                             }
                         }));
-                        __builder8.AddComponentParameter(90, "Tooltip", (object) LocalResources.sEpsilonPayCurrencyColumnTooltip);
+                        __builder8.AddComponentParameter(90, "Tooltip", LocalResources.sEpsilonPayCurrencyColumnTooltip);
                         __builder8.AddAttribute(91, "ChildContent", (RenderFragment) (__builder9 =>
                         {
                           // A missing amount shows as 0.00, formatted N2 in the current culture.
                           __builder9.AddContent(92, (object) (item?.Amount ?? Decimal.Zero).ToString("N2"));
                           __builder9.AddMarkupContent(93, "\r\n\t\t\t\t\t\t\t\t\t\t\t");
                           __builder9.OpenComponent<Metronic.Components.Typography.Span>(94);
-                          __builder9.AddComponentParameter(95, "Classes", (object) new Enum[1]
+                          __builder9.AddComponentParameter(95, "Classes", new Enum[1]
                           {
-                            (Enum) FontSize.Xs
+                            FontSize.Xs
                           });
                           __builder9.AddAttribute(96, "ChildContent", (RenderFragment) (__builder10 => __builder10.AddMarkupContent(97, "€")));
                           __builder9.CloseComponent();
@@ -326,46 +326,46 @@ public class ListWidget6 : ApplicationComponent
                     __builder6.OpenComponent<Metronic.Components.Containers.Div>(99);
                     // The e-payment note shows only for a positive EPayAmount, so zero or negative
                     // hides it.
-                    __builder6.AddComponentParameter(100, "Visible", (object) (item.EPayAmount > Decimal.Zero));
-                    __builder6.AddComponentParameter(101, "Tooltip", (object) LocalResources.sEpsilonPayListWidget6TooltipText);
-                    __builder6.AddComponentParameter(102, "Classes", (object) new Enum[8]
+                    __builder6.AddComponentParameter(100, "Visible", item.EPayAmount > Decimal.Zero);
+                    __builder6.AddComponentParameter(101, "Tooltip", LocalResources.sEpsilonPayListWidget6TooltipText);
+                    __builder6.AddComponentParameter(102, "Classes", new Enum[8]
                     {
-                      (Enum) Display.Flex,
-                      (Enum) AlignItems.Center,
-                      (Enum) BackgroundColor.PrimaryInverse,
-                      (Enum) BorderRadius.Size0,
-                      (Enum) Padding.Py2,
-                      (Enum) Padding.Px3,
-                      (Enum) Margin.Me6,
-                      (Enum) Cursor.Pointer
+                      Display.Flex,
+                      AlignItems.Center,
+                      BackgroundColor.PrimaryInverse,
+                      BorderRadius.Size0,
+                      Padding.Py2,
+                      Padding.Px3,
+                      Margin.Me6,
+                      Cursor.Pointer
                     });
                     __builder6.AddAttribute(103, "ChildContent", (RenderFragment) (__builder7 =>
                     {
                       __builder7.AddContent(104, (MarkupString)this.KTTheme.GetIcon("information-5", "text-info fs-2", ""));
                       __builder7.AddMarkupContent(105, "\r\n\t\t\t\t\t\t\t\t\t");
                       __builder7.OpenComponent<Metronic.Components.Containers.Div>(106);
-                      __builder7.AddComponentParameter(107, "Classes", (object) new Enum[2]
+                      __builder7.AddComponentParameter(107, "Classes", new Enum[2]
                       {
-                        (Enum) FlexGrow.Grow,
-                        (Enum) Margin.Ms4
+                        FlexGrow.Grow,
+                        Margin.Ms4
                       });
                       __builder7.AddAttribute(108, "ChildContent", (RenderFragment) (__builder8 =>
                       {
                         __builder8.OpenComponent<Metronic.Components.Typography.Span>(109);
-                        __builder8.AddComponentParameter(110, "Classes", (object) new Enum[3]
+                        __builder8.AddComponentParameter(110, "Classes", new Enum[3]
                         {
-                          (Enum) TextColor.Dark,
-                          (Enum) FontWeight.Bolder,
-                          (Enum) Display.Block
+                          TextColor.Dark,
+                          FontWeight.Bolder,
+                          Display.Block
                         });
                         __builder8.AddAttribute(111, "ChildContent", (RenderFragment) (__builder9 =>
                         {
                           __builder9.AddContent(112, (object) LocalResources.sEpsilonPayListWidget6InlineText);
                           __builder9.AddMarkupContent(113, "\r\n\t\t\t\t\t\t\t\t\t\t\t");
                           __builder9.OpenComponent<Metronic.Components.Typography.Span>(114);
-                          __builder9.AddComponentParameter(115, "Classes", (object) new Enum[1]
+                          __builder9.AddComponentParameter(115, "Classes", new Enum[1]
                           {
-                            (Enum) TextWrap.NoWrap
+                            TextWrap.NoWrap
                           });
                           // The amount and euro sign sit in a NoWrap span so they are never split
                           // across lines.
@@ -396,15 +396,15 @@ public class ListWidget6 : ApplicationComponent
     __builder.OpenComponent<QuateNor.Client.Widgets.Dialogs.Debts.DebtsPaymentsDialogWizard>(119);
     // The dialog reports (Guid, decimal) on success, but that payload is not used. Any success
     // simply reloads the list.
-    __builder.AddComponentParameter(120, "OnSuccess", (object) EventCallback.Factory.Create<(Guid, decimal)>(this, new Func<Task>(RefreshData)));
-    __builder.AddComponentReferenceCapture(121, (Action<object>) (__value => this._debtsPaymentsDialogWizard = (QuateNor.Client.Widgets.Dialogs.Debts.DebtsPaymentsDialogWizard) __value));
+    __builder.AddComponentParameter(120, "OnSuccess", EventCallback.Factory.Create<(Guid, decimal)>(this, new Func<Task>(RefreshData)));
+    __builder.AddComponentReferenceCapture(121, __value => this._debtsPaymentsDialogWizard = (QuateNor.Client.Widgets.Dialogs.Debts.DebtsPaymentsDialogWizard) __value);
     __builder.CloseComponent();
     __builder.AddMarkupContent(122, "\r\n");
     __builder.OpenComponent<QuateNor.Client.Widgets.Dialogs.Ebills.BillPaymentsDialogWizard>(123);
     // This is the same refresh path as for debt payments, so both wizards reload with the
     // currently selected filter.
-    __builder.AddComponentParameter(124, "OnSuccess", (object) EventCallback.Factory.Create<(Guid, decimal)>(this, new Func<Task>(RefreshData)));
-    __builder.AddComponentReferenceCapture(125, (Action<object>) (__value => this._billPaymentsDialogWizard = (QuateNor.Client.Widgets.Dialogs.Ebills.BillPaymentsDialogWizard) __value));
+    __builder.AddComponentParameter(124, "OnSuccess", EventCallback.Factory.Create<(Guid, decimal)>(this, new Func<Task>(RefreshData)));
+    __builder.AddComponentReferenceCapture(125, __value => this._billPaymentsDialogWizard = (QuateNor.Client.Widgets.Dialogs.Ebills.BillPaymentsDialogWizard) __value);
     __builder.CloseComponent();
   }
 	#endregion
