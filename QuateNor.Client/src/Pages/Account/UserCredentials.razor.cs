@@ -58,7 +58,7 @@ namespace QuateNor.Client.Pages.Account
                 card.CloseComponent();
                 card.AddMarkupContent(16, "\r\n    ");
                 card.OpenComponent<CardBody>(17);
-                card.AddComponentParameter(18, "Classes", new Enum[] { (Padding)132 });
+                card.AddComponentParameter(18, "Classes", new Enum[] { Padding._1_132 });
                 card.AddAttribute(19, "ChildContent", (RenderFragment)(body =>
                 {
                     body.OpenComponent<Datatable<ServiceCredentialsDto>>(20);
@@ -75,7 +75,7 @@ namespace QuateNor.Client.Pages.Account
                     {
                         new OrderOptions { ColumnIndex = 1, Direction = default(OrderKind) }
                     });
-                    body.AddComponentParameter(25, "HeaderTextColor", (TextColor?)(TextColor)8);
+                    body.AddComponentParameter(25, "HeaderTextColor", TextColor.muted_8);
                     body.AddComponentParameter(26, "HeaderFontWeight", (FontWeight?)(FontWeight)1);
                     // The key field names the hidden Id column, which identifies rows
                     // independently of their position.

@@ -25,7 +25,7 @@ namespace QuateNor.Client.Widgets.Charts
 			// without the other, the card will no longer be blocked while it loads.
 			__builder.AddComponentParameter(1, "Id", "e-bills-pieChart");
 			__builder.AddComponentParameter(2, "FlushBorders", true);
-			__builder.AddComponentParameter(3, "Classes", new System.Enum[] { (Height)50 });
+			__builder.AddComponentParameter(3, "Classes", new System.Enum[] { Height.H_1_50 });
 			__builder.AddAttribute(4, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
 			{
 				__builder2.OpenComponent<Metronic.Components.Containers.CardHeader>(5);

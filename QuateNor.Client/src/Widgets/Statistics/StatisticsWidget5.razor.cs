@@ -25,12 +25,12 @@ namespace QuateNor.Client.Widgets.Statistics
             builder.AddAttribute(3, "ChildContent", (RenderFragment)(card =>
             {
                 card.OpenComponent<CardHeader>(0);
-                card.AddComponentParameter(1, "Classes", new Enum[] { (BorderThickness)1, (Padding)137 });
+                card.AddComponentParameter(1, "Classes", new Enum[] { (BorderThickness)1, Padding._1_137 });
                 card.AddAttribute(2, "ChildContent", (RenderFragment)BuildHeader);
                 card.CloseComponent();
 
                 card.OpenComponent<CardBody>(3);
-                card.AddComponentParameter(4, "Classes", new Enum[] { (Display)8, (AlignItems)1, (Padding)132 });
+                card.AddComponentParameter(4, "Classes", new Enum[] { (Display)8, (AlignItems)1, Padding._1_132 });
                 card.AddAttribute(5, "ChildContent", (RenderFragment)(body =>
                 {
                     body.OpenComponent<Div>(0);
@@ -50,7 +50,7 @@ namespace QuateNor.Client.Widgets.Statistics
             header.AddAttribute(2, "ChildContent", (RenderFragment)(title =>
             {
                 title.OpenComponent<Span>(0);
-                title.AddComponentParameter(1, "Classes", new Enum[] { (TextColor)9, (FontWeight)0, (FontSize)19, (Margin)529 });
+                title.AddComponentParameter(1, "Classes", new Enum[] { (TextColor)9, (FontWeight)0, (FontSize)19, Margin.gray_400_529 });
                 title.AddAttribute(2, "ChildContent", (RenderFragment)(amount => amount.AddContent(0, Math.Round(Data.Amount, 2).ToString("N2"))));
                 title.CloseComponent();
 
