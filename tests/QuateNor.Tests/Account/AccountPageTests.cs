@@ -1,7 +1,9 @@
+using System.Reflection;
 using Bunit;
 using Common.Libs.Extensions;
 using Common.Shared.AccServices.Enums.Taxpayer;
 using Metronic.Components.Containers.Tabs;
+using Metronic.Services;
 using Microsoft.Extensions.DependencyInjection;
 using QuateNor.Client.Pages.Account;
 using QuateNor.Shared.Resources;
@@ -80,7 +82,7 @@ public class AccountPageTests : AccountTest
     }
 
     [Fact]
-    public void The_taxpayer_tab_shows_the_basic_the_natural_person_and_the_business_details_and_the_activities()
+    public async Task The_taxpayer_tab_shows_the_basic_the_natural_person_and_the_business_details_and_the_activities()
     {
         var info = Open<UserInfo>("/account/overview_1#user");
 
@@ -102,6 +104,18 @@ public class AccountPageTests : AccountTest
             Assert.Equal(["10411000", "01261000", "47299000", "46331200"], rows.Select(r => r[1]));
             Assert.Equal(["Growing of olives for oil", "01261000", "Secondary", "01/03/2015", "31/12/2020"], rows[1]);
         }, Wait);
+
+        // Left and opened again, the tab listens for user info updates once, not once for each visit.
+        int Listeners() => ((Delegate)typeof(BaseStateService).GetField(nameof(BaseStateService.HasChanged), BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(TenantState)!).GetInvocationList().Length;
+        var listeners = Listeners();
+        for (var visit = 0; visit < 2; visit++)
+        {
+            await App.InvokeAsync(() => Navigation.NavigateTo("/"));
+            App.WaitForAssertion(() => Assert.Empty(App.FindComponents<UserInfo>()), Wait);
+            await App.InvokeAsync(() => Navigation.NavigateTo("/account/overview_1#user"));
+            App.WaitForAssertion(() => App.FindComponent<UserInfo>(), Wait);
+        }
+        Assert.Equal(listeners, Listeners());
     }
 
     [Fact]

@@ -16,7 +16,7 @@ using QuateNor.Shared.Resources;
 
 namespace QuateNor.Client.Pages.Account;
 
-public partial class UserInfo : ApplicationComponent
+public partial class UserInfo : ApplicationComponent, IDisposable
 {
     private Button? _downloadBtnNaturalPerson;
     private Button? _downloadBtnCompanyDetails;
@@ -25,13 +25,14 @@ public partial class UserInfo : ApplicationComponent
     private List<string> _emails = new();
     private UserInfoDto? UserData { get; set; }
     public Datatable<BusinessActivity> BussinessActivityTable { get; set; }
+    private Action<object?>? _onTenantStateChanged;
 
     protected override void OnInitialized()
     {
         base.OnInitialized();
         // Only this tag triggers a reload, and only while authenticated, so unrelated tenant
         // changes cost no refetch.
-        TenantState.HasChanged += async tag =>
+        TenantState.HasChanged += _onTenantStateChanged = async tag =>
         {
             if (TenantState.IsAuthenticated)
             {
@@ -42,6 +43,9 @@ public partial class UserInfo : ApplicationComponent
             }
         };
     }
+
+    // The handler goes with the page, so a page left behind is not refreshed again.
+    public void Dispose() => TenantState.HasChanged -= _onTenantStateChanged;
 
     protected override async Task OnInitializedAsync()
     {
