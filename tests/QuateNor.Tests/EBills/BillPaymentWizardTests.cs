@@ -198,6 +198,19 @@ public class BillPaymentWizardTests : EBillsTest
         app.WaitForAssertion(() => Assert.Empty(app.FindAll(".modal.show")), Wait);
         Assert.Single(Server.Services.GetRequiredService<Outbox>().Messages, m => m.To == Phone && m.Code is not null);
         Assert.Empty(Store.Read(d => d.EpsilonPayPayments.Where(p => p.SupplierBillId == ShopBill).ToList()));
+
+        // Opened again, the step starts with the last countdown at zero, so the resend is offered until the first tick:
+        // the new code's timer alone is left to close the wizard.
+        Click(app, "#card-widget-2 a[title]", "84.20");
+        PickIban(app, "Business");
+        Next(app);
+        app.WaitForAssertion(() => Assert.Contains(iban, Values(app)), Wait);
+        Next(app);
+        app.WaitForAssertion(() => Assert.NotEmpty(Step(app).QuerySelectorAll("a")), Wait);
+        timer = (WizardTimer)typeof(BillPaymentsDialogWizard).GetProperty("Timer", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(wizard)!;
+        Step(app).QuerySelector("a")!.Click();
+        app.WaitForAssertion(() => Assert.Equal(3, Server.Services.GetRequiredService<Outbox>().Messages.Count(m => m.To == Phone && m.Code is not null)), Wait);
+        Assert.Null(typeof(WizardTimer).GetField(nameof(WizardTimer.OnTimerChanged), BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(timer));
     }
 
     [Fact]

@@ -175,8 +175,8 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
         #region Next and previous button actions
         /// <summary>
         /// Moves the step forward first, then runs that step's work. The step counter is restored
-        /// to its previous value when a step throws, and the finally block still re-enables the buttons and
-        /// re-renders.
+        /// to its previous value when a step throws, unless the payment went through, and the finally
+        /// block still re-enables the buttons and re-renders.
         /// </summary>
         private async Task NextWizard()
         {
@@ -225,8 +225,9 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
             catch(Exception ex)
             {
                 // Any other failure is marked as unexpected. The dialog closes unless the
-                // confirmation is dismissed.
-                _currentStep = previousStep;
+                // confirmation is dismissed. A payment that went through stays on its last step.
+                if (!_isSuccessfulPayment)
+                    _currentStep = previousStep;
                 _hasUnexpectedException = true;
                 var confirmation = await SW.ShowConfirmation(ex.Message, GlobalResources.sError, true, true, false, GlobalResources.sOk);
                 if (!confirmation.IsDismissed)

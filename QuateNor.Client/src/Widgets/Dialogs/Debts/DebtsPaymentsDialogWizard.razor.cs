@@ -642,8 +642,8 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
                 });
                 if (_executePaymentResponse is not null)
                 {
-                    await GetPaymentDetails();
                     _isSuccessfulPayment = true;
+                    await GetPaymentDetails();
                 }
                 _isStep5ContentLoading = false;
             }
@@ -660,8 +660,12 @@ namespace QuateNor.Client.Widgets.Dialogs.Debts
             }
             catch (Exception ex)
             {
-                ClearOtpInputs();
-                _currentStep = 4;
+                // Only a payment that did not go through goes back to the code; a paid one is not offered again.
+                if (!_isSuccessfulPayment)
+                {
+                    ClearOtpInputs();
+                    _currentStep = 4;
+                }
                 throw;
             }
             finally

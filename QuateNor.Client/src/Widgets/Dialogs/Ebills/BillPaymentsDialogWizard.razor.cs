@@ -461,7 +461,7 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
                 await DisableButtonsAndInputs();
             }
             else
-                --_currentStep; //Fall back to Step-2
+                _currentStep = 2; //Fall back to Step-2
         }
 
         //Step 4
@@ -555,7 +555,9 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
     private async Task Step4WizardFunctionality()
     {
         // A new timer is created on every send, including resends, so the two-minute window
-        // restarts with each code.
+        // restarts with each code; the previous one is stopped and let go first.
+        Timer!.ClearSessionTimer();
+        Timer.OnTimerChanged -= Handler_OnTimerChanged;
         Timer = new();
         Timer.ResetSessionTimer();
         Timer.OnTimerChanged += Handler_OnTimerChanged;
@@ -584,13 +586,12 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
                 InstrId = _otpResponse!.InstrId
             });
 
-            // The payment is recorded and marked successful only when a response came back; the
-            // record is written before the flag is set.
+            // The payment is marked successful as soon as a response came back, then recorded.
             if (_executePaymentResponse != null)
             {
+                _isSuccessfulPayment = true; //Payment is successful
                 await CreatePaymentDetails();
                 await GetPaymentDetails();
-                _isSuccessfulPayment = true; //Payment is successful
             }
 
             _isStep5ContentLoading = false;
@@ -612,8 +613,12 @@ public partial class BillPaymentsDialogWizard : KTComponent, IDisposable
         }
         catch (Exception)
         {
-            ClearOtpInputs();
-            _currentStep = 4; //Set to otp-screen
+            // Only a payment that did not go through goes back to the code; a paid one is not offered again.
+            if (!_isSuccessfulPayment)
+            {
+                ClearOtpInputs();
+                _currentStep = 4; //Set to otp-screen
+            }
 
             throw;
         }
